@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Jalmeria.EventReport
+{
+    public class DestroyedBuildingsReport : AbstractReport
+    {
+        public List<Sprite> destroyedBuildingIcons;
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace ExposeProperty
+{
+    public class ExposableMonobehaviour : MonoBehaviour
+    {
+
+    }
+}

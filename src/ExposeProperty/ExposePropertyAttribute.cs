@@ -1,0 +1,9 @@
+using System;
+
+namespace ExposeProperty
+{
+    [AttributeUsage(AttributeTargets.Property)]
+    public class ExposePropertyAttribute : Attribute
+    {
+    }
+}

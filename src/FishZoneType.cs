@@ -1,0 +1,10 @@
+using Jalmeria.Map;
+using UnityEngine;
+
+/// <summary>
+/// Marks a water zone with the item that fishing there yields.
+/// </summary>
+public class FishZoneType : MonoBehaviour
+{
+    public ItemOnMap fishedItem;
+}

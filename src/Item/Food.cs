@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Jalmeria.Item
+{
+    /// <summary>
+    /// Marker component with no data of its own.
+    /// </summary>
+    public class Food : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Jalmeria.Item.Material
+{
+    /// <summary>
+    /// Lists attributes shared by its essences.
+    /// </summary>
+    public class MaterialGroup : MonoBehaviour {
+        public MaterialAttribute[] attributes;
+    }
+}

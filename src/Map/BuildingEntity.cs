@@ -1,0 +1,11 @@
+namespace Jalmeria.Map
+{
+    using UnityEngine;
+
+    /// <summary>
+    /// This type holds no members.
+    /// </summary>
+    class BuildingEntity
+    {
+    }
+}

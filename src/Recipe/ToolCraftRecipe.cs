@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace Jalmeria.Recipe {
+  public class ToolCraftRecipe : CraftRecipe {
+    public AttributeCalculations[] attributeCalculations;
+  }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Jalmeria.Save {
+  [Serializable]
+  public class FieldData {
+    public String name;
+    public Object value;
+  }
+}

@@ -1,0 +1,6 @@
+using System;
+
+namespace Jalmeria.Save {
+  [Serializable]
+  public class IdentifierList : SerializableDictionary<int, string> { }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+namespace Jalmeria.Storm {
+  public class DestroyedByTornado : MonoBehaviour {
+  }
+}

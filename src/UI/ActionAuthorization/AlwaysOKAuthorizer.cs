@@ -1,0 +1,13 @@
+namespace Jalmeria.UI.ActionAuthorization
+{
+    /// <summary>
+    /// Runs the action unconditionally.
+    /// </summary>
+    public class AlwaysOKAuthorizer : ActionAuthorizer
+    {
+        public override void DoActionIfAuthorized()
+        {
+            action.Invoke();
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using Jalmeria.EventReport;
+using Jalmeria.Localization;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Jalmeria.UI.Alert
+{
+    /// <summary>
+    /// Lists the arriving villagers with name and portrait, and the badge shows the count.
+    /// </summary>
+    public class NewcomersAlert : AbstractAlert
+    {
+        public GameObject villagerListContainer;
+        public GameObject villagerInfoPrefab;
+        public NewcomersReport report;
+
+        public override void InitContent()
+        {
+            foreach (var villager in report.villagers)
+            {
+                var villagerInfo = Instantiate(villagerInfoPrefab, villagerListContainer.transform, false);
+                villagerInfo.GetComponentInChildren<LocalizedUIText>().Key = LocalizationManager.Instance.GetKey(villager.name, LocalizationManager.TranslationCateg.Villager);
+                villagerInfo.GetComponentInChildren<Image>().sprite = villager.portrait;
+            }
+            SetQuantity(report.villagers.Count);
+        }
+    }
+}
