@@ -1,11 +1,9 @@
 using DG.Tweening;
-using RuntimeInspectorNamespace;
 using Jalmeria;
 using Jalmeria.Recipe;
 using Jalmeria.UI;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.Networking;
 using UnityEngine.UI;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using DG.Tweening;
 using Jalmeria.Map;
 using Jalmeria.Map.Renderer;
-using Jalmeria.Skill;
 using Jalmeria.Village;
 using Jalmeria.Village.Manager;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using RuntimeInspectorNamespace;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

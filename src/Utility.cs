@@ -274,7 +274,7 @@ namespace Jalmeria
             return new Color(color.r, color.g, color.b, alpha);
         }
 
-        public static void AddAll<T>(List<T> list, T[] items)
+        public static void AddAll<T>(this List<T> list, T[] items)
         {
             foreach(T item in items)
             {

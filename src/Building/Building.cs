@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using ExposeProperty;
 using Jalmeria.Attribute;
 using Jalmeria.Map;
 using Jalmeria.Map.Physics;

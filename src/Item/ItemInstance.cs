@@ -1,3 +1,4 @@
+using ExposeProperty;
 using Jalmeria.Attribute;
 using UnityEngine;
 

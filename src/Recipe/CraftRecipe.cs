@@ -1,7 +1,6 @@
 using ExposeProperty;
 using Jalmeria.Localization;
 using Jalmeria.Item;
-using Jalmeria.UI.PageSystem;
 using System;
 using UnityEngine;
 

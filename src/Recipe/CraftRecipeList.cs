@@ -1,6 +1,5 @@
 using ExposeProperty;
 using Jalmeria.Audio;
-using Jalmeria.UI.PageSystem;
 using System;
 using UnityEngine;
 

@@ -5,7 +5,6 @@ using Jalmeria.Item.Tool;
 using Jalmeria.Item.Material;
 using Jalmeria.Map;
 using Jalmeria.UI.Material;
-using Jalmeria.UI.Phat;
 using Jalmeria.Village;
 using System;
 using System.Collections.Generic;

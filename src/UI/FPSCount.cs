@@ -17,7 +17,7 @@ namespace Jalmeria.UI
         {
             // Moving average that closes 10% of the gap each frame; unscaled time keeps pausing
             // out of it.
-            deltaTime += (Time.unscaledDeltaTime - deltaTime) * 0.1f;
+            deltaTime += (UnityEngine.Time.unscaledDeltaTime - deltaTime) * 0.1f;
             text.text = Mathf.RoundToInt(1.0f / deltaTime).ToString();
         }
     }

@@ -4,12 +4,10 @@ using Jalmeria.Craft;
 using Jalmeria.Item;
 using Jalmeria.Map;
 using Jalmeria.Recipe;
-using Jalmeria.UI.BottomActionBar;
 using Jalmeria.UI;
 using Jalmeria.Village.Manager;
 using UnityEngine;
 using UnityEngine.UI;
-using Jalmeria.UI.State;
 using Jalmeria.Village;
 
 namespace Jalmeria.UI

@@ -1,10 +1,8 @@
-using RuntimeInspectorNamespace;
 using Jalmeria.Localization;
 using Jalmeria.Recipe;
 using System;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.Networking;
 using UnityEngine.UI;
 
 namespace Jalmeria.UI

@@ -1,10 +1,7 @@
 using DG.Tweening;
-using RuntimeInspectorNamespace;
 using Jalmeria.UI;
-using Jalmeria.UI.MainMenu;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.Networking;
 using UnityEngine.UI;
 
 namespace Jalmeria.UI

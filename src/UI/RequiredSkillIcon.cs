@@ -28,7 +28,7 @@ namespace Jalmeria.UI
 
         }
 
-        protected override Material GetIconMaterial(float progress)
+        protected override UnityEngine.Material GetIconMaterial(float progress)
         {
             // Null keeps the default material, so required icons are never grayed out.
             return null;

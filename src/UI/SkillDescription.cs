@@ -54,7 +54,7 @@ namespace Jalmeria.UI
                 progressBar.value = progress % 1f;
         }
 
-        protected virtual Material GetIconMaterial(float progress)
+        protected virtual UnityEngine.Material GetIconMaterial(float progress)
         {
             // Only a level of exactly 0 is grayed; any positive progress shows normally.
             if (progress == 0) return GameConstants.Instance.grayedSpriteMaterial; // unskilled

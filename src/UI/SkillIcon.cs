@@ -83,7 +83,7 @@ namespace Jalmeria.UI
             }
         }
 
-        protected virtual Material GetIconMaterial(float progress)
+        protected virtual UnityEngine.Material GetIconMaterial(float progress)
         {
             // Only an exact 0 greys the icon; any partial progress such as 0.1 shows it in normal
             // colours.

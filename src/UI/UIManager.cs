@@ -22,9 +22,9 @@ namespace Jalmeria.UI
         public BuildTabContent buildTabContent;
         public TabSelector tabSelector;
         public TabItem craftTabItem;
-        public Material defaultSpriteMaterial;
-        public Material brightFlickerMaterial;
-        public Material alertFlickerMaterial;
+        public UnityEngine.Material defaultSpriteMaterial;
+        public UnityEngine.Material brightFlickerMaterial;
+        public UnityEngine.Material alertFlickerMaterial;
         private Tweener brightFlickerTween;
         public float flickerMaxValue;
         public FPSCount fpsCount;

@@ -435,11 +435,12 @@ namespace Jalmeria.Village
             }
 
             // Villagers queued by AddVillager are handled here on the next frame, then the open
-            // tab and unlocks are refreshed.
+            // tab, if any, and unlocks are refreshed.
             if (newVillagersToProcess.Count > 0)
             {
                 ProcessNewVillagers();
-                tabSelector.SelectedTabItem.content.UpdateContent();
+                if (tabSelector.SelectedTabItem != null)
+                    tabSelector.SelectedTabItem.content.UpdateContent();
                 CheckForNewUnlocks();
             }
         }
@@ -706,12 +707,12 @@ namespace Jalmeria.Village
         {
             if (HomelessVillagers.Count > 0 && FreeDwellingSlotCount > 0)
             {
-                DialogManager.Instance.confirmDialog.Open("HomelessAndFreeDwellingMessage", endTurnButton.EndTurn);
+                DialogManager.Instance.confirmDialog.Open("HomelessAndFreeDwellingMessage", endTurnButton.EndTurn, null);
                 return false;
             }
             if (GetTotalAvailableActionTime() > 0)
             {
-                DialogManager.Instance.confirmDialog.Open("UsableTimeWarningMessage", endTurnButton.EndTurn);
+                DialogManager.Instance.confirmDialog.Open("UsableTimeWarningMessage", endTurnButton.EndTurn, null);
                 return false;
             }
 

@@ -1,3 +1,4 @@
+using ExposeProperty;
 using UnityEngine;
 using Jalmeria.Attribute;
 using Jalmeria.Item;

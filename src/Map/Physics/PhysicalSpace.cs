@@ -9,6 +9,6 @@ namespace Jalmeria.Map.Physics
     public struct PhysicalSpace
     {
         public int floor;
-        public FloorPartEnum part;
+        public Physics.FloorPartEnum part;
     }
 }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Jalmeria.Serialization;
 using Jalmeria.Map.Renderer;
 
 namespace Jalmeria.Map.Physics {

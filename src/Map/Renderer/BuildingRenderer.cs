@@ -2,7 +2,6 @@ using Jalmeria.Map.Graphics;
 using System.Collections.Generic;
 using UnityEngine;
 using Jalmeria.Building;
-using Jalmeria.Serialization;
 
 namespace Jalmeria.Map.Renderer {
     [RequireComponent(typeof(Building.Building))]

@@ -26,7 +26,7 @@ namespace Jalmeria.Map.Renderer
 			AddSpriteFromSpriteRef(levelMap, skins[skinIndex], commonDy, 0);
 			// Skins cycle, so a tall drop repeats them in turn from the start skin.
 			skinIndex = (skinIndex + 1) % skins.Length;
-			int maxAltDiff = levelMap.GetMaxAltDiff(MapEntity.positionOnMap, LevelMap.Direction.SW, LevelMap.Direction.SE);
+			int maxAltDiff = levelMap.GetMaxAltDiff(MapEntity.positionOnMap, new LevelMap.Direction[] { LevelMap.Direction.SW, LevelMap.Direction.SE });
 			int n = 1;
 			// One extra sprite per full repetitionHeight beyond the first, e.g. a max drop of 200
 			// with 90 adds two, at -137 and -227 px with z -1 and -2.

@@ -1,12 +1,9 @@
-using RuntimeInspectorNamespace;
 using Jalmeria.Building;
 using Jalmeria.Localization;
 using Jalmeria.UI;
-using Jalmeria.UI.MainMenu;
 using System;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.Networking;
 using UnityEngine.UI;
 
 namespace Jalmeria.UI.Build

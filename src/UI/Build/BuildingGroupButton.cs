@@ -1,11 +1,8 @@
-using RuntimeInspectorNamespace;
 using Jalmeria.Localization;
-using Jalmeria.NodeSystem;
 using Jalmeria.UI;
 using Jalmeria.UI.Tab.Content;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.Networking;
 using UnityEngine.UI;
 
 namespace Jalmeria.UI.Build

@@ -1,11 +1,8 @@
-using RuntimeInspectorNamespace;
 using Jalmeria.Building;
-using Jalmeria.Building.Construction;
 using Jalmeria.UI.Material;
 using Jalmeria.UI.Tab.Content;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.Networking;
 using UnityEngine.UI;
 
 namespace Jalmeria.UI.Build

@@ -1,7 +1,5 @@
-using RuntimeInspectorNamespace;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.Networking;
 using UnityEngine.UI;
 
 namespace Jalmeria.UI.Build

@@ -1,10 +1,8 @@
-using RuntimeInspectorNamespace;
 using Jalmeria.Item;
 using Jalmeria.Recipe;
 using Jalmeria.UI.Tab.Content;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.Networking;
 using UnityEngine.UI;
 
 namespace Jalmeria.UI.Craft

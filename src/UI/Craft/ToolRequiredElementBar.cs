@@ -1,11 +1,9 @@
-using RuntimeInspectorNamespace;
 using Jalmeria.Localization;
 using Jalmeria.UI;
 using Jalmeria.UI.Build;
 using Jalmeria.UI.Craft;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.Networking;
 using UnityEngine.UI;
 
 namespace Jalmeria.UI.Craft

@@ -1,4 +1,3 @@
-using RuntimeInspectorNamespace;
 using Jalmeria.Building;
 using Jalmeria.Localization;
 using Jalmeria.Recipe;
@@ -6,7 +5,6 @@ using Jalmeria.Village;
 using System;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.Networking;
 using UnityEngine.UI;
 
 namespace Jalmeria.UI.Craft

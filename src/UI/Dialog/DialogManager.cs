@@ -1,8 +1,6 @@
-using RuntimeInspectorNamespace;
 using Jalmeria.UI.Craft;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.Networking;
 using UnityEngine.UI;
 
 namespace Jalmeria.UI.Dialog

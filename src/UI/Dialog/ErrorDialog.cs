@@ -1,10 +1,8 @@
-using RuntimeInspectorNamespace;
 using Jalmeria.Localization;
 using Jalmeria.UI;
 using Jalmeria.UI.Craft;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.Networking;
 using UnityEngine.UI;
 
 namespace Jalmeria.UI.Dialog

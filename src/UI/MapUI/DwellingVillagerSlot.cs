@@ -13,8 +13,8 @@ namespace Jalmeria.UI.MapUI
     /// </summary>
     public class DwellingVillagerSlot : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IBeginDragHandler, IDragHandler, IEndDragHandler, IPointerDownHandler
     {
-        public Material defaultMaterial;
-        public Material hoveredMaterial;
+        public UnityEngine.Material defaultMaterial;
+        public UnityEngine.Material hoveredMaterial;
         public SpriteRenderer villagerSprite;
         public DwellingVillagerSlot hoveredSlot;
         public int slotIndex;

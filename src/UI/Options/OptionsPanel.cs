@@ -44,7 +44,7 @@ namespace Jalmeria.UI.Options
         /// </summary>
         private void OnDisable()
         {
-            screenManager.ApplyResolution(screenManager.ValidResolutions[resolutionDropdown.value], fullscreenToggle.isOn);
+            screenManager.ApplyResolution(screenManager.ValidResolutions[resolutionDropdown.value], fullscreenToggle.isOn, true);
             rebindingMenu.Save();
             PlayerPrefs.Save();
         }

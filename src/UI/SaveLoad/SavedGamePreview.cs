@@ -76,7 +76,7 @@ namespace Jalmeria.UI.SaveLoad
             // warning; a matching version loads at once.
             if (!saveInfo.gameVersion.Equals(GlobalControl.Instance.gameVersion))
             {
-                DialogManager.Instance.confirmDialog.Open("DifferentGameVersionWarning", DoLoadGame);
+                DialogManager.Instance.confirmDialog.Open("DifferentGameVersionWarning", DoLoadGame, null);
             }
             else
             {
@@ -95,7 +95,7 @@ namespace Jalmeria.UI.SaveLoad
         /// </summary>
         public void SaveGame()
         {
-            DialogManager.Instance.confirmDialog.Open("ConfirmOverwriteSaveFile", DoSaveGame);
+            DialogManager.Instance.confirmDialog.Open("ConfirmOverwriteSaveFile", DoSaveGame, null);
         }
 
         void DoSaveGame()
@@ -107,7 +107,7 @@ namespace Jalmeria.UI.SaveLoad
 
         public void OnDeleteButtonClicked()
         {
-            DialogManager.Instance.confirmDialog.Open("ConfirmDeleteSaveFile", DeleteFile);
+            DialogManager.Instance.confirmDialog.Open("ConfirmDeleteSaveFile", DeleteFile, null);
         }
 
         /// <summary>

@@ -1,3 +1,4 @@
+using ExposeProperty;
 using UnityEngine;
 using UnityEngine.UI;
 

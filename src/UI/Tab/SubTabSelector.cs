@@ -1,3 +1,4 @@
+using ExposeProperty;
 using Jalmeria.Localization;
 using Jalmeria.Village;
 using UnityEngine;

@@ -1,3 +1,4 @@
+using ExposeProperty;
 using Jalmeria.UI.Tab.Content;
 using Jalmeria.Village.Manager;
 using UnityEngine;

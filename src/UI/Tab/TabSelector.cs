@@ -1,3 +1,4 @@
+using ExposeProperty;
 using Jalmeria.Localization;
 using Jalmeria.UI.MovingParchment;
 using Jalmeria.Village;

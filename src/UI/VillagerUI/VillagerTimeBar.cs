@@ -1,6 +1,5 @@
 using Jalmeria.Localization;
 using Jalmeria.Recipe;
-using Jalmeria.Village.Needs;
 using UnityEngine;
 using UnityEngine.UI;
 

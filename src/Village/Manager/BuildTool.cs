@@ -70,7 +70,7 @@ namespace Jalmeria.Village.Manager
           if (this.placeNewSiteMode)
           {
             this.RemoveGhostBuilding();
-            this.buildTabContent.SetSelectedBuildingButton((Building.Building)null);
+            this.buildTabContent.SetSelectedBuildingButton(null);
             break;
           }
           this.buildTabContent.SetSelectedBuildingFromMap((Building.Building)null);
@@ -273,12 +273,12 @@ namespace Jalmeria.Village.Manager
       // valid on them meanwhile.
       Sequence s = DOTween.Sequence();
       s.AppendCallback(new TweenCallback(inter.HoldInteraction));
-      s.Append((Tween)this.buildingBeingPlaced.GetComponent<MapEntityRenderer>().FadeTo(0.0f, 0.5f, (System.Action)null));
+      s.Append((Tween)this.buildingBeingPlaced.GetComponent<MapEntityRenderer>().FadeTo(0.0f, 0.5f, (TweenCallback)null));
       s.AppendCallback(new TweenCallback(inter.Step1));
       s.AppendInterval(0.6f);
       s.AppendCallback(new TweenCallback(inter.Step2));
       s.AppendInterval(0.1f);
-      s.Append((Tween)this.buildingBeingPlaced.GetComponent<MapEntityRenderer>().FadeTo(1f, 1f, (System.Action)null));
+      s.Append((Tween)this.buildingBeingPlaced.GetComponent<MapEntityRenderer>().FadeTo(1f, 1f, (TweenCallback)null));
       s.AppendCallback(new TweenCallback(inter.ReleaseInteraction));
       // Reported at once, while the animation still runs.
       this.buildTabContent.OnBuildingPlaced((object)this.buildingBeingPlaced as Building.Building);
@@ -332,7 +332,7 @@ namespace Jalmeria.Village.Manager
         Building.Building building = this.buildingEntity.GetComponent<Building.Building>();
         // The site starts with no build progress and loses its ghost material before it joins the
         // map for real.
-        building.spentBuildTime = 0.0f;
+        building.spentBuildTime = 0;
         building.UpdateDisplayedElements();
         this.buildingEntity.GetComponent<MapEntityRenderer>().SetSpecialMaterial(GameConstants.Instance.defaultEntityMaterial, levelMap);
         this.buildingEntity.ghost = false;

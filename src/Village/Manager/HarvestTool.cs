@@ -1,6 +1,7 @@
 using FMODUnity;
 using Jalmeria.Map;
 using Jalmeria.Map.Plant;
+using Jalmeria.Map.Renderer;
 using Jalmeria.Recipe;
 using Jalmeria.UI;
 using Jalmeria.UI.Tab.Content;

@@ -20,14 +20,14 @@ namespace Jalmeria.Village.Manager
       if (this.currentTool != null)
       {
         this.currentTool.SetSelected(false);
-        Village.Instance.levelMap.RemoveListener((MapListener) this.currentTool);
+        Village.Instance.levelMap.RemoveListener((Map.LevelMapListener) this.currentTool);
       }
       this.currentTool = tool;
       // A null tool leaves no tool listening and collider settings unchanged.
       if (this.currentTool == null)
         return;
       this.currentTool.SetSelected(true);
-      Village.Instance.levelMap.AddListener((MapListener) this.currentTool);
+      Village.Instance.levelMap.AddListener((Map.LevelMapListener) this.currentTool);
       Village.Instance.levelMap.DisableElementColliders = this.currentTool.GetInteractWithCellSurfaceOnly();
     }
 

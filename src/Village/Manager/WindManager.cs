@@ -1,3 +1,4 @@
+using ExposeProperty;
 using FMODUnity;
 using Jalmeria.Map;
 using UnityEngine;

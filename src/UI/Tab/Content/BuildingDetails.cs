@@ -7,7 +7,6 @@ namespace Jalmeria.UI.Tab.Content
     using Jalmeria.Village;
     using Jalmeria.Localization;
     using Jalmeria.UI.VillagerUI;
-    using Jalmeria.Recipe.Category;
     using Jalmeria.UI.MapUI;
     using Jalmeria.UI.Time;
 
@@ -18,8 +17,8 @@ namespace Jalmeria.UI.Tab.Content
     public abstract class BuildingDetails : EntityDetails
     {
         public Image buildingImage;
-        public Localization.LocalizedUIText buildingNameText;
-        public Localization.LocalizedUIText buildingDescriptionText;
+        public Jalmeria.Localization.LocalizedUIText buildingNameText;
+        public Jalmeria.Localization.LocalizedUIText buildingDescriptionText;
         public GameObject usedMaterialsContainer;
         public ItemTypeFrame itemTypeFrameSmallPrefab;
         public UI.Build.BuildingStarBar structureBar, thermicBar;

@@ -11,7 +11,6 @@ namespace Jalmeria.UI.Tab.Content
     using Jalmeria.UI.MapUI;
     using Jalmeria.UI.Time;
     using Jalmeria.Recipe;
-    using Jalmeria.Localization.Extension;
     using Jalmeria.Map.Renderer;
 
     /// <summary>

@@ -86,7 +86,7 @@ namespace Jalmeria.UI.Tab.Content
 					// The zone probability is scaled by a factor indexed by the floored skill
 					// progress, so progress 2.7 uses the factor at index 2.
 					fishingProbabilities[i] = fishingBuilding.probabilities[i] *
-						GameConstants.Instance.FishingSkillFactors[Mathf.FloorToInt(VillagerSelector.Instance.SelectedVillager.GetProgress(fishingSkillRequirement.skill))];
+						GameConstants.Instance.FishingSkillFactors[Mathf.FloorToInt(Utility.GetProgress(VillagerSelector.Instance.SelectedVillager, fishingSkillRequirement.skill))];
 					fishingProducts[i] = fishingBuilding.fishZoneTypes[i].fishedItem;
 				}
 

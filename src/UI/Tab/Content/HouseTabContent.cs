@@ -1,5 +1,4 @@
 using Jalmeria.Map;
-using Jalmeria.UI.ItemUI;
 using Jalmeria.UI.MapUI;
 using Jalmeria.UI.VillagerUI;
 using Jalmeria.Village;

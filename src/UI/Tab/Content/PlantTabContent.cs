@@ -9,7 +9,6 @@ using Jalmeria.Map.Plant;
 using Jalmeria.Map.Renderer;
 using Jalmeria.Recipe;
 using Jalmeria.UI.Craft;
-using Jalmeria.UI.Map;
 using Jalmeria.UI.Material;
 using Jalmeria.UI.Plant;
 using Jalmeria.UI.VillagerUI;
@@ -396,7 +395,7 @@ namespace Jalmeria.UI.Tab.Content
                 SetSelectedGroupButton(selectedGroupButton); //To refresh the precedent material
                 RuntimeManager.PlayOneShot(selectedRecipe.plantSound);
                 // Consumes a quantity of 1 from the chosen material when the plant is placed.
-                plantTool.PlacePlantOnMap(Utility.GetConsumeItemInfo(requiredElementMaterialList, 1));
+                plantTool.PlacePlantOnMap(Utility.GetConsumeItemInfo(requiredElementMaterialList, new int[] { 1 }));
             }
         }
     }

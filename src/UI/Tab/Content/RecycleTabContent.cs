@@ -7,8 +7,6 @@ using Jalmeria.Localization;
 using Jalmeria.Map;
 using Jalmeria.Map.Renderer;
 using Jalmeria.Recipe;
-using Jalmeria.UI.ItemUI;
-using Jalmeria.UI.Map;
 using Jalmeria.UI.Time;
 using Jalmeria.UI.VillagerUI;
 using Jalmeria.Village;

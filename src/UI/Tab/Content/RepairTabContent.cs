@@ -12,7 +12,6 @@ namespace Jalmeria.UI.Tab.Content
     using Jalmeria.UI.Craft;
     using Jalmeria.Localization;
     using Jalmeria.UI.Material;
-    using Jalmeria.Localization.Extension;
     using Jalmeria.UI.Time;
     using Jalmeria.UI.MapUI;
     using Jalmeria.UI.VillagerUI;
@@ -224,7 +223,7 @@ namespace Jalmeria.UI.Tab.Content
             // Runs only after the button's progress animation, so the building stays damaged until
             // the animation completes. Interactions are re-enabled at the end.
             selectedBuilding.CurrentStructure = selectedBuilding.maxStructure;
-            VillagerSelector.Instance.SpendTime(requiredTime);
+            VillagerSelector.Instance.SpendTime(requiredTime, null);
             if (Village.Instance.villageItemsChanged != null)
                 Village.Instance.villageItemsChanged();
             // The building is now fully repaired, so its marker is removed here.

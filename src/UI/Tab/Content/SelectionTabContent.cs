@@ -12,6 +12,7 @@ namespace Jalmeria.UI.Tab.Content
 		public EntityDetails warehouseDetails;
 		public EntityDetails workshopDetails;
 		public FishingBuildingDetails fishingBuildingDetails;
+		public FarmingBuildingDetails farmingBuildingDetails;
 
 		private EntityDetails selectedDetails;
 

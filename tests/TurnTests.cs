@@ -1,0 +1,53 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Jalmeria;
+using Jalmeria.UI.Dialog;
+using Jalmeria.Village;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using Xunit;
+using Village = Jalmeria.Village.Village;
+
+// The engine stand-in is static: one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public class TurnTests
+{
+    [Fact]
+    public void EndTurnButtonStartsTheNextTurnWithNewActionTimes()
+    {
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "jalmeria-tests"));
+        Engine.Reset();
+        Scenes.RegisterAll();
+        SceneManager.LoadScene(1);
+        Engine.Step();
+        Assert.Equal(0, Level.Instance.turn);
+
+        // As the player does: a click on the end-turn button, then the Confirm key when the dialog
+        // asks (a bed is free while two villagers are homeless), then the night.
+        Pointer.Click(Village.Instance.endTurnButton.gameObject);
+        Engine.Step();
+        Assert.True(DialogManager.Instance.confirmDialog.gameObject.activeInHierarchy);
+        Input.PressKey(BoundKey("Confirm"));
+        Engine.Run(6);
+
+        Assert.Equal(1, Level.Instance.turn);
+        // Fed in full (feed 1); Aldo sleeps in the hut (comfort 1: rest 0.8, health kept at 1),
+        // Berta and Carlo are homeless (rest 0.6, health 0.9). Action time:
+        // round(10 * (feed + rest) / 2 * (health + 1) / 2).
+        Dictionary<string, int> expected = new Dictionary<string, int> { { "Aldo", 9 }, { "Berta", 8 }, { "Carlo", 8 } };
+        Assert.Equal(expected.Count, Village.Instance.Villagers.Count);
+        foreach (Villager villager in Village.Instance.Villagers)
+        {
+            Assert.Equal(expected[villager.name], villager.actionTime);
+            Assert.Equal(villager.actionTime, villager.turnProducedTime);
+        }
+    }
+
+    private static KeyCode BoundKey(string inputName)
+    {
+        return RebindableData.Instance.GetCurrentKeys().Find(k => k.inputName == inputName).input;
+    }
+}
