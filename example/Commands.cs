@@ -51,7 +51,7 @@ public static class Commands
                     if (words.Length > 2)
                     {
                         if (words[2] != "right")
-                            throw new ArgumentException("unknown button '" + words[2] + "' (only 'right')");
+                            throw new CommandError("unknown button '" + words[2] + "' (only 'right')");
                         button = PointerEventData.InputButton.Right;
                     }
                     if (command == "click")
@@ -79,7 +79,10 @@ public static class Commands
                     Pointer.Drag(from, to);
                     break;
                 case "key":
-                    Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), Arg(words, 1), true));
+                    KeyCode key;
+                    if (!Enum.TryParse(Arg(words, 1), true, out key))
+                        throw new CommandError("unknown KeyCode '" + words[1] + "'");
+                    Input.PressKey(key);
                     break;
                 case "type":
                     target = Target(Arg(words, 1), output);
@@ -98,6 +101,22 @@ public static class Commands
                     field.text = text;
                     field.DeactivateInputField();
                     break;
+                case "set":
+                    // What the player does by dragging a slider, picking a dropdown option or
+                    // ticking a toggle.
+                    target = Target(Arg(words, 1), output);
+                    if (target == null)
+                        return true;
+                    string value = Arg(words, 2);
+                    if (target.GetComponent<Slider>() != null)
+                        target.GetComponent<Slider>().value = ParseFloat(value);
+                    else if (target.GetComponent<Dropdown>() != null)
+                        target.GetComponent<Dropdown>().value = (int)ParseFloat(value);
+                    else if (target.GetComponent<Toggle>() != null)
+                        target.GetComponent<Toggle>().isOn = value == "on";
+                    else
+                        throw new CommandError("no Slider, Dropdown or Toggle on " + words[1]);
+                    break;
                 case "wheel":
                     Input.Scroll(ParseFloat(Arg(words, 1)));
                     break;
@@ -106,13 +125,14 @@ public static class Commands
                     return true;
             }
         }
+        catch (CommandError e)
+        {
+            output.WriteLine("error: " + e.Message);
+            return true;
+        }
         catch (Exception e)
         {
-            if (e is ArgumentException || e is FormatException || e is OverflowException)
-            {
-                output.WriteLine("error: " + e.Message);
-                return true;
-            }
+            // An exception of the game's code, which the player would only log.
             output.WriteLine("exception: " + e);
         }
         Engine.Run(REACTION_TIME);
@@ -122,13 +142,26 @@ public static class Commands
     private static string Arg(string[] words, int index)
     {
         if (index >= words.Length)
-            throw new ArgumentException("'" + words[0] + "' needs " + index + " argument" + (index > 1 ? "s" : string.Empty));
+            throw new CommandError("'" + words[0] + "' needs " + index + " argument" + (index > 1 ? "s" : string.Empty));
         return words[index];
     }
 
     private static float ParseFloat(string s)
     {
-        return float.Parse(s, CultureInfo.InvariantCulture);
+        float value;
+        if (!float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out value))
+            throw new CommandError("not a number: '" + s + "'");
+        return value;
+    }
+
+    /// <summary>
+    /// A command line that cannot be run as written.
+    /// </summary>
+    private class CommandError : Exception
+    {
+        public CommandError(string message) : base(message)
+        {
+        }
     }
 
     private static GameObject Target(string path, TextWriter output)

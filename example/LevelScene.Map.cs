@@ -290,6 +290,28 @@ public static partial class LevelScene
         return entity;
     }
 
+    /// <summary>
+    /// A rabbit, the critter of the level: its animation ends its life (CritterDestroyer on its
+    /// sprite).
+    /// </summary>
+    private static MapEntity RabbitPrefab()
+    {
+        GameObject graphics = Make("Graphics_Rabbit");
+        graphics.AddComponent<SimpleRendererGraphics>();
+        graphics.AddComponent<Animator>().runtimeAnimatorController = Asset<RuntimeAnimatorController>("Rabbit");
+        GameObject skin = Make("Skin0", graphics);
+        skin.AddComponent<SpriteRenderer>().sprite = Sprite("Rabbit");
+        skin.AddComponent<CritterDestroyer>();
+        Prefab(graphics);
+
+        MapEntity entity = NewEntity("Rabbit", 1, 1, 1, new PhysicalSpace[0]);
+        SimpleRenderer renderer = entity.gameObject.AddComponent<SimpleRenderer>();
+        renderer.graphics = graphics.GetComponent<SimpleRendererGraphics>();
+        renderer.zIndex = 4;
+        renderer.onFadeInCompleted = new UnityEngine.Events.UnityEvent();
+        return SavablePrefab(entity, "Rabbit");
+    }
+
     private static MapEntity stumpPrefab, treePrefab, rockPrefab, berryBushPrefab, youngBerryBushPrefab, pickedBushPrefab;
 
     private static void BuildEntityPrefabs()

@@ -213,9 +213,9 @@ public static partial class LevelScene
         }
         else
         {
-            // The storm of each night, by the turn that ends: a gale after the second day, a
+            // The storm of each night, by the turn that ends: a wind storm after the second day, a
             // tornado after the fourth.
-            ((ScenarioLevel)level).stormByTurn = new AbstractStorm[] { null, gale, null, tornado };
+            ((ScenarioLevel)level).stormByTurn = new AbstractStorm[] { null, windStorm, null, tornado };
         }
     }
 }

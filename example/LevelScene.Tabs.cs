@@ -116,7 +116,6 @@ public static partial class LevelScene
         tabItem.bgImage = header.GetComponent<Image>();
         tabItem.bgImage.sprite = tabItem.closedBg;
         tabItem.icon = MakeImage("Icon", header.gameObject, "Tab" + name);
-        MakeLocalizedText("Label", header.gameObject, tabItem.titleKey);
 
         tabItem.content = Inactive(MakeUI("Content", tabItem.gameObject)).AddComponent<T>();
         tabItem.bottomRollContent = Inactive(MakeUI(name, bottomRollParent));

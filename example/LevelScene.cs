@@ -213,7 +213,13 @@ public static partial class LevelScene
         village.unlocksManager = Make<UnlocksManager>("UnlocksManager", managers);
         village.eventReportManager = Make<EventReportManager>("EventReportManager", managers);
         village.crittersManager = Make<CrittersManager>("CrittersManager", managers);
-        village.crittersManager.crittersData = new CrittersManager.CritterData[0];
+        // Rabbits come out on the grass now and then.
+        CrittersManager.CritterData rabbits = new CrittersManager.CritterData();
+        rabbits.mapEntityPrefab = RabbitPrefab();
+        rabbits.validTerrain = grassPrefab.GetComponent<PrefabIdentifier>();
+        rabbits.appearanceMinDelay = 20;
+        rabbits.appearanceMaxDelay = 40;
+        village.crittersManager.crittersData = new CrittersManager.CritterData[] { rabbits };
         BuildMapTools(Make("MapTools", villageObject));
 
         village.aliveVillagerList = Make("Villagers", villageObject);

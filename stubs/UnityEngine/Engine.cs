@@ -1,6 +1,7 @@
 // Stand-in for the Unity player (its player loop, scene loading and the lifecycle messages) and UnityEngine.Time.
 // `Engine` is the host's side: what the Unity player and editor do for a game.
 using System;
+using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
@@ -158,15 +159,34 @@ namespace UnityEngine
         // The object at a path of names from a scene root ("Canvas/Tabs/BuildTab"), active or not; null if none.
         public static GameObject Find(string path)
         {
-            int slash = path.IndexOf('/');
-            string first = slash < 0 ? path : path.Substring(0, slash);
-            GameObject root = roots.Find(g => !g.destroyed && g.objectName == first);
-            if (root == null || slash < 0)
+            // A name may end in "#N": the Nth object of that name among its siblings (clones share names).
+            GameObject found = null;
+            List<GameObject> candidates = roots.FindAll(g => !g.destroyed);
+            foreach (string part in path.Split('/'))
             {
-                return root;
+                int hash = part.LastIndexOf('#');
+                int nth;
+                string name = part;
+                if (hash < 0 || !int.TryParse(part.Substring(hash + 1), out nth))
+                {
+                    nth = 1;
+                }
+                else
+                {
+                    name = part.Substring(0, hash);
+                }
+                found = candidates.FindAll(g => g.objectName == name).ElementAtOrDefault(nth - 1);
+                if (found == null)
+                {
+                    return null;
+                }
+                candidates = new List<GameObject>();
+                for (int i = 0; i < found.transform_.childCount; i++)
+                {
+                    candidates.Add(found.transform_.GetChild(i).go);
+                }
             }
-            Transform t = root.transform_.Find(path.Substring(slash + 1));
-            return t == null ? null : t.go;
+            return found;
         }
 
         internal static void LoadScene(int index)
