@@ -18,20 +18,14 @@ public class TurnTests
     [Fact]
     public void EndTurnButtonStartsTheNextTurnWithNewActionTimes()
     {
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "jalmeria-tests"));
-        Engine.Reset();
-        Scenes.RegisterAll();
-        SceneManager.LoadScene(1);
-        Engine.Step();
+        Play.Load(1);
         Assert.Equal(0, Level.Instance.turn);
 
         // As the player does: a click on the end-turn button, then the Confirm key when the dialog
         // asks (a bed is free while two villagers are homeless), then the night.
-        Pointer.Click(Village.Instance.endTurnButton.gameObject);
-        Engine.Step();
+        Play.Do("click Canvas/Calendar/EndTurnButton");
         Assert.True(DialogManager.Instance.confirmDialog.gameObject.activeInHierarchy);
-        Input.PressKey(BoundKey("Confirm"));
-        Engine.Run(6);
+        Play.Do("key " + Play.Key("Confirm"), "wait 6");
 
         Assert.Equal(1, Level.Instance.turn);
         // Fed in full (feed 1); Aldo sleeps in the hut (comfort 1: rest 0.8, health kept at 1),
@@ -44,10 +38,5 @@ public class TurnTests
             Assert.Equal(expected[villager.name], villager.actionTime);
             Assert.Equal(villager.actionTime, villager.turnProducedTime);
         }
-    }
-
-    private static KeyCode BoundKey(string inputName)
-    {
-        return RebindableData.Instance.GetCurrentKeys().Find(k => k.inputName == inputName).input;
     }
 }
