@@ -76,13 +76,23 @@ public static class Commands
                     GameObject to = Target(Arg(words, 2), output);
                     if (from == null || to == null)
                         return true;
-                    Pointer.Drag(from, to);
+                    if (words.Length > 3 && words[3] != "right")
+                        throw new CommandError("unknown button '" + words[3] + "' (only 'right')");
+                    Pointer.Drag(from, to, words.Length > 3 ? PointerEventData.InputButton.Right : PointerEventData.InputButton.Left);
                     break;
                 case "key":
                     KeyCode key;
                     if (!Enum.TryParse(Arg(words, 1), true, out key))
                         throw new CommandError("unknown KeyCode '" + words[1] + "'");
-                    Input.PressKey(key);
+                    if (words.Length > 2)
+                    {
+                        // Held down for that many seconds, then released.
+                        Input.SetKey(key, true);
+                        Engine.Run(ParseFloat(words[2]));
+                        Input.SetKey(key, false);
+                    }
+                    else
+                        Input.PressKey(key);
                     break;
                 case "type":
                     target = Target(Arg(words, 1), output);

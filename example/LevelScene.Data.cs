@@ -30,9 +30,9 @@ public static partial class LevelScene
     private static MaterialCategory woodCategory, stoneCategory;
     private static MaterialEssence oakEssence, pineEssence, graniteEssence;
     // Items
-    private static Item berries, fish, oakWood, pineWood, stone, axe, pickaxe, berrySeed;
+    private static Item berries, fish, oakWood, pineWood, stone, axe, pickaxe, berrySeed, cord;
     // Craft recipes
-    private static CraftRecipe axeRecipe, pickaxeRecipe;
+    private static CraftRecipe axeRecipe, pickaxeRecipe, cordRecipe;
 
     private static GameObject dataRoot;
 
@@ -84,9 +84,11 @@ public static partial class LevelScene
         axe = ToolItemPrefab("StoneAxe", axeCategory, 5);
         pickaxe = ToolItemPrefab("StonePickaxe", pickaxeCategory, 5);
         berrySeed = ItemPrefab("BerrySeed", seedGroup);
+        // A part that the pickaxe needs, crafted (none in stock).
+        cord = ItemPrefab("Cord", materialGroup);
 
         ItemList itemList = Prefab(Make<ItemList>("ItemList"));
-        itemList.items = new List<Item> { berries, fish, oakWood, pineWood, stone, axe, pickaxe, berrySeed };
+        itemList.items = new List<Item> { berries, fish, oakWood, pineWood, stone, axe, pickaxe, berrySeed, cord };
         database.itemList = itemList;
 
         VillagerList villagerList = Prefab(Make<VillagerList>("VillagerList"));
@@ -113,7 +115,8 @@ public static partial class LevelScene
         Skill skill = Make<Skill>(name);
         skill.icon = Sprite("Skill" + name);
         skill.requireTool = requireTool;
-        return Prefab(skill);
+        // Savable: the villagers' known skills are saved by their prefab id.
+        return SavablePrefab(skill, "Skill" + name);
     }
 
     private static MaterialEssence EssencePrefab(string name, MaterialGroup group, float strength, float insulation)
@@ -121,7 +124,8 @@ public static partial class LevelScene
         MaterialEssence essence = Make<MaterialEssence>(name);
         essence.group = group;
         essence.attributeValues = new float[] { strength, insulation };
-        return Prefab(essence);
+        // Savable: a building's chosen essences are saved by their prefab id.
+        return SavablePrefab(essence, "Essence" + name);
     }
 
     /// <summary>
@@ -201,12 +205,23 @@ public static partial class LevelScene
         axeRecipe = CraftRecipePrefab("StoneAxe", axe, 3, crafting, 0,
             MaterialByCategory(woodCategory, 2), MaterialByItem(stone, 1));
         pickaxeRecipe = CraftRecipePrefab("StonePickaxe", pickaxe, 4, crafting, 1,
-            MaterialByCategory(woodCategory, 1), MaterialByItem(stone, 2));
+            MaterialByCategory(woodCategory, 1), MaterialByItem(stone, 2), MaterialByItem(cord, 1));
+        // Not a tool, and made by hand: no workshop.
+        cordRecipe = Make<CraftRecipe>("Cord");
+        cordRecipe.icon = cord.icon;
+        cordRecipe.requiredTime = 2;
+        cordRecipe.skillRequirement = new SkillRequirement { skill = crafting, minLevel = 0 };
+        cordRecipe.materialRequirements = new MaterialRequirement[] { MaterialByCategory(woodCategory, 1) };
+        cordRecipe.product = new CraftProduct { item = cord, quantity = 1 };
+        cordRecipe.workshopRequirement = new WorkshopRequirement();
+        cordRecipe.craftSound = "event:/Craft/Cord";
+        Prefab(cordRecipe);
 
         CraftRecipeList recipeList = Prefab(Make<CraftRecipeList>("ToolRecipes"));
         recipeList.groups = new CraftRecipeGroup[]
         {
             new CraftRecipeGroup { name = "Tools", recipes = new CraftRecipe[] { axeRecipe, pickaxeRecipe } },
+            new CraftRecipeGroup { name = "Parts", recipes = new CraftRecipe[] { cordRecipe } },
         };
         database.craftRecipeLists = new CraftRecipeList[] { recipeList };
     }
@@ -307,7 +322,7 @@ public static partial class LevelScene
     private static void BuildVillagers()
     {
         GameObject alive = village.aliveVillagerList;
-        aldo = SceneVillager("Aldo", alive, true, Known(woodcutting, 1.5f), Known(building, 1f), Known(crafting, 0.5f));
+        aldo = SceneVillager("Aldo", alive, true, Known(woodcutting, 1.5f), Known(building, 1f), Known(crafting, 0.8f));
         berta = SceneVillager("Berta", alive, false, Known(gathering, 1f), Known(farming, 1.2f), Known(fishing, 0.3f), Known(mining, 0.5f));
         carlo = SceneVillager("Carlo", alive, true, Known(fishing, 1f), Known(mining, 1f));
         database.villagerList.villagers.AddRange(new Villager[] { aldo, berta, carlo });

@@ -372,12 +372,13 @@ public static partial class LevelScene
 
     /// <summary>
     /// A tree: cut with an axe (woodcutting) for wood, it falls and leaves a stump; the wind sways
-    /// it and storms may fell it.
+    /// it and storms may fell it. The stump comes from the fall, cut or felled (a harvest that
+    /// leaves one too would make two).
     /// </summary>
     private static MapEntity Tree()
     {
         MapEntity entity = GroundEntity("Tree");
-        AddHarvestable(entity, woodcutting, 0, 3, stumpPrefab, Product(oakWood, 3));
+        AddHarvestable(entity, woodcutting, 0, 3, null, Product(oakWood, 3));
         Fallable fallable = entity.gameObject.AddComponent<Fallable>();
         fallable.entityAfterFall = stumpPrefab;
         fallable.fallSound = "event:/Map/TreeFall";
@@ -479,6 +480,8 @@ public static partial class LevelScene
         // One building of each kind, finished.
         warehouse = PlaceBuilding(WarehouseBuilding(), warehouseBuildingPrefab, 2, 2).GetComponent<Jalmeria.Building.Warehouse>();
         hut = PlaceBuilding(Hut(), hutPrefab, 1, 4).GetComponent<Jalmeria.Building.Dwelling>();
+        // A second hut, both beds free: housing moves villagers between two dwellings.
+        PlaceBuilding(Hut(), hutPrefab, 0, 3);
         // The workshop has lost a point of structure (to repair).
         PlaceBuilding(WorkshopBuilding(), workshopBuildingPrefab, 4, 1).CurrentStructure = 2;
         PlaceBuilding(FishingHut(), fishingHutPrefab, 6, 5);

@@ -71,6 +71,9 @@ public static partial class LevelScene
         help.onClick.AddListener(escMenu.FadeOut);
         help.onClick.AddListener(helpButton.OpenTutorial);
         MenuButton("RestartButton", menu, "MenuRestart").onClick.AddListener(level.RestartLevel);
+        // The sandbox (index 1) leads on to the scenario, the next index of the build settings.
+        if (level is SandboxLevel)
+            MenuButton("NextLevelButton", menu, "MenuNextLevel").onClick.AddListener(level.NextLevel);
         MenuButton("MainMenuButton", menu, "MenuMainMenu").onClick.AddListener(level.ReturnToMainMenu);
         MenuButton("QuitButton", menu, "MenuQuit").onClick.AddListener(level.ExitGame);
 

@@ -71,6 +71,7 @@ public static partial class LevelScene
                 }
             }
         }
+        SavablePrefab(FishShoal(), "FishShoal");
         Place(Identified(FishShoal(), "FishShoal"), MAP_SIZE - 1, 6);
     }
 
@@ -168,6 +169,8 @@ public static partial class LevelScene
         renderer.onFadeInCompleted = new UnityEvent();
         MovingOnGround moving = entity.gameObject.AddComponent<MovingOnGround>();
         moving.speed = 2;
+        // Sets off on its Start, once Tornado.Execute has given it its path.
+        moving.goOnStart = true;
         return Prefab(entity);
     }
 
@@ -177,11 +180,12 @@ public static partial class LevelScene
         tornado.tornadoEntityPrefab = tornadoEntityPrefab;
         tornado.sound = "event:/Storm/Tornado";
         tornado.windDamage = 4;
-        // A small map: a short crossing.
-        tornado.minDuration = 8;
-        tornado.maxDuration = 12;
+        // A small map: a short crossing of 3 or 4 cells in steps of 2, so that the path (which goes
+        // on outward until its budget is spent) never leaves the 8x8 map.
+        tornado.minDuration = 3;
+        tornado.maxDuration = 5;
         tornado.segmentMinLength = 2;
-        tornado.segmentMaxLength = 4;
+        tornado.segmentMaxLength = 3;
         return tornado;
     }
 

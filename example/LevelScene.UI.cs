@@ -107,7 +107,7 @@ public static partial class LevelScene
         Prefab(unequippedToolFramePrefab);
 
         villagerListItemPrefab = MakeUI<VillagerListItem>("VillagerListItem", null);
-        VillagerPanelContent(villagerListItemPrefab, false);
+        VillagerPanelContent(villagerListItemPrefab, false, true);
         villagerListItemPrefab.hoveredColor = new Color(1f, 0.9f, 0.6f, 1f);
         villagerListItemPrefab.moveUpButton = MakeButton("MoveUpButton", villagerListItemPrefab.gameObject, null);
         villagerListItemPrefab.moveUpButton.onClick.AddListener(PersistentCall.Add(villagerListItemPrefab.moveUpButton.gameObject, villagerListItemPrefab, "MoveInList", -1));
@@ -176,9 +176,10 @@ public static partial class LevelScene
 
     /// <summary>
     /// The parts of a villager panel (portrait, name, states, skills, time bar, tool); the
-    /// selected villager's panel has the time bar's tooltip and a tool slot that takes drops.
+    /// selected villager's panel has the time bar's tooltip; it and the rows of the villager list
+    /// (toolDroppable) have a tool slot that takes drops.
     /// </summary>
-    private static void VillagerPanelContent(VillagerPanel panel, bool selected)
+    private static void VillagerPanelContent(VillagerPanel panel, bool selected, bool toolDroppable = false)
     {
         GameObject go = panel.gameObject;
         if (go.GetComponent<Image>() == null)
@@ -218,7 +219,7 @@ public static partial class LevelScene
         }
         panel.villagerTimeBar = timeBar;
 
-        if (selected)
+        if (selected || toolDroppable)
         {
             EquippedToolDroppable tool = MakeUI<EquippedToolDroppable>("Tool", go);
             ItemFrame(tool, true);

@@ -110,13 +110,14 @@ public static partial class LevelScene
         gameConstants.unskilledTimeMultiplier = 2f;
         gameConstants.restIcons = new Sprite[] { Sprite("RestIcon0"), Sprite("RestIcon1"), Sprite("RestIcon2") };
         gameConstants.insufficientMaterialQuantityMessage = "InsufficientMaterialQuantity";
-        gameConstants.toolStrengthMultiplier = 1;
+        gameConstants.toolStrengthMultiplier = 2;
         gameConstants.buildingAlwaysRecycledPercentage = 0.25f;
         gameConstants.buildingRecycledAccordingToStructPercentage = 0.5f;
         gameConstants.RecycleBuildingTimeFactor = 0.5f;
         // Indexed by the fisher's whole skill level.
         gameConstants.FishingSkillFactors = new float[] { 0.5f, 1f, 1.5f, 2f };
-        gameConstants.maxLevel = 3;
+        // The highest skill level: the level names go from 0 (Apprentice) to 2 (Expert).
+        gameConstants.maxLevel = 2;
     }
 
     private static void BuildLevel(bool sandbox)
@@ -160,6 +161,14 @@ public static partial class LevelScene
         events[2].AddListener(() => infoDialog.Open("ScenarioTurn3Message"));
         events[3].AddListener(() => infoDialog.Open("ScenarioTurn4Message"));
         scenarioLevel.eventByTurn = events;
+
+        // The first tree cut: a message (a harvest event of the harvest tool).
+        UnityEvent firstTreeCut = new UnityEvent();
+        firstTreeCut.AddListener(() => infoDialog.Open("ScenarioFirstTreeMessage"));
+        harvestTool.harvestEvents = new HarvestEvent[]
+        {
+            new HarvestEvent { onlyNthTime = 1, harvestable = treePrefab.GetComponent<Jalmeria.Recipe.Harvestable>(), onHarvest = firstTreeCut },
+        };
     }
 
     private static void BuildCamera()

@@ -17,8 +17,11 @@ public static class Play
     {
         dataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "jalmeria-tests", Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dataPath);
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dataPath);
+        // The run before ends first, in its own folder (what it writes as it quits stays there).
         Engine.Reset();
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dataPath);
+        // A new start of the program: the scripts' statics as they start.
+        typeof(Jalmeria.Localization.LocalizedUIText).GetField("firstUpdate", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, true);
         Scenes.RegisterAll();
         SceneManager.LoadScene(scene);
         Engine.Step();

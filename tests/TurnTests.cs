@@ -28,6 +28,9 @@ public class TurnTests
         Play.Do("key " + Play.Key("Confirm"), "wait 6");
 
         Assert.Equal(1, Level.Instance.turn);
+        Assert.Contains("Value: \"2\"", Play.Do("show Canvas/Calendar/TurnCount"));
+        // Ration 2 for three villagers: 6 of the 15 food eaten.
+        Assert.Equal(9, Village.Instance.GetAvailableFoodQuantity());
         // Fed in full (feed 1); Aldo sleeps in the hut (comfort 1: rest 0.8, health kept at 1),
         // Berta and Carlo are homeless (rest 0.6, health 0.9). Action time:
         // round(10 * (feed + rest) / 2 * (health + 1) / 2).

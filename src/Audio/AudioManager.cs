@@ -72,8 +72,7 @@ namespace Jalmeria.Audio
 
 		public void SetMasterVolume(float volume)
 		{
-			// Master is doubled: 0.5 sets the VCA to 1.0, and GetMasterVolume then returns 1.0,
-			// not 0.5.
+			// Master is doubled: 0.5 sets the VCA to 1.0, and GetMasterVolume halves it back.
 			masterVCA.setVolume(volume * 2);
 		}
 		public void SetMusicVolume(float volume)
@@ -87,7 +86,7 @@ namespace Jalmeria.Audio
 
 		public float GetMasterVolume()
 		{
-			return GetVolume(masterVCA);
+			return GetVolume(masterVCA) / 2;
 		}
 		public float GetMusicVolume()
 		{

@@ -12,8 +12,8 @@ namespace Jalmeria.Map
     public class VillagerOnMap : ExposableMonobehaviour
     {
         [HideInInspector]
-        [SerializeField]
-        private Villager villager;
+        [SerializeField, Attribute.FieldToSave]
+        public Villager villager;
         [ExposeProperty]
         public Villager Villager { get => villager; set => villager = value; }
     }

@@ -221,8 +221,8 @@ namespace Jalmeria.Save {
 
 		private static ComponentData GetComponentData(MonoBehaviour component) {
 			ComponentData componentData = new ComponentData();
-			componentData.componentType = component.GetType();
-			FieldInfo[] fieldInfos = componentData.componentType.GetFields();
+			componentData.componentType = component.GetType().AssemblyQualifiedName;
+			FieldInfo[] fieldInfos = component.GetType().GetFields();
 			foreach (FieldInfo fieldInfo in fieldInfos) {
 				if (IsFieldToSave(fieldInfo)) {
 					FieldData fieldData = new FieldData();
@@ -272,12 +272,13 @@ namespace Jalmeria.Save {
 		}
 
 		private static void ApplyComponentData(ComponentData componentData, GameObject gameObject) {
-			System.Object component = gameObject.GetComponent(componentData.componentType);
+			System.Type componentType = System.Type.GetType(componentData.componentType);
+			System.Object component = gameObject.GetComponent(componentType);
       if (component == null) {
         UnityEngine.Debug.Log(gameObject + " ; " + component + " ; " + componentData.componentType);
       }
 			foreach (FieldData fieldData in componentData.fieldDatas) {
-				componentData.componentType.GetField(fieldData.name).SetValue(component, fieldData.value);
+				componentType.GetField(fieldData.name).SetValue(component, fieldData.value);
 			}
 		}
 
@@ -331,8 +332,14 @@ namespace Jalmeria.Save {
 			return type.ToString() + "_" + timestamp +"_"+ randomNum;		
 		}
 
+		// Loads the quick save (CreateNewSave keeps only the last one)
 		public static void QuickLoad() {
-			Debug.Log("Quick Load not implemented yet");
+			foreach (string fileName in GetSaveInfos().Keys) {
+				if (fileName.StartsWith(SaveType.QuickSave.ToString() + "_")) {
+					LoadGame(fileName);
+					return;
+				}
+			}
 		}
 
 		private static void RemoveAllSaves(SaveType type)  {

@@ -28,5 +28,11 @@ namespace FMOD.Studio
             float v;
             volume = finalvolume = path != null && volumes.TryGetValue(path, out v) ? v : 1;
         }
+
+        // Every VCA back to its Studio level, as at start (for Engine.Reset).
+        internal static void Reset()
+        {
+            volumes.Clear();
+        }
     }
 }

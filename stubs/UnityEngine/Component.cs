@@ -50,6 +50,13 @@ namespace UnityEngine
             return go.GetComponentInChildren<T>();
         }
 
+        public T GetComponentInChildren<T>(bool includeInactive)
+        {
+            var list = new List<T>();
+            go.Collect(list, includeInactive, true);
+            return list.Count > 0 ? list[0] : default(T);
+        }
+
         public T[] GetComponentsInChildren<T>()
         {
             return go.GetComponentsInChildren<T>(false);

@@ -91,6 +91,7 @@ namespace UnityEngine
             PlayerPrefs.Reset();
             Random.InitState(0);
             DG.Tweening.TweenManager.Clear();
+            FMOD.Studio.VCA.Reset();
         }
 
         // One frame of 1/60 s.

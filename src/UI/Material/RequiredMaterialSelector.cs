@@ -44,7 +44,7 @@ namespace Jalmeria.UI.Material
 
             if (selectedFrame == null)
             {
-                selectedFrame = GetComponentInChildren<RequiredMaterialFrame>();
+                selectedFrame = GetComponentInChildren<RequiredMaterialFrame>(true);
             }
 
             SetSelectedFrame(selectedFrame);

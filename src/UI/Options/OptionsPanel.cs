@@ -37,6 +37,7 @@ namespace Jalmeria.UI.Options
             resolutionDropdown.ClearOptions();
             resolutionDropdown.AddOptions(screenManager.ValidResolutionStrings);
             resolutionDropdown.value = screenManager.CurrentResolutionIndex;
+            fullscreenToggle.isOn = Screen.fullScreen;
         }
 
         /// <summary>

@@ -74,14 +74,14 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        // Left button: down on from, begin drag, drag, enter to, drop on to, end drag, up.
-        public static void Drag(GameObject from, GameObject to)
+        // Left button unless told: down on from, begin drag, drag, enter to, drop on to, end drag, up.
+        public static void Drag(GameObject from, GameObject to, PointerEventData.InputButton button = PointerEventData.InputButton.Left)
         {
             if (!Reachable(from))
             {
                 return;
             }
-            PointerEventData data = NewData(PointerEventData.InputButton.Left);
+            PointerEventData data = NewData(button);
             GameObject pressed = Press(from, data);
             GameObject dragged = data.pointerDrag;
             if (dragged != null)

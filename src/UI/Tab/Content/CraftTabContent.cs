@@ -221,7 +221,7 @@ namespace Jalmeria.UI.Tab.Content
             requiredTimeBar.gameObject.SetActive(selectedRecipeButton != null);
             requiredSkillIcon.gameObject.SetActive(selectedRecipeButton != null);
             storageRequirementIcon.gameObject.SetActive(selectedRecipeButton != null);
-            workshopRequirementIcon.gameObject.SetActive(selectedRecipeButton != null);
+            workshopRequirementIcon.gameObject.SetActive(selectedRecipeButton != null && selectedRecipe.workshopRequirement.workshopPrefab != null);
 
             if(selectedRecipeButton == null)
             {

@@ -157,6 +157,11 @@ namespace Jalmeria.UI.Tab.Content
             return false;
         }
 
+        private void StopImageFlickering()
+        {
+            UIManager.Instance.StopBrightFlicker();
+        }
+
         private void UpdateWarningMessage()
         {
             CanFarm();

@@ -183,6 +183,11 @@ namespace Jalmeria.UI.Tab.Content
 			}
 		}
 
+		private void StopImageFlickering()
+		{
+			UIManager.Instance.StopBrightFlicker();
+		}
+
 		private void UpdateFishMessage()
 		{
 			CanFish(false);

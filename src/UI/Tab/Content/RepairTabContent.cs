@@ -48,7 +48,7 @@ namespace Jalmeria.UI.Tab.Content
         private int requiredTime;
         /// <summary>
         /// One entry per material requirement of the building process, in the same order, including
-        /// zeros, so it lines up with requirement indices when items are consumed.
+        /// zeros; the zeros are left out when items are consumed, as their rows are.
         /// </summary>
         private List<int> requiredMaterialQuantities;
 
@@ -359,7 +359,7 @@ namespace Jalmeria.UI.Tab.Content
             repairButtonAnim.StartAnim(2);
             ((selectedBuilding.uiOnMap as DamagedBuildingUIOnMap)).SetStarsValues(selectedBuilding.maxStructure, selectedBuilding.maxStructure);
 
-            List<ConsumeItemInfo> reqItemsInfos = Utility.GetConsumeItemInfo(requiredElementMaterialList, requiredMaterialQuantities.ToArray());
+            List<ConsumeItemInfo> reqItemsInfos = Utility.GetConsumeItemInfo(requiredElementMaterialList, requiredMaterialQuantities.FindAll(q => q > 0).ToArray());
             Utility.MakeReqItemsFly(selectedBuilding.GetComponent<MapEntity>(), reqItemsInfos);
 
         }

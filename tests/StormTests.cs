@@ -1,0 +1,224 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Jalmeria;
+using Jalmeria.Building;
+using Jalmeria.Map;
+using Jalmeria.Map.Animation;
+using Jalmeria.Storm;
+using Jalmeria.UI;
+using Jalmeria.UI.Dialog;
+using Jalmeria.Village;
+using UnityEngine;
+using Xunit;
+using Village = Jalmeria.Village.Village;
+
+/// <summary>
+/// Storms, newcomers and scripted scenario turns (issue 7). A stormy night lasts longer: the
+/// scene starts the storm 1 s into the night and the night slows down while it plays.
+/// </summary>
+public class StormTests
+{
+    private static LevelMap Map { get { return Village.Instance.levelMap; } }
+
+    private static List<T> OnMap<T>() where T : Component
+    {
+        return Map.ListMapEntitiesWithComponent<T>(true).Where(e => e != null).ToList();
+    }
+
+    private static Building BuildingNamed(string name)
+    {
+        return OnMap<Building>().FirstOrDefault(b => b.name == name);
+    }
+
+    private static int Count(string entityName)
+    {
+        return OnMap<MapEntity>().Count(e => e.name.StartsWith(entityName));
+    }
+
+    private static void RunUntil(Func<bool> done, float maxSeconds = 90)
+    {
+        for (float t = 0; t < maxSeconds && !done(); t += 0.25f)
+            Play.Do("wait 0.25");
+        Assert.True(done());
+    }
+
+    private static bool NightOver()
+    {
+        return TurnComponent.Instance.button.enabled && InteractionManager.Instance.UIInteractionPermitted;
+    }
+
+    /// <summary>
+    /// The end-turn button, the Confirm key when the dialog asks, then the night to its end.
+    /// </summary>
+    private static void EndTurn()
+    {
+        Play.Do("click Canvas/Calendar/EndTurnButton");
+        if (DialogManager.Instance.confirmDialog.gameObject.activeInHierarchy)
+            Play.Do("key " + Play.Key("Confirm"));
+    }
+
+    private static string Alerts()
+    {
+        return Play.Do("show Canvas/Alerts");
+    }
+
+    private static int Occurrences(string text, string part)
+    {
+        return text.Split(new[] { part }, StringSplitOptions.None).Length - 1;
+    }
+
+    [Fact]
+    public void ScenarioTurnsBringTheirEventAndStormOnTheirTurn()
+    {
+        Play.Load(2);
+        InfoDialog info = DialogManager.Instance.infoDialog;
+
+        // Night 1: no storm, no event.
+        EndTurn();
+        RunUntil(NightOver);
+        Assert.Equal(1, Level.Instance.turn);
+        Assert.DoesNotContain("StormAlert", Alerts());
+        Assert.False(info.gameObject.activeInHierarchy);
+
+        // Night 2: the wind storm (damage 4 against resistance 2) leaves the warehouse at 2 and the
+        // hut at 1 and blows the workshop, fishing hut and farm away; then the third day's message.
+        EndTurn();
+        RunUntil(NightOver);
+        Assert.Equal(2, Level.Instance.turn);
+        string alerts = Alerts();
+        Assert.Contains("Type: \"Storm: Wind storm\"", alerts);
+        Assert.Contains("DamagedBuildings: \"Damaged buildings: 5\"", alerts);
+        Assert.Contains("DestroyedBuildingsAlert(Clone)\n    QuantityBackground\n      Quantity: \"3\"", alerts);
+        Assert.Equal(new[] { "Hut:1", "Warehouse:2" }, OnMap<Building>().Select(b => b.name + ":" + b.CurrentStructure).OrderBy(s => s));
+        Assert.Contains("Last night's wind storm has passed", Play.Do("show Canvas/Dialogs/InfoDialog"));
+        Play.Do("click Canvas/Dialogs/InfoDialog/OkButton");
+
+        // Night 3: no storm; the fourth day's warning.
+        EndTurn();
+        RunUntil(NightOver);
+        Assert.Equal(3, Level.Instance.turn);
+        Assert.Equal(1, Occurrences(Alerts(), "StormAlert(Clone)"));
+        Assert.Contains("a tornado will cross the island tonight", Play.Do("show Canvas/Dialogs/InfoDialog"));
+        Play.Do("click Canvas/Dialogs/InfoDialog/OkButton");
+
+        // Night 4: the tornado crosses the map with the map's input locked, then leaves.
+        EndTurn();
+        RunUntil(() => Count("Tornado") > 0, 5);
+        Assert.False(InteractionManager.Instance.MapInteractionPermitted);
+        RunUntil(NightOver);
+        Assert.Equal(4, Level.Instance.turn);
+        Assert.Equal(0, Count("Tornado"));
+        Assert.True(InteractionManager.Instance.MapInteractionPermitted);
+        Assert.Contains("Type: \"Storm: Tornado\"", Alerts());
+        Assert.False(info.gameObject.activeInHierarchy);
+    }
+
+    [Fact]
+    public void WindStormDamagesEveryBuildingAndBlowsAwayTheOnesAtZeroOneByOne()
+    {
+        Play.Load(1);
+        WindStorm storm = Engine.Find("Level/Storms/WindStorm").GetComponent<WindStorm>();
+        Workshop workshopPrefab = BuildingNamed("Workshop").prefab.GetComponent<Workshop>();
+        Assert.True(Village.Instance.HasWorkshop(workshopPrefab));
+        int trees = Count("Tree");
+        List<Sprite> damaged = new List<Sprite>(), destroyed = new List<Sprite>();
+        int callbacks = 0;
+
+        storm.Execute(() => callbacks++, damaged, destroyed);
+        // The wind rises for 3 s, then every building loses 4 - 2 structure.
+        RunUntil(() => damaged.Count > 0, 4);
+        Assert.Equal(new[] { "Farm:0", "FishingHut:0", "Hut:1", "Warehouse:2", "Workshop:0" }, OnMap<Building>().Select(b => b.name + ":" + b.CurrentStructure).OrderBy(s => s));
+        Assert.Equal(5, damaged.Count);
+        Assert.Equal(new[] { "BuildingFarm", "BuildingFishingHut", "BuildingWorkshop" }, destroyed.Select(s => s.name).OrderBy(s => s));
+        // One by one, a second apart with a tree (one fallable in ten) among them.
+        Play.Do("wait 1.5");
+        Assert.InRange(OnMap<Building>().Count, 3, 5);
+        RunUntil(() => OnMap<Building>().Count == 2, 8);
+        Assert.False(Village.Instance.HasWorkshop(workshopPrefab));
+        Assert.Equal(1, Village.Instance.Warehouses.Count);
+        Assert.Equal(1, Village.Instance.Dwellings.Count);
+        Assert.Equal(0, callbacks);
+
+        // The wind falls, then the storm calls back once.
+        RunUntil(() => callbacks > 0, 10);
+        Assert.Equal(0f, Village.Instance.windManager.Strength);
+        Assert.False(Village.Instance.windManager.windParticleSystem.gameObject.activeSelf);
+        Assert.Equal(trees - 1, Count("Tree"));
+        Play.Do("wait 1");
+        Assert.Equal(1, callbacks);
+    }
+
+    [Fact]
+    public void TornadoDamagesWhatItCrossesOnceAndTurnsBuildingsAtZeroToRubble()
+    {
+        Play.Load(1);
+        Tornado storm = Engine.Find("Level/Storms/Tornado").GetComponent<Tornado>();
+        List<Sprite> damaged = new List<Sprite>(), destroyed = new List<Sprite>();
+        int callbacks = 0;
+        int trees = Count("Tree"), bushes = Count("BerryBush");
+
+        storm.Execute(() => callbacks++, damaged, destroyed);
+        Assert.False(InteractionManager.Instance.MapInteractionPermitted);
+        // Its path, set before it sets off: two cells of the warehouse and a third, the farm, the
+        // rock, the stump, the young bush, the berry bush, a tree.
+        MapEntity tornado = OnMap<MovingOnGround>().Single(m => m.name.StartsWith("Tornado")).GetComponent<MapEntity>();
+        Map.MoveEntityOnMap(tornado, new Vector2I(2, 1));
+        tornado.GetComponent<MovingOnGround>().path = new[] { new Vector2I(2, 1), new Vector2I(2, 3), new Vector2I(5, 3), new Vector2I(5, 6), new Vector2I(2, 6), new Vector2I(2, 7) };
+
+        RunUntil(() => callbacks > 0, 10);
+        // The warehouse is damaged once (4 - 2), the farm (2) is turned to rubble on its cell.
+        Assert.Equal(2, BuildingNamed("Warehouse").CurrentStructure);
+        Assert.Null(BuildingNamed("Farm"));
+        Assert.Contains(MapUtility.ListEntitiesOnCell(Map.GetCell(5, 3)), e => e.name.StartsWith("Rubble1x1"));
+        Assert.Equal(new[] { "BuildingFarm", "BuildingWarehouse" }, damaged.Select(s => s.name).OrderBy(s => s));
+        Assert.Equal(new[] { "BuildingFarm" }, destroyed.Select(s => s.name));
+        Assert.True(InteractionManager.Instance.MapInteractionPermitted);
+
+        // The tree it crossed falls, the bush fades; the rock and the young bush stay.
+        Play.Do("wait 4");
+        Assert.Equal(0, Count("Tornado"));
+        Assert.Equal(trees - 1, Count("Tree"));
+        Assert.Equal(bushes - 1, Count("BerryBush"));
+        Assert.Equal(1, Count("Rock"));
+        Assert.Equal(1, Count("YoungBerryBush"));
+        Assert.Equal(1, callbacks);
+    }
+
+    [Fact]
+    public void RaftBringsNewcomersIntoTheVillageAndEndsTheTurn()
+    {
+        Play.Load(1);
+        SandboxLevel level = (SandboxLevel)Level.Instance;
+        level.stormDatas = new SandboxLevel.StormData[0];
+        List<Villager> waiting = level.newcomersList.GetComponentsInChildren<Villager>().ToList();
+
+        // A raft within 3 to 5 nights: it leaves at dawn with one or two of them.
+        for (int night = 0; night < 5 && Count("Raft") == 0; night++)
+        {
+            EndTurn();
+            RunUntil(() => NightOver() || Count("Raft") > 0);
+        }
+        Assert.Equal(1, Count("Raft"));
+        MapEntity raft = OnMap<MovingOnWater>().Single().GetComponent<MapEntity>();
+        Villager[] aboard = waiting.Where(v => v.transform.parent != level.newcomersList.transform).ToArray();
+        Assert.InRange(aboard.Length, 1, 2);
+        Assert.All(aboard, v => Assert.DoesNotContain(v, Village.Instance.Villagers));
+        Assert.False(InteractionManager.Instance.MapInteractionPermitted);
+        Assert.False(InteractionManager.Instance.UIInteractionPermitted);
+        Assert.Same(raft, MainCamera.Instance.FollowedMapEntity);
+
+        // It lands on the beach: they join with a full day's time, the turn ends, the raft fades.
+        RunUntil(NightOver, 10);
+        Assert.Equal(level.raftDestPos, raft.positionOnMap);
+        Assert.All(aboard, v => Assert.Contains(v, Village.Instance.Villagers));
+        Assert.All(aboard, v => Assert.Equal(GameConstants.Instance.villagerMaxActionTimePerTurn, v.actionTime));
+        Assert.True(InteractionManager.Instance.MapInteractionPermitted);
+        Assert.Null(MainCamera.Instance.FollowedMapEntity);
+        string alerts = Alerts();
+        string newcomers = alerts.Substring(alerts.LastIndexOf("NewcomersAlert(Clone)"));
+        Assert.All(aboard, v => Assert.Contains("Name: \"" + v.name + "\"", newcomers));
+        Play.Do("wait 2");
+        Assert.Equal(0, Count("Raft"));
+    }
+}
