@@ -90,7 +90,8 @@ public static partial class LevelScene
         NewEntity("FishShoal", 1, 1, 0, Spaces(0, PhysicsFloorPart.Center), shoal);
         shoal.path = new Vector2I[] { new Vector2I(0, 0), new Vector2I(0, -2) };
         shoal.useRelativePath = true;
-        shoal.goOnStart = false;
+        // It swims two cells up the coast and back, from its start.
+        shoal.goOnStart = true;
         shoal.speed = 0.5f;
         FishRenderer renderer = go.AddComponent<FishRenderer>();
         renderer.nwGraphics = FishGraphics("NW");

@@ -78,8 +78,10 @@ public class EndTurnTests
         Assert.Equal(0, Level.Instance.turn);
         Assert.True(InteractionManager.Instance.UIInteractionPermitted);
 
-        // No bed free, time left: asked; the No button keeps the turn.
+        // Nobody homeless (Berta beside Aldo, Carlo in the second hut), time left: asked; the No
+        // button keeps the turn.
         Village.Instance.GetDwelling(Named("Aldo")).villagers[0] = Named("Berta");
+        Village.Instance.Dwellings[1].villagers[0] = Named("Carlo");
         Play.Do("click " + EndTurnButton);
         Assert.True(dialog.gameObject.activeInHierarchy);
         Assert.Equal("UsableTimeWarningMessage", dialog.messageText.Key);
@@ -113,7 +115,8 @@ public class EndTurnTests
         Assert.Equal(new[] { carlo }, Village.Instance.Villagers);
         Assert.Equal(new[] { aldo, berta }, Village.Instance.DeadVillagers);
         Assert.Null(Village.Instance.GetDwelling(aldo));
-        Assert.Equal(2, Village.Instance.FreeDwellingSlotCount);
+        // The four beds of the two huts are free.
+        Assert.Equal(4, Village.Instance.FreeDwellingSlotCount);
         // Dead of hunger before the rest: not rested (still his start value, not the hut's 0.8).
         Assert.Equal(1f, aldo.restPercentage);
         Assert.Same(carlo, VillagerSelector.Instance.SelectedVillager);

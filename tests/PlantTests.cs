@@ -1,70 +1,199 @@
 using System.Collections.Generic;
-using Jalmeria.Item;
+using System.Linq;
+using Jalmeria;
 using Jalmeria.Map;
+using Jalmeria.Map.Plant;
 using Jalmeria.Map.Renderer;
+using Jalmeria.Recipe;
+using Jalmeria.UI.Tab.Content;
 using Jalmeria.Village;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
-using Xunit.Abstractions;
 using Village = Jalmeria.Village.Village;
 
+/// <summary>
+/// Planting from the plant tab and growth over the turns (issue 11). The scene has 2 berry seeds
+/// in the warehouse, a young berry bush at (3,6) (a berry bush 2 turns after it appeared), turned
+/// soil at (4,5), (5,4), (5,5) (the only cells planted by hand), grass elsewhere, and compost at
+/// (6,1). Planting takes 2 h, doubled for the unskilled (Aldo 4 h, Berta 2 h).
+/// </summary>
 public class PlantTests
 {
-    private readonly ITestOutputHelper o;
-    public PlantTests(ITestOutputHelper o) { this.o = o; }
+    private const string Tab = "Canvas/TabSelector/BottomParchment/Tabs/PlantTab";
+    private const string Recipe = Tab + "/Content/SelectedRecipe";
 
     private static string Cell(int i, int j)
     {
         return "LevelMap/Cells/Column_" + i + "/Cell_" + i + "_" + j;
     }
 
-    private void Dump(string tag)
+    private static void Open()
     {
-        o.WriteLine("== " + tag);
-        foreach (ItemInstance ii in Village.Instance.levelMap.GetEntitiesParent().GetComponentsInChildren<ItemInstance>())
-            o.WriteLine(ii.name + " " + ii.Item.name + " q=" + ii.Quantity + " use=" + ii.currentlyInUse + " pos=" + ii.GetComponent<MapEntity>().positionOnMap.x + "," + ii.GetComponent<MapEntity>().positionOnMap.y);
-        foreach (MapEntity e in Village.Instance.levelMap.ListMapEntitiesWithComponent<MapEntity>())
-            if (e.GetComponent<TerrainRenderer>() == null && e.GetComponent<ItemInstance>() == null)
-                o.WriteLine("  ent " + e.name + " " + e.positionOnMap.x + "," + e.positionOnMap.y + " ghost=" + e.ghost + " md=" + e.MarkedForDestroy);
+        Play.Load(1);
+        ((SandboxLevel)Level.Instance).stormDatas = new SandboxLevel.StormData[0];
+        Play.Do("click Canvas/TabSelector/TabButtons/PlantTabButton");
     }
 
-    private const string Selector = "Canvas/TopBar/VillagerSelector";
-    private const string List = "Canvas/TopParchment/VillagerList";
-
-    private void PlantWith(int row, int i, int j)
+    private static void PlantAt(int i, int j, string button = "")
     {
-        o.WriteLine(Play.Do("click " + Selector, "click " + List + "/Content/VillagerListItem(Clone)#" + row,
-            "enter " + Cell(i, j), "click " + Cell(i, j), "exit " + Cell(i, j)));
-        o.WriteLine(Play.Do("show Canvas/TabSelector/BottomParchment/Tabs/PlantTab/Content/SelectedRecipe", "show Canvas/TopBar"));
+        Play.Do("enter " + Cell(i, j), "click " + Cell(i, j) + button, "exit " + Cell(i, j));
+    }
+
+    private static void SelectVillager(int row)
+    {
+        Play.Do("click Canvas/TopBar/VillagerSelector", "click Canvas/TopParchment/VillagerList/Content/VillagerListItem(Clone)#" + row);
+    }
+
+    private static void EndTurn()
+    {
+        Play.Do("click Canvas/Calendar/EndTurnButton", "key " + Play.Key("Confirm"), "wait 6");
+    }
+
+    /// <summary>
+    /// The entities other than terrain on the cell, ghosts included.
+    /// </summary>
+    private static List<MapEntity> At(int i, int j)
+    {
+        return Village.Instance.levelMap.ListMapEntitiesWithComponent<MapEntity>()
+            .Where(e => e.positionOnMap == new Vector2I(i, j) && e.GetComponent<TerrainRenderer>() == null && !e.MarkedForDestroy)
+            .ToList();
+    }
+
+    private static string NamesAt(int i, int j)
+    {
+        return string.Join(",", At(i, j).Select(e => e.name + (e.ghost ? "(ghost)" : "")));
+    }
+
+    private static string Message()
+    {
+        return Engine.Find(Recipe + "/Message").GetComponent<Text>().text;
+    }
+
+    private static int Seeds()
+    {
+        return Village.Instance.GetItemInstances().Where(i => i.Item.name == "BerrySeed").Sum(i => i.Quantity);
+    }
+
+    private static Villager Named(string name)
+    {
+        return Village.Instance.Villagers.Find(v => v.name == name);
     }
 
     [Fact]
-    public void Explore2()
+    public void ASeedPlantedOnTurnedSoilGrowsIntoABerryBushTwoTurnsLater()
     {
-        Play.Load(1);
-        o.WriteLine(Play.Do("click Canvas/TabSelector/TabButtons/PlantTabButton"));
-        PlantWith(2, 4, 5);
-        o.WriteLine(Play.Do("enter " + Cell(5, 5), "click " + Cell(5, 5), "exit " + Cell(5, 5)));
-        Dump("berta twice");
-        o.WriteLine(Play.Do("enter " + Cell(5, 4), "click " + Cell(5, 4), "exit " + Cell(5, 4)));
-        o.WriteLine(Play.Do("show Canvas/TabSelector/BottomParchment/Tabs/PlantTab/Content/SelectedRecipe", "show Canvas/TopBar"));
+        Open();
+        Play.Do("enter " + Cell(4, 5));
+        Assert.Equal("YoungBerryBush(ghost)", NamesAt(4, 5));
+
+        Play.Do("click " + Cell(4, 5), "exit " + Cell(4, 5));
+        Assert.Equal("YoungBerryBush", NamesAt(4, 5));
+        Assert.Equal(6, Named("Aldo").actionTime);
+        Assert.Equal(1, Seeds());
+        Assert.Contains("\"1/1\"", Play.Do("show " + Recipe + "/Materials"));
+        Assert.Equal("Ready to plant.", Message());
         Play.Do("wait 5");
-        Dump("after 3");
+        Assert.Equal(1, Seeds());
+        Assert.Equal("YoungBerryBush", NamesAt(4, 5));
+
+        EndTurn();
+        Assert.Equal("YoungBerryBush", NamesAt(4, 5));
+        EndTurn();
+        Assert.Equal(2, Level.Instance.turn);
+        Assert.Equal("BerryBush", NamesAt(4, 5));
+        // The scene's young bush, there from turn 0, has grown too.
+        Assert.Equal("BerryBush", NamesAt(3, 6));
     }
 
     [Fact]
-    public void Explore()
+    public void CanPlantRefusesTheUnskilledTheTiredAndPlainGrass()
     {
-        Play.Load(1);
-        Dump("start");
-        o.WriteLine(Play.Do("click Canvas/TabSelector/TabButtons/PlantTabButton", "enter " + Cell(4, 5)));
-        Dump("hover");
-        o.WriteLine(Play.Do("click " + Cell(4, 5)));
-        Dump("click");
-        o.WriteLine(Play.Do("exit " + Cell(4, 5), "wait 3"));
-        Dump("exit+wait");
-        o.WriteLine(Play.Do("click Canvas/TabSelector/TabButtons/HarvestTabButton", "click Canvas/TabSelector/TabButtons/PlantTabButton", "show Canvas/TabSelector/BottomParchment/Tabs/PlantTab/Content/SelectedRecipe/Materials"));
-        foreach (var f in Engine.Find("Canvas/TabSelector/BottomParchment/Tabs/PlantTab/Content/SelectedRecipe/Materials").GetComponentsInChildren<Jalmeria.UI.Material.RequiredMaterialFrame>(true))
-            o.WriteLine("frame active=" + f.gameObject.activeInHierarchy + " q=" + f.GetItemInfo().quantity + " inst=" + f.GetItemInfo().instances.Count + " txt=" + f.quantitiesText.text);
+        Open();
+        Villager aldo = Named("Aldo");
+        SkillRequirement requirement = Engine.Find(Tab + "/Content").GetComponent<PlantTabContent>().defaultSkillRequirement;
+
+        requirement.minLevel = 1;
+        PlantAt(4, 5);
+        Assert.Equal("Not skilled enough.", Message());
+        requirement.minLevel = 0;
+
+        aldo.actionTime = 3;
+        PlantAt(4, 5);
+        Assert.Equal("Not enough time.", Message());
+        aldo.actionTime = 10;
+
+        // The ghost shows on grass (fertile enough for the bush), but grass is not turned soil.
+        Play.Do("enter " + Cell(3, 4));
+        Assert.Equal("YoungBerryBush(ghost)", NamesAt(3, 4));
+        Play.Do("click " + Cell(3, 4), "exit " + Cell(3, 4));
+        Assert.Equal("The soil is not fertile enough.", Message());
+        Assert.Equal("", NamesAt(3, 4));
+
+        // A right press may drag the map: it plants nothing.
+        PlantAt(4, 5, " right");
+
+        Assert.Equal("", NamesAt(4, 5));
+        Assert.Equal(10, aldo.actionTime);
+        Assert.Equal(2, Seeds());
+    }
+
+    [Fact]
+    public void TwoSeedsPlantTwiceThenTheTabRefusesForWantOfSeed()
+    {
+        Open();
+        SelectVillager(2);
+        Villager berta = Named("Berta");
+
+        PlantAt(4, 5);
+        // The planted cell takes no second plant (no ghost there).
+        PlantAt(4, 5);
+        PlantAt(5, 5);
+        Assert.Equal(6, berta.actionTime);
+        Assert.Equal(0, Seeds());
+        Assert.Contains("\"0/1\"", Play.Do("show " + Recipe + "/Materials"));
+
+        PlantAt(5, 4);
+        Assert.Equal("Not enough Berry seed.", Message());
+        Assert.Equal("", NamesAt(5, 4));
+        Assert.Equal(6, berta.actionTime);
+        Play.Do("wait 5");
+        Assert.Equal("YoungBerryBush", NamesAt(4, 5));
+        Assert.Equal("YoungBerryBush", NamesAt(5, 5));
+    }
+
+    [Fact]
+    public void TheGhostShowsOnlyOnFreeFertileGroundAndGoesWithTheTab()
+    {
+        Open();
+        Play.Do("enter " + Cell(3, 6));
+        Assert.Equal("YoungBerryBush", NamesAt(3, 6));
+        Play.Do("exit " + Cell(3, 6), "enter " + Cell(7, 2));
+        Assert.DoesNotContain("YoungBerryBush", NamesAt(7, 2));
+        Play.Do("exit " + Cell(7, 2), "enter " + Cell(5, 5));
+        Assert.Equal("YoungBerryBush(ghost)", NamesAt(5, 5));
+
+        Play.Do("click " + Tab + "/Button", "wait 1");
+        Assert.False(Engine.Find(Tab + "/Content").activeInHierarchy);
+        Assert.Equal("", NamesAt(5, 5));
+    }
+
+    [Fact]
+    public void CompostTurnsTheGrassAroundItIntoSoilThatTakesSeeds()
+    {
+        Open();
+        PlantAt(6, 2);
+        Assert.Equal("The soil is not fertile enough.", Message());
+
+        EndTurn();
+        Assert.Equal(1.5f, PlantUtil.GetFertility(Engine.Find(Cell(6, 2)).GetComponent<MapCell>()));
+        EndTurn();
+        MapCell cell = Engine.Find(Cell(6, 2)).GetComponent<MapCell>();
+        Assert.True(PlantUtil.CanManuallyPlantOnCell(cell));
+        Assert.Equal(2f, PlantUtil.GetFertility(cell));
+
+        PlantAt(6, 2);
+        Assert.Equal("YoungBerryBush", NamesAt(6, 2));
+        Assert.Equal(1, Seeds());
     }
 }

@@ -20,6 +20,10 @@ public static class Play
         // The run before ends first, in its own folder (what it writes as it quits stays there).
         Engine.Reset();
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dataPath);
+        // No test asks the real version server (scene 0's new-version check): unless a test points
+        // it at a server of its own, it asks a loopback port where nothing answers, as offline.
+        if (Environment.GetEnvironmentVariable("UNITY_WWW_REDIRECT") == null)
+            Environment.SetEnvironmentVariable("UNITY_WWW_REDIRECT", "https://itch.io/api/1/x/wharf=http://127.0.0.1:1");
         // A new start of the program: the scripts' statics as they start.
         typeof(Jalmeria.Localization.LocalizedUIText).GetField("firstUpdate", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, true);
         Scenes.RegisterAll();

@@ -49,7 +49,7 @@ public class StormTests
     }
 
     /// <summary>
-    /// The end-turn button, the Confirm key when the dialog asks, then the night to its end.
+    /// The end-turn button, then the Confirm key when the dialog asks.
     /// </summary>
     private static void EndTurn()
     {
@@ -81,16 +81,19 @@ public class StormTests
         Assert.DoesNotContain("StormAlert", Alerts());
         Assert.False(info.gameObject.activeInHierarchy);
 
-        // Night 2: the wind storm (damage 4 against resistance 2) leaves the warehouse at 2 and the
-        // hut at 1 and blows the workshop, fishing hut and farm away; then the third day's message.
+        // Night 2: the wind storm (damage 4 against resistance 2) damages every building and blows
+        // away those at 2 or less (the workshop, fishing hut and farm); then the third day's message.
+        Dictionary<Building, int> before = OnMap<Building>().ToDictionary(b => b, b => b.CurrentStructure);
+        int weak = before.Values.Count(s => s <= 2);
         EndTurn();
         RunUntil(NightOver);
         Assert.Equal(2, Level.Instance.turn);
         string alerts = Alerts();
         Assert.Contains("Type: \"Storm: Wind storm\"", alerts);
-        Assert.Contains("DamagedBuildings: \"Damaged buildings: 5\"", alerts);
-        Assert.Contains("DestroyedBuildingsAlert(Clone)\n    QuantityBackground\n      Quantity: \"3\"", alerts);
-        Assert.Equal(new[] { "Hut:1", "Warehouse:2" }, OnMap<Building>().Select(b => b.name + ":" + b.CurrentStructure).OrderBy(s => s));
+        Assert.Contains("DamagedBuildings: \"Damaged buildings: " + before.Count + "\"", alerts);
+        Assert.Contains("DestroyedBuildingsAlert(Clone)\n    QuantityBackground\n      Quantity: \"" + weak + "\"", alerts);
+        Assert.Equal(before.Count - weak, OnMap<Building>().Count);
+        Assert.All(OnMap<Building>(), b => Assert.Equal(before[b] - 2, b.CurrentStructure));
         Assert.Contains("Last night's wind storm has passed", Play.Do("show Canvas/Dialogs/InfoDialog"));
         Play.Do("click Canvas/Dialogs/InfoDialog/OkButton");
 
@@ -121,23 +124,28 @@ public class StormTests
         WindStorm storm = Engine.Find("Level/Storms/WindStorm").GetComponent<WindStorm>();
         Workshop workshopPrefab = BuildingNamed("Workshop").prefab.GetComponent<Workshop>();
         Assert.True(Village.Instance.HasWorkshop(workshopPrefab));
-        int trees = Count("Tree");
+        int trees = Count("Tree"), warehouses = Village.Instance.Warehouses.Count, dwellings = Village.Instance.Dwellings.Count;
         List<Sprite> damaged = new List<Sprite>(), destroyed = new List<Sprite>();
         int callbacks = 0;
 
+        Dictionary<Building, int> before = OnMap<Building>().ToDictionary(b => b, b => b.CurrentStructure);
+        Building[] weak = before.Keys.Where(b => before[b] <= 2).ToArray();
         storm.Execute(() => callbacks++, damaged, destroyed);
-        // The wind rises for 3 s, then every building loses 4 - 2 structure.
+        // The wind rises for 3 s, then every building loses 4 - 2 structure: the warehouse (4)
+        // and the huts (3) stand, the workshop (2), the fishing hut and the farm (2) fall to 0.
         RunUntil(() => damaged.Count > 0, 4);
-        Assert.Equal(new[] { "Farm:0", "FishingHut:0", "Hut:1", "Warehouse:2", "Workshop:0" }, OnMap<Building>().Select(b => b.name + ":" + b.CurrentStructure).OrderBy(s => s));
-        Assert.Equal(5, damaged.Count);
-        Assert.Equal(new[] { "BuildingFarm", "BuildingFishingHut", "BuildingWorkshop" }, destroyed.Select(s => s.name).OrderBy(s => s));
+        Assert.All(before.Keys, b => Assert.Equal(Math.Max(0, before[b] - 2), b.CurrentStructure));
+        Assert.Equal(before.Keys.Select(b => b.icon), damaged);
+        Assert.Equal(new[] { "Farm", "FishingHut", "Workshop" }, weak.Select(b => b.name).OrderBy(n => n));
+        Assert.Equal(weak.Select(b => b.icon), destroyed);
         // One by one, a second apart with a tree (one fallable in ten) among them.
         Play.Do("wait 1.5");
-        Assert.InRange(OnMap<Building>().Count, 3, 5);
-        RunUntil(() => OnMap<Building>().Count == 2, 8);
+        Assert.Contains(weak, b => b != null);
+        RunUntil(() => weak.All(b => b == null), 8);
+        Assert.Equal(before.Count - weak.Length, OnMap<Building>().Count);
         Assert.False(Village.Instance.HasWorkshop(workshopPrefab));
-        Assert.Equal(1, Village.Instance.Warehouses.Count);
-        Assert.Equal(1, Village.Instance.Dwellings.Count);
+        Assert.Equal(warehouses, Village.Instance.Warehouses.Count);
+        Assert.Equal(dwellings, Village.Instance.Dwellings.Count);
         Assert.Equal(0, callbacks);
 
         // The wind falls, then the storm calls back once.

@@ -35,8 +35,10 @@ namespace Jalmeria.UI.Tab.Content
         public override void UpdateContent()
         {
             UpdateHomelessVillagersList();
-            // One marker per dwelling is added under the shared map UI manager; OnDisable clears
-            // them all through that manager.
+            // One marker per dwelling is added under the shared map UI manager, once the markers
+            // of an earlier update (a villager selected while the tab is open) are cleared;
+            // OnDisable clears them all through that manager.
+            UIOnMapManager.Instance.Clear();
             foreach (Building.Dwelling dwelling in Village.Village.Instance.Dwellings)
             {
                 CreateDwellingUIOnMap(dwelling);

@@ -390,12 +390,12 @@ namespace Jalmeria.UI.Tab.Content
                 // Time is spent before the refresh so the recomputed list and time reflect the
                 // villager's new remaining time.
                 VillagerSelector.Instance.SpendTime(GetRequiredTime(), defaultSkillRequirement);
-                // Rebuilding the group refreshes material availability after consumption; the
-                // selected recipe is kept.
-                SetSelectedGroupButton(selectedGroupButton); //To refresh the precedent material
                 RuntimeManager.PlayOneShot(selectedRecipe.plantSound);
                 // Consumes a quantity of 1 from the chosen material when the plant is placed.
                 plantTool.PlacePlantOnMap(Utility.GetConsumeItemInfo(requiredElementMaterialList, new int[] { 1 }));
+                // Rebuilding the group refreshes material availability after consumption; the
+                // selected recipe is kept.
+                SetSelectedGroupButton(selectedGroupButton); //To refresh the precedent material
             }
         }
     }
