@@ -241,10 +241,7 @@ public static partial class LevelScene
     private static Building FishingHut()
     {
         Building building = NewBuilding("FishingHut", 1, 1, 2, 2, new SkillRequirement { skill = fishing, minLevel = 0 });
-        FishingBuilding fishingBuilding = building.gameObject.AddComponent<FishingBuilding>();
-        fishingBuilding.farmProducts = new HarvestProduct[] { new HarvestProduct { itemEntity = fish.MapEntity.GetComponent<ItemOnMap>(), quantity = 1 } };
-        fishingBuilding.skillRequirement = new SkillRequirement { skill = fishing, minLevel = 0 };
-        fishingBuilding.farmSound = "event:/Building/Fish";
+        FishingBuilding fishingBuilding = AddFarming<FishingBuilding>(building, fish, 1, fishing, "event:/Building/Fish");
         fishingBuilding.fishZoneTypes = new FishZoneType[] { SeaFishZone() };
         fishingBuilding.probabilities = new float[] { 0.6f };
         return building;
@@ -269,11 +266,21 @@ public static partial class LevelScene
     private static Building Farm()
     {
         Building building = NewBuilding("Farm", 1, 1, 2, 2, new SkillRequirement { skill = farming, minLevel = 1 });
-        FarmingBuilding farmingBuilding = building.gameObject.AddComponent<FarmingBuilding>();
-        farmingBuilding.farmProducts = new HarvestProduct[] { new HarvestProduct { itemEntity = berries.MapEntity.GetComponent<ItemOnMap>(), quantity = 2 } };
-        farmingBuilding.skillRequirement = new SkillRequirement { skill = farming, minLevel = 0 };
-        farmingBuilding.farmSound = "event:/Building/Farm";
+        AddFarming<FarmingBuilding>(building, berries, 2, farming, "event:/Building/Farm");
         return building;
+    }
+
+    /// <summary>
+    /// What makes a building farm (the fishing hut fishes the same way): the product of an
+    /// iteration, the skill it asks for (from level 0), its sound.
+    /// </summary>
+    private static T AddFarming<T>(Building building, Jalmeria.Item.Item product, int quantity, Jalmeria.Village.Skill skill, string sound) where T : FarmingBuilding
+    {
+        T farmingBuilding = building.gameObject.AddComponent<T>();
+        farmingBuilding.farmProducts = new HarvestProduct[] { new HarvestProduct { itemEntity = product.MapEntity.GetComponent<ItemOnMap>(), quantity = quantity } };
+        farmingBuilding.skillRequirement = new SkillRequirement { skill = skill, minLevel = 0 };
+        farmingBuilding.farmSound = sound;
+        return farmingBuilding;
     }
 
     /// <summary>

@@ -34,8 +34,6 @@ public static partial class LevelScene
     // Craft recipes
     private static CraftRecipe axeRecipe, pickaxeRecipe, cordRecipe;
 
-    private static GameObject dataRoot;
-
     private static void BuildDatabase()
     {
         database = Make<Database>("Database");

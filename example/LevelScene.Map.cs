@@ -180,7 +180,7 @@ public static partial class LevelScene
             {
                 if (IsWater(i, j))
                 {
-                    Place(Identified(Sand(), "Sand"), i, j);
+                    Place(Identified(Terrain("Sand"), "Sand"), i, j);
                 }
                 else if (IsDirt(i, j))
                 {
@@ -231,25 +231,27 @@ public static partial class LevelScene
     {
         grassPrefab = SavablePrefab(Grass(), "Grass");
         grassWithDirtPrefab = SavablePrefab(GrassWithDirt(), "GrassWithDirt");
-        sandPrefab = SavablePrefab(Sand(), "Sand");
+        sandPrefab = SavablePrefab(Terrain("Sand"), "Sand");
         grassPrefab.GetComponent<Fertilizable>().withDirtPrefab = grassWithDirtPrefab.GetComponent<Fertilizable>();
         grassWithDirtPrefab.GetComponent<Fertilizable>().withoutDirtPrefab = grassPrefab.GetComponent<Fertilizable>();
     }
 
+    /// <summary>
+    /// Walkable ground of one cell; terrain fills floor -1 (Physics.FloorEnum.Terrain).
+    /// </summary>
     private static MapEntity Terrain(string name)
     {
-        // Terrain fills floor -1 (Physics.FloorEnum.Terrain).
         MapEntity entity = NewEntity(name, 1, 1, -1, Spaces(0, PhysicsFloorPart.Ground | PhysicsFloorPart.Center));
         TerrainRenderer renderer = entity.gameObject.AddComponent<TerrainRenderer>();
         renderer.skins = new Sprite[] { Sprite(name) };
         renderer.onFadeInCompleted = new UnityEngine.Events.UnityEvent();
+        entity.gameObject.AddComponent<WalkableGround>();
         return entity;
     }
 
     private static MapEntity Grass()
     {
         MapEntity entity = Terrain("Grass");
-        entity.gameObject.AddComponent<WalkableGround>();
         Fertilizable fertilizable = entity.gameObject.AddComponent<Fertilizable>();
         fertilizable.fertility = 1;
         if (grassWithDirtPrefab != null)
@@ -262,20 +264,12 @@ public static partial class LevelScene
     private static MapEntity GrassWithDirt()
     {
         MapEntity entity = Terrain("GrassWithDirt");
-        entity.gameObject.AddComponent<WalkableGround>();
         Fertilizable fertilizable = entity.gameObject.AddComponent<Fertilizable>();
         fertilizable.fertility = 2;
         if (grassPrefab != null)
         {
             fertilizable.withoutDirtPrefab = grassPrefab.GetComponent<Fertilizable>();
         }
-        return entity;
-    }
-
-    private static MapEntity Sand()
-    {
-        MapEntity entity = Terrain("Sand");
-        entity.gameObject.AddComponent<WalkableGround>();
         return entity;
     }
 

@@ -175,6 +175,35 @@ public static partial class LevelScene
     }
 
     /// <summary>
+    /// A villager's health, feed and rest indicators.
+    /// </summary>
+    private static VillagerStates StateIndicators(GameObject parent)
+    {
+        VillagerStates states = MakeUI<VillagerStates>("States", parent);
+        states.healthIndicator = StateIndicator("Health", states.gameObject, "HealthTooltip");
+        states.feedIndicator = StateIndicator("Feed", states.gameObject, "FeedTooltip");
+        states.restIndicator = StateIndicator("Rest", states.gameObject, "RestTooltip");
+        return states;
+    }
+
+    /// <summary>
+    /// A villager's time bar: the time produced this turn, what remains and what an action needs.
+    /// </summary>
+    private static VillagerTimeBar VillagerTime(GameObject parent)
+    {
+        VillagerTimeBar timeBar = MakeUI<VillagerTimeBar>("TimeBar", parent);
+        timeBar.gameObject.AddComponent<LayoutElement>().preferredWidth = 300;
+        timeBar.grayBarImage = MakeImage("ProducedTime", timeBar.gameObject, "TimeBarGray");
+        timeBar.remainingTimeBarImage = MakeImage("RemainingTime", timeBar.gameObject, "TimeBarRemaining");
+        timeBar.requiredTimeBarImage = MakeImage("RequiredTime", timeBar.gameObject, "TimeBarRequiredOK");
+        timeBar.requiredTimeBarOKSprite = Sprite("TimeBarRequiredOK");
+        timeBar.requiredTimeBarKOSprite = Sprite("TimeBarRequiredKO");
+        timeBar.remainingTimeBarText = MakeText("RemainingTimeText", timeBar.gameObject);
+        timeBar.requiredTimeBarText = MakeText("RequiredTimeText", timeBar.requiredTimeBarImage.gameObject);
+        return timeBar;
+    }
+
+    /// <summary>
     /// The parts of a villager panel (portrait, name, states, skills, time bar, tool); the
     /// selected villager's panel has the time bar's tooltip; it and the rows of the villager list
     /// (toolDroppable) have a tool slot that takes drops.
@@ -190,26 +219,14 @@ public static partial class LevelScene
         panel.portrait = MakeImage("Portrait", go);
         panel.nameText = MakeText("Name", go);
 
-        VillagerStates states = MakeUI<VillagerStates>("States", go);
-        states.healthIndicator = StateIndicator("Health", states.gameObject, "HealthTooltip");
-        states.feedIndicator = StateIndicator("Feed", states.gameObject, "FeedTooltip");
-        states.restIndicator = StateIndicator("Rest", states.gameObject, "RestTooltip");
-        panel.villagerStates = states;
+        panel.villagerStates = StateIndicators(go);
 
         VillagerSkillList skills = MakeUI<VillagerSkillList>("Skills", go);
         skills.skillIconPrefab = skillIconPrefab;
         skills.seeOtherSkillsIconPrefab = seeOtherSkillsIconPrefab;
         panel.villagerSkillList = skills;
 
-        VillagerTimeBar timeBar = MakeUI<VillagerTimeBar>("TimeBar", go);
-        timeBar.gameObject.AddComponent<LayoutElement>().preferredWidth = 300;
-        timeBar.grayBarImage = MakeImage("ProducedTime", timeBar.gameObject, "TimeBarGray");
-        timeBar.remainingTimeBarImage = MakeImage("RemainingTime", timeBar.gameObject, "TimeBarRemaining");
-        timeBar.requiredTimeBarImage = MakeImage("RequiredTime", timeBar.gameObject, "TimeBarRequiredOK");
-        timeBar.requiredTimeBarOKSprite = Sprite("TimeBarRequiredOK");
-        timeBar.requiredTimeBarKOSprite = Sprite("TimeBarRequiredKO");
-        timeBar.remainingTimeBarText = MakeText("RemainingTimeText", timeBar.gameObject);
-        timeBar.requiredTimeBarText = MakeText("RequiredTimeText", timeBar.requiredTimeBarImage.gameObject);
+        VillagerTimeBar timeBar = VillagerTime(go);
         if (selected)
         {
             GameObject toolTip = ToolTip(timeBar.gameObject);

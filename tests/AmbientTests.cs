@@ -24,11 +24,6 @@ public class AmbientTests
     private const string TabButtons = "Canvas/TabSelector/TabButtons";
     private const string EndTurnButton = "Canvas/Calendar/EndTurnButton";
 
-    private static string Cell(int i, int j)
-    {
-        return "LevelMap/Cells/Column_" + i + "/Cell_" + i + "_" + j;
-    }
-
     private static Vector2 Camera()
     {
         return MainCamera.Instance.transform.localPosition;
@@ -53,7 +48,7 @@ public class AmbientTests
 
     private static string TabTitle()
     {
-        return Engine.Find("Canvas/TabSelector/TabTitle").GetComponent<Text>().text;
+        return Play.Text("Canvas/TabSelector/TabTitle");
     }
 
     [Fact]
@@ -72,9 +67,9 @@ public class AmbientTests
 
         // The map follows the pointer on a right-button drag (one cell: 44 right, 22 up); the left
         // button is the tool's.
-        Play.Do("drag " + Cell(4, 3) + " " + Cell(3, 3) + " right");
+        Play.Do("drag " + Play.Cell(4, 3) + " " + Play.Cell(3, 3) + " right");
         AssertCamera(-196, 62);
-        Play.Do("drag " + Cell(4, 3) + " " + Cell(3, 3));
+        Play.Do("drag " + Play.Cell(4, 3) + " " + Play.Cell(3, 3));
         AssertCamera(-196, 62);
         Play.Do("key " + Play.Key("Down") + " 2");
         AssertCamera(-196, -436);
@@ -88,7 +83,7 @@ public class AmbientTests
         Play.Do("click Canvas/MenuButton");
         Assert.False(InteractionManager.Instance.MapInteractionPermitted);
         Assert.Equal(1, InteractionManager.Instance.EnabledInteractionBlockerCount);
-        Play.Do("key " + Play.Key("Right") + " 1", "drag " + Cell(4, 3) + " " + Cell(3, 3) + " right", "key " + Play.Key("Tab1"));
+        Play.Do("key " + Play.Key("Right") + " 1", "drag " + Play.Cell(4, 3) + " " + Play.Cell(3, 3) + " right", "key " + Play.Key("Tab1"));
         AssertCamera(0, -176);
         Assert.Null(UIManager.Instance.tabSelector.SelectedTabItem);
 

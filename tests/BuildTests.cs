@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Jalmeria;
 using Jalmeria.Building;
@@ -16,36 +14,11 @@ using Xunit;
 using Building = Jalmeria.Building.Building;
 using Village = Jalmeria.Village.Village;
 
-public class BuildTests : IDisposable
+public class BuildTests : FailsOnLoggedExceptions
 {
     private const string Content = "Canvas/TabSelector/BottomParchment/Tabs/BuildTab/Content";
     private const string FirstBuildingButton = Content + "/Buildings/Content/Small/SmallBuildingButton(Clone)";
     private const string TimeTab = Content + "/SubTabs/TimeTab/Content";
-
-    // What the engine logs (exceptions of the game's code) goes to standard error.
-    private readonly TextWriter standardError = Console.Error;
-    private readonly StringWriter errors = new StringWriter();
-
-    public BuildTests()
-    {
-        Console.SetError(errors);
-    }
-
-    public void Dispose()
-    {
-        Console.SetError(standardError);
-        Assert.DoesNotContain("Exception", errors.ToString());
-    }
-
-    private static string Cell(int i, int j)
-    {
-        return "LevelMap/Cells/Column_" + i + "/Cell_" + i + "_" + j;
-    }
-
-    private static int Quantity(string itemName)
-    {
-        return Village.Instance.GetItemInstances().Where(x => x.Item.name == itemName).Sum(x => x.Quantity);
-    }
 
     private static List<Building> Buildings()
     {
@@ -59,7 +32,7 @@ public class BuildTests : IDisposable
 
     private static string StartSiteMessage()
     {
-        return Engine.Find(Content + "/SubTabs/MaterialsTab/Content/StartSiteMessage").GetComponent<Text>().text;
+        return Play.Text(Content + "/SubTabs/MaterialsTab/Content/StartSiteMessage");
     }
 
     /// <summary>
@@ -78,7 +51,7 @@ public class BuildTests : IDisposable
     private static Building PlaceHut()
     {
         PickBuilding("Housing");
-        Play.Do("enter " + Cell(3, 4), "click " + Cell(3, 4), "wait 3");
+        Play.Do("enter " + Play.Cell(3, 4), "click " + Play.Cell(3, 4), "wait 3");
         return Buildings().Single(b => b.positionOnMap == new Vector2I(3, 4));
     }
 
@@ -88,24 +61,24 @@ public class BuildTests : IDisposable
         PickBuilding("Housing");
         int buildingCount = Buildings().Count;
         int dwellingCount = Village.Instance.Dwellings.Count;
-        Assert.Equal(5, Quantity("OakWood"));
-        Assert.Equal(4, Quantity("Stone"));
+        Assert.Equal(5, Play.Quantity("OakWood"));
+        Assert.Equal(4, Play.Quantity("Stone"));
 
         // Hovering a free cell shows the ghost with one valid marker, the rotate key turns it, the
         // click starts the site.
-        Play.Do("enter " + Cell(3, 4), "key " + Play.Key("RotateBuilding"));
+        Play.Do("enter " + Play.Cell(3, 4), "key " + Play.Key("RotateBuilding"));
         Assert.Equal(1, Markers("ValidBuildingCell"));
         Assert.Equal(0, Markers("InvalidBuildingCell"));
         int structure = Engine.Find(Content + "/StructureBar").GetComponent<BuildingStarBar>().Amount;
         int thermal = Engine.Find(Content + "/ThermalBar").GetComponent<BuildingStarBar>().Amount;
-        Play.Do("click " + Cell(3, 4), "wait 3");
+        Play.Do("click " + Play.Cell(3, 4), "wait 3");
 
         Assert.Equal(buildingCount + 1, Buildings().Count);
         Building site = Buildings().Single(b => b.positionOnMap == new Vector2I(3, 4));
         Assert.Equal(0, Markers("ValidBuildingCell"));
         Assert.All(site.GetElementInstances(true), e => Assert.Equal(3, e.orientation));
-        Assert.Equal(2, Quantity("OakWood"));
-        Assert.Equal(3, Quantity("Stone"));
+        Assert.Equal(2, Play.Quantity("OakWood"));
+        Assert.Equal(3, Play.Quantity("Stone"));
         Assert.Equal(new[] { "Oak", "Granite" }, site.buildingChosenEssences.Select(e => e.name));
         Assert.Equal(structure, site.maxStructure);
         Assert.Equal(site.maxStructure, site.CurrentStructure);
@@ -129,8 +102,8 @@ public class BuildTests : IDisposable
         Assert.Contains(site.GetComponent<Dwelling>(), Village.Instance.Dwellings);
         Assert.True(InteractionManager.Instance.UIInteractionPermitted);
         // Materials stay consumed.
-        Assert.Equal(2, Quantity("OakWood"));
-        Assert.Equal(3, Quantity("Stone"));
+        Assert.Equal(2, Play.Quantity("OakWood"));
+        Assert.Equal(3, Play.Quantity("Stone"));
     }
 
     [Fact]
@@ -140,25 +113,25 @@ public class BuildTests : IDisposable
         int buildingCount = Buildings().Count;
 
         // A cell of the warehouse (collision) and a sea cell (no-water constraint).
-        foreach (string cell in new[] { Cell(2, 2), Cell(7, 3) })
+        foreach (string cell in new[] { Play.Cell(2, 2), Play.Cell(7, 3) })
         {
             Play.Do("enter " + cell);
             Assert.Equal(1, Markers("InvalidBuildingCell"));
             Assert.Equal(0, Markers("ValidBuildingCell"));
             Play.Do("click " + cell, "wait 3", "exit " + cell);
             Assert.Equal(buildingCount, Buildings().Count);
-            Assert.Equal(5, Quantity("OakWood"));
-            Assert.Equal(4, Quantity("Stone"));
+            Assert.Equal(5, Play.Quantity("OakWood"));
+            Assert.Equal(4, Play.Quantity("Stone"));
         }
 
         // A right click on a valid place cancels the ghost and the choice: a left click then
         // places nothing.
-        Play.Do("enter " + Cell(3, 4), "click " + Cell(3, 4) + " right");
+        Play.Do("enter " + Play.Cell(3, 4), "click " + Play.Cell(3, 4) + " right");
         Assert.Equal(0, Markers("ValidBuildingCell"));
         Assert.Null(Engine.Find(Content).GetComponent<BuildTabContent>().SelectedBuilding);
-        Play.Do("click " + Cell(3, 4), "wait 3");
+        Play.Do("click " + Play.Cell(3, 4), "wait 3");
         Assert.Equal(buildingCount, Buildings().Count);
-        Assert.Equal(5, Quantity("OakWood"));
+        Assert.Equal(5, Play.Quantity("OakWood"));
     }
 
     [Fact]
@@ -169,13 +142,13 @@ public class BuildTests : IDisposable
         int buildingCount = Buildings().Count;
         Assert.Equal("Not enough Oak wood.", StartSiteMessage());
 
-        Play.Do("enter " + Cell(3, 1));
+        Play.Do("enter " + Play.Cell(3, 1));
         Assert.Equal(4, Markers("ValidBuildingCell"));
-        Play.Do("click " + Cell(3, 1), "wait 3");
+        Play.Do("click " + Play.Cell(3, 1), "wait 3");
 
         Assert.Equal(buildingCount, Buildings().Count);
-        Assert.Equal(5, Quantity("OakWood"));
-        Assert.Equal(4, Quantity("Stone"));
+        Assert.Equal(5, Play.Quantity("OakWood"));
+        Assert.Equal(4, Play.Quantity("Stone"));
         Assert.Equal("Not enough Oak wood.", StartSiteMessage());
         // Still placing: the ghost stays on the hovered cell.
         Assert.Equal(4, Markers("ValidBuildingCell"));
@@ -224,7 +197,7 @@ public class BuildTests : IDisposable
 
         // She learns it; the next finished building reports the farm as new.
         farming.progress = 1.2f;
-        Play.Do("click " + FirstBuildingButton, "enter " + Cell(3, 4), "click " + Cell(3, 4), "wait 3",
+        Play.Do("click " + FirstBuildingButton, "enter " + Play.Cell(3, 4), "click " + Play.Cell(3, 4), "wait 3",
             "click " + TimeTab + "/SpendTimeButton", "wait 4");
         Assert.False(Buildings().Single(b => b.positionOnMap == new Vector2I(3, 4)).IsBeingBuilt());
         NewBuildingsAlert alert = Engine.Find("Canvas/Alerts/NewBuildingsAlert(Clone)").GetComponent<NewBuildingsAlert>();

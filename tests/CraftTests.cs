@@ -21,11 +21,6 @@ public class CraftTests
     // The recipe buttons in list order: the axe, the pickaxe (once unlocked), the cord.
     private const string Recipe = Content + "/Recipes/CraftRecipeButton(Clone)#";
 
-    private static Villager Villager(string name)
-    {
-        return Village.Instance.Villagers.Find(v => v.name == name);
-    }
-
     private static float Crafting(Villager villager)
     {
         return villager.knownSkills.First(k => k.skill.name == "Crafting").progress;
@@ -36,19 +31,14 @@ public class CraftTests
         return Village.Instance.GetItemInstances().Where(x => x.Item.name == itemName).ToList();
     }
 
-    private static int Quantity(string itemName)
-    {
-        return Items(itemName).Sum(x => x.Quantity);
-    }
-
     private static string Message()
     {
-        return Engine.Find(Content + "/SelectedRecipe/Message").GetComponent<Text>().text;
+        return Play.Text(Content + "/SelectedRecipe/Message");
     }
 
     private static string RecipeName()
     {
-        return Engine.Find(Content + "/Name").GetComponent<Text>().text;
+        return Play.Text(Content + "/Name");
     }
 
     private static List<T> Alerts<T>() where T : Component
@@ -61,7 +51,7 @@ public class CraftTests
     /// </summary>
     private static void UnlockPickaxe()
     {
-        Villager("Aldo").knownSkills.First(k => k.skill.name == "Crafting").progress = 1f;
+        Play.Villager("Aldo").knownSkills.First(k => k.skill.name == "Crafting").progress = 1f;
         Village.Instance.CheckForNewUnlocks();
     }
 
@@ -69,18 +59,18 @@ public class CraftTests
     public void CraftingAnAxeStoresItWithItsUsesSpendsTimeAndRaisesTheSkill()
     {
         Play.Load(1);
-        Villager aldo = Villager("Aldo");
+        Villager aldo = Play.Villager("Aldo");
         List<ItemInstance> axesBefore = Items("StoneAxe");
-        Assert.Equal(5, Quantity("OakWood"));
-        Assert.Equal(4, Quantity("Stone"));
+        Assert.Equal(5, Play.Quantity("OakWood"));
+        Assert.Equal(4, Play.Quantity("Stone"));
         Assert.False(Village.Instance.unlocksManager.IsUnlocked(Database.Instance.craftRecipeLists[0].groups[0].recipes[1]));
 
         Play.Do("click Canvas/TabSelector/TabButtons/CraftTabButton", "click " + CraftButton, "wait 3");
 
         // Two oak wood and a stone used; the new axe in storage. Its uses: per material line, one
         // point plus the material's strength (oak 2, granite 3), times the multiplier 2.
-        Assert.Equal(3, Quantity("OakWood"));
-        Assert.Equal(3, Quantity("Stone"));
+        Assert.Equal(3, Play.Quantity("OakWood"));
+        Assert.Equal(3, Play.Quantity("Stone"));
         ToolInstance axe = Items("StoneAxe").Except(axesBefore).Single().GetComponent<ToolInstance>();
         Assert.Equal(14, axe.maxUses);
         Assert.Equal(14, axe.remainingUses);
@@ -106,7 +96,7 @@ public class CraftTests
     public void SkillProgressPostsAnAlertOnlyWhenALevelIsCrossed(float progress, float expected, int reachedLevel)
     {
         Play.Load(1);
-        Villager aldo = Villager("Aldo");
+        Villager aldo = Play.Villager("Aldo");
         aldo.knownSkills.First(k => k.skill.name == "Crafting").progress = progress;
 
         Play.Do("click Canvas/TabSelector/TabButtons/CraftTabButton", "click " + CraftButton, "wait 3");
@@ -156,7 +146,7 @@ public class CraftTests
             case "skill":
                 // Berta has no crafting; Aldo's level lists the pickaxe.
                 UnlockPickaxe();
-                VillagerSelector.Instance.SetSelectedVillager(Villager("Berta"));
+                VillagerSelector.Instance.SetSelectedVillager(Play.Villager("Berta"));
                 recipe = Recipe + "2";
                 break;
             case "materials":
@@ -164,12 +154,12 @@ public class CraftTests
                 recipe = Recipe + "2";
                 break;
             case "time":
-                Villager("Aldo").actionTime = 5;
+                Play.Villager("Aldo").actionTime = 5;
                 break;
             case "storage":
                 // The cord takes the last free slot.
                 Play.Do("click Canvas/TabSelector/TabButtons/CraftTabButton", "click " + Recipe + "2", "click " + CraftButton, "wait 3");
-                Assert.Equal(1, Quantity("Cord"));
+                Assert.Equal(1, Play.Quantity("Cord"));
                 break;
             case "workshop":
                 Village.Instance.BuildingDestroyed(Village.Instance.levelMap.ListMapEntitiesWithComponent<Workshop>()[0].GetComponent<Building>());
@@ -182,7 +172,7 @@ public class CraftTests
         Play.Do("click " + recipe);
         Dictionary<ItemInstance, int> items = Village.Instance.GetItemInstances().ToDictionary(x => x, x => x.Quantity);
         Dictionary<Villager, int> times = Village.Instance.Villagers.ToDictionary(v => v, v => v.actionTime);
-        float progress = Crafting(Villager("Aldo"));
+        float progress = Crafting(Play.Villager("Aldo"));
         int alerts = Alerts<AbstractAlert>().Count;
 
         Play.Do("click " + CraftButton, "wait 3");
@@ -190,7 +180,7 @@ public class CraftTests
         Assert.Equal(message, Message());
         Assert.Equal(items, Village.Instance.GetItemInstances().ToDictionary(x => x, x => x.Quantity));
         Assert.Equal(times, Village.Instance.Villagers.ToDictionary(v => v, v => v.actionTime));
-        Assert.Equal(progress, Crafting(Villager("Aldo")));
+        Assert.Equal(progress, Crafting(Play.Villager("Aldo")));
         Assert.Equal(alerts, Alerts<AbstractAlert>().Count);
         Assert.True(InteractionManager.Instance.UIInteractionPermitted);
     }

@@ -26,20 +26,11 @@ public class EndTurnTests
         return Village.Instance.levelMap.GetEntitiesParent().GetComponentsInChildren<ItemOnMap>().First(i => i.Item.name == itemName);
     }
 
-    /// <summary>
-    /// The button, the Confirm key on the dialog (two villagers are homeless beside a free bed),
-    /// then the night.
-    /// </summary>
-    private static void EndTurnConfirmed()
-    {
-        Play.Do("click " + EndTurnButton, "key " + Play.Key("Confirm"), "wait 6");
-    }
-
     [Fact]
     public void RationFromTheSliderSharesTheFoodAndEmptiedStacksLeaveTheMap()
     {
         Play.Load(1);
-        ((SandboxLevel)Level.Instance).stormDatas = new SandboxLevel.StormData[0];
+        Play.NoStorms();
         ItemOnMap berries = Stack("Berries");
         ItemOnMap fish = Stack("Fish");
         berries.Quantity = 2;
@@ -48,7 +39,7 @@ public class EndTurnTests
         string shown = Play.Do("set Canvas/FoodRationing/Slider 0", "show Canvas/FoodRationing");
         Assert.Contains("Quantity: \"1\"", shown);
         Assert.Equal(1, Village.Instance.foodRationing);
-        EndTurnConfirmed();
+        Play.EndTurn();
         Assert.Equal(1, Level.Instance.turn);
         Assert.True(berries == null);
         Assert.Equal(4, fish.Quantity);
@@ -56,7 +47,7 @@ public class EndTurnTests
 
         // Ration 2 with 4 units for 3: one each and the one left over to the first villager.
         Play.Do("set Canvas/FoodRationing/Slider 2");
-        EndTurnConfirmed();
+        Play.EndTurn();
         Assert.Equal(2, Level.Instance.turn);
         Assert.True(fish == null);
         Assert.Equal(0, Village.Instance.GetAvailableFoodQuantity());
@@ -109,7 +100,7 @@ public class EndTurnTests
         aldo.healthPercentage = 0.05f;
         berta.healthPercentage = 0.15f;
         Play.Do("set Canvas/FoodRationing/Slider 1");
-        EndTurnConfirmed();
+        Play.EndTurn();
 
         Assert.Equal(1, Level.Instance.turn);
         Assert.Equal(new[] { carlo }, Village.Instance.Villagers);
@@ -137,7 +128,7 @@ public class EndTurnTests
         foreach (Villager villager in Village.Instance.Villagers)
             villager.healthPercentage = 0.05f;
         Play.Do("set Canvas/FoodRationing/Slider 1");
-        EndTurnConfirmed();
+        Play.EndTurn();
 
         Assert.Empty(Village.Instance.Villagers);
         Assert.Equal(3, Village.Instance.DeadVillagers.Length);

@@ -7,7 +7,6 @@ using Jalmeria.UI;
 using Jalmeria.UI.VillagerUI;
 using Jalmeria.Village;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 using Village = Jalmeria.Village.Village;
 
@@ -22,11 +21,6 @@ public class HarvestTests
     private const string List = "Canvas/TopParchment/VillagerList";
     private const string Harvest = "Canvas/TabSelector/BottomParchment/Tabs/HarvestTab/Content/Selection";
     private const string Store = "Canvas/TabSelector/BottomParchment/Tabs/StoreTab/Content";
-
-    private static string Cell(int i, int j)
-    {
-        return "LevelMap/Cells/Column_" + i + "/Cell_" + i + "_" + j;
-    }
 
     /// <summary>
     /// The tool slot of the villager's row in the open villager list (1 Aldo, 2 Berta, 3 Carlo).
@@ -62,17 +56,7 @@ public class HarvestTests
     private static void HarvestWith(int row, int i, int j)
     {
         Play.Do("click " + Selector, "click " + List + "/Content/VillagerListItem(Clone)#" + row,
-            "enter " + Cell(i, j), "click " + Cell(i, j), "exit " + Cell(i, j));
-    }
-
-    private static Villager Villager(string name)
-    {
-        return Village.Instance.Villagers.Find(v => v.name == name);
-    }
-
-    private static string Text(string path)
-    {
-        return Engine.Find(path).GetComponent<Text>().text;
+            "enter " + Play.Cell(i, j), "click " + Play.Cell(i, j), "exit " + Play.Cell(i, j));
     }
 
     private static List<string> NamesAt(int i, int j)
@@ -106,63 +90,63 @@ public class HarvestTests
     {
         Play.Load(2);
         Equip("StoneAxe", 1);
-        Villager aldo = Villager("Aldo");
+        Villager aldo = Play.Villager("Aldo");
         ToolInstance axe = aldo.EquippedTool.GetComponent<ToolInstance>();
         Assert.Null(Slots[4].itemOnMap);
 
-        Play.Do("click Canvas/TabSelector/TabButtons/HarvestTabButton", "enter " + Cell(0, 6));
-        Assert.Equal("Tree", Text(Harvest + "/Name"));
-        Assert.Equal("Ready to harvest.", Text(Harvest + "/Message"));
+        Play.Do("click Canvas/TabSelector/TabButtons/HarvestTabButton", "enter " + Play.Cell(0, 6));
+        Assert.Equal("Tree", Play.Text(Harvest + "/Name"));
+        Assert.Equal("Ready to harvest.", Play.Text(Harvest + "/Message"));
         Assert.Equal(1, OutlineColor(EntityAt("Tree", 0, 6)));
 
-        Play.Do("click " + Cell(0, 6));
+        Play.Do("click " + Play.Cell(0, 6));
         // 3 h at woodcutting level 1, halved by the axe; one use of five gone.
         Assert.Equal(8, aldo.actionTime);
         Assert.Equal(4, axe.remainingUses);
-        Assert.Equal("4/5", Text(Selector + "/SelectedVillager/Tool/ToolHealth"));
+        Assert.Equal("4/5", Play.Text(Selector + "/SelectedVillager/Tool/ToolHealth"));
         // The wood appears on the tree's cell, already holding the slot the axe left (on (2,2)).
         ItemOnMap wood = Slots[4].itemOnMap;
         Assert.Equal("OakWood", wood.Item.name);
         Assert.Equal(3, wood.Quantity);
         Assert.Equal(new Vector2I(0, 6), wood.GetComponent<MapEntity>().positionOnMap);
 
-        Play.Do("exit " + Cell(0, 6), "wait 5");
+        Play.Do("exit " + Play.Cell(0, 6), "wait 5");
         Assert.Equal(new Vector2I(2, 2), wood.GetComponent<MapEntity>().positionOnMap);
         Assert.Same(wood, Slots[4].itemOnMap);
         // The tree fell and left one stump; the scenario's harvest event spoke.
         Assert.Equal(new List<string> { "Stump" }, NamesAt(0, 6));
-        Assert.Equal("The first tree is down: its wood is in the warehouse.", Text("Canvas/Dialogs/InfoDialog/Message"));
+        Assert.Equal("The first tree is down: its wood is in the warehouse.", Play.Text("Canvas/Dialogs/InfoDialog/Message"));
         // Once the message is closed, the store tab lists the wood as one stock: 5 + 3.
         Play.Do("key " + Play.Key("Confirm"), "key " + Play.Key("Tab5"));
-        Assert.Equal("8", Text(Store + "/Items/Content/StoredItemFrame(Clone)#3/QuantityBackground/Quantity"));
+        Assert.Equal("8", Play.Text(Store + "/Items/Content/StoredItemFrame(Clone)#3/QuantityBackground/Quantity"));
     }
 
     [Fact]
     public void CanHarvestRefusesWithoutTheToolTimeOrRoom()
     {
         Play.Load(1);
-        Villager aldo = Villager("Aldo");
+        Villager aldo = Play.Villager("Aldo");
         Play.Do("click Canvas/TabSelector/TabButtons/HarvestTabButton");
 
         // No axe: outlined as not harvestable, and a click harvests nothing.
-        Play.Do("enter " + Cell(0, 6), "click " + Cell(0, 6));
-        Assert.Equal("A tool is needed.", Text(Harvest + "/Message"));
+        Play.Do("enter " + Play.Cell(0, 6), "click " + Play.Cell(0, 6));
+        Assert.Equal("A tool is needed.", Play.Text(Harvest + "/Message"));
         Assert.Equal(2, OutlineColor(EntityAt("Tree", 0, 6)));
         Assert.Equal(10, aldo.actionTime);
         Assert.False(EntityAt("Tree", 0, 6).GetComponent<Jalmeria.Recipe.Harvestable>().harvested);
 
         // The bush gives two products, and one slot is free.
-        Play.Do("exit " + Cell(0, 6), "enter " + Cell(2, 6), "click " + Cell(2, 6));
-        Assert.Equal("The warehouses are full.", Text(Harvest + "/Message"));
+        Play.Do("exit " + Play.Cell(0, 6), "enter " + Play.Cell(2, 6), "click " + Play.Cell(2, 6));
+        Assert.Equal("The warehouses are full.", Play.Text(Harvest + "/Message"));
         Assert.Equal(10, aldo.actionTime);
         Assert.Equal(new List<string> { "BerryBush" }, NamesAt(2, 6));
 
         // With the axe but 1 h left of the 2 h needed.
-        Play.Do("exit " + Cell(2, 6));
+        Play.Do("exit " + Play.Cell(2, 6));
         Equip("StoneAxe", 1);
         aldo.actionTime = 1;
-        Play.Do("enter " + Cell(0, 6), "click " + Cell(0, 6));
-        Assert.Equal("Not enough time.", Text(Harvest + "/Message"));
+        Play.Do("enter " + Play.Cell(0, 6), "click " + Play.Cell(0, 6));
+        Assert.Equal("Not enough time.", Play.Text(Harvest + "/Message"));
         Assert.Equal(2, OutlineColor(EntityAt("Tree", 0, 6)));
         Assert.Equal(1, aldo.actionTime);
         Assert.Equal(5, aldo.EquippedTool.GetComponent<ToolInstance>().remainingUses);
@@ -174,14 +158,14 @@ public class HarvestTests
         Play.Load(1);
         Equip("StoneAxe", 1);
         Equip("StonePickaxe", 3);
-        Villager carlo = Villager("Carlo");
+        Villager carlo = Play.Villager("Carlo");
         ToolInstance pickaxe = carlo.EquippedTool.GetComponent<ToolInstance>();
         pickaxe.remainingUses = 1;
         Play.Do("click Canvas/TabSelector/TabButtons/HarvestTabButton");
 
         // Berta picks the bush: berries and a seed in the two first free slots; a picked bush.
         HarvestWith(2, 2, 6);
-        Assert.Equal(8, Villager("Berta").actionTime);
+        Assert.Equal(8, Play.Villager("Berta").actionTime);
         Assert.Equal("Berries", Slots[4].Item.name);
         Assert.Equal("BerrySeed", Slots[5].Item.name);
         Assert.False(Village.Instance.stockManager.IsStorageFull());
@@ -205,7 +189,7 @@ public class HarvestTests
     public void EquippingFreesTheSlotAndSendsTheOldToolBackAndVillagersSwapTools()
     {
         Play.Load(1);
-        Villager aldo = Villager("Aldo"), berta = Villager("Berta"), carlo = Villager("Carlo");
+        Villager aldo = Play.Villager("Aldo"), berta = Play.Villager("Berta"), carlo = Play.Villager("Carlo");
         ItemOnMap axe = Slots[4].itemOnMap, pickaxe = Slots[5].itemOnMap;
 
         Play.Do("click " + Selector);

@@ -67,7 +67,7 @@ public class HouseTests
         Assert.Equal("Berta", HomelessShown());
 
         // Berta is still homeless beside a free bed: the end of the turn asks first.
-        Play.Do("click Canvas/Calendar/EndTurnButton", "key " + Play.Key("Confirm"), "wait 6");
+        Play.EndTurn();
         Assert.Equal(1, Jalmeria.Level.Instance.turn);
         // Rest by the hut's comfort (0.8) for Aldo and Carlo, 0.6 for Berta outside.
         Assert.Equal(new[] { 0.8f, 0.6f, 0.8f }, Village.Instance.Villagers.Select(v => v.restPercentage));

@@ -13,11 +13,6 @@ public class OptionsTests
     private const string MENU_OPTIONS = "Canvas/OptionsPanel/";
     private const string FIRST_KEY = "Keys/KeyList/KeyPanel(Clone)#1";
 
-    private static string Shown(string path)
-    {
-        return Engine.Find(path).GetComponent<Text>().text;
-    }
-
     private static T Control<T>(string path) where T : Component
     {
         return Engine.Find(path).GetComponent<T>();
@@ -36,8 +31,8 @@ public class OptionsTests
             "click " + MENU_OPTIONS + FIRST_KEY,
             "key F6");
         // The links shown beside the panel are redrawn in French at once; the volumes are set at once.
-        Assert.Equal("Site web", Shown("Canvas/MainMenu/Links/WebsiteButton/Label"));
-        Assert.Equal("F6", Shown(MENU_OPTIONS + FIRST_KEY + "/KeyButton/KeyText"));
+        Assert.Equal("Site web", Play.Text("Canvas/MainMenu/Links/WebsiteButton/Label"));
+        Assert.Equal("F6", Play.Text(MENU_OPTIONS + FIRST_KEY + "/KeyButton/KeyText"));
         Assert.Equal(0.3f, AudioManager.Instance.GetMasterVolume());
         Play.Do("click " + MENU_OPTIONS + "CloseButton");
         Assert.Equal("1600 x 900", Screen.currentResolution.width + " x " + Screen.currentResolution.height);
@@ -45,7 +40,7 @@ public class OptionsTests
 
         // The next start, in the level: everything comes back from the same data folder.
         Play.Load(1, data);
-        Assert.Equal("Tour", Shown("Canvas/Calendar/TurnCount/Label"));
+        Assert.Equal("Tour", Play.Text("Canvas/Calendar/TurnCount/Label"));
         Assert.Equal(0.3f, AudioManager.Instance.GetMasterVolume());
         Assert.Equal(0.4f, AudioManager.Instance.GetMusicVolume());
         Assert.Equal(1600, Screen.currentResolution.width);
@@ -60,7 +55,7 @@ public class OptionsTests
         Play.Do("click Canvas/MenuButton", "click Canvas/EscMenu/OptionsButton");
         Assert.Equal(1, Control<Dropdown>(MENU_OPTIONS + "Language/Value").value);
         Assert.Equal(0.3f, Control<Slider>(MENU_OPTIONS + "MasterVolume/Value").value);
-        Assert.Equal("1600 x 900", Shown(MENU_OPTIONS + "Resolution/Value/Caption"));
+        Assert.Equal("1600 x 900", Play.Text(MENU_OPTIONS + "Resolution/Value/Caption"));
         Assert.False(Control<Toggle>(MENU_OPTIONS + "Fullscreen/Value").isOn);
         Play.Do("click " + MENU_OPTIONS + "CloseButton");
         Assert.Equal(0.3f, PlayerPrefs.GetFloat("MasterVolume"));
@@ -78,23 +73,23 @@ public class OptionsTests
         Assert.Equal(new List<string> { "English", "Français" }, languages.options.ConvertAll(o => o.text));
 
         // "KeyMenu" has no French text: the English one is shown. A name with no row shows its key.
-        Assert.Equal("Finir le tour", Shown(MENU_OPTIONS + FIRST_KEY + "/Label"));
-        Assert.Equal("Menu", Shown(MENU_OPTIONS + "Keys/KeyList/KeyPanel(Clone)#4/Label"));
+        Assert.Equal("Finir le tour", Play.Text(MENU_OPTIONS + FIRST_KEY + "/Label"));
+        Assert.Equal("Menu", Play.Text(MENU_OPTIONS + "Keys/KeyList/KeyPanel(Clone)#4/Label"));
         KeyPanel row = Engine.Find(MENU_OPTIONS + FIRST_KEY).GetComponent<KeyPanel>();
         row.InputCode = "Jump";
-        Assert.Equal("<?KeyJump?>", Shown(MENU_OPTIONS + FIRST_KEY + "/Label"));
+        Assert.Equal("<?KeyJump?>", Play.Text(MENU_OPTIONS + FIRST_KEY + "/Label"));
 
         // The switch key shows the other language while it is held, the chosen one once released,
         // and changes no saved choice.
         string label = MENU_OPTIONS + "Language/Label";
         Input.SetKey(Play.Key("SwitchLanguage"), true);
         Play.Do("wait 0.1");
-        Assert.Equal("Language", Shown(label));
+        Assert.Equal("Language", Play.Text(label));
         Input.SetKey(Play.Key("SwitchLanguage"), false);
         Play.Do("wait 0.1");
-        Assert.Equal("Langue", Shown(label));
+        Assert.Equal("Langue", Play.Text(label));
         Play.Do("key " + Play.Key("SwitchLanguage"));
-        Assert.Equal("Langue", Shown(label));
+        Assert.Equal("Langue", Play.Text(label));
         Assert.Equal("Fr", PlayerPrefs.GetString("Language"));
     }
 
@@ -116,7 +111,7 @@ public class OptionsTests
 
         Play.Do("click Canvas/MainMenu/MainButtons/OptionsButton");
         Assert.Equal(0.5f, Control<Slider>(MENU_OPTIONS + "MasterVolume/Value").value);
-        Assert.Equal("1920 x 1080", Shown(MENU_OPTIONS + "Resolution/Value/Caption"));
+        Assert.Equal("1920 x 1080", Play.Text(MENU_OPTIONS + "Resolution/Value/Caption"));
         Play.Do("key " + Play.Key("Cancel"));
         Assert.False(Engine.Find(MENU_OPTIONS.TrimEnd('/')).activeSelf);
         Assert.Equal(1920, PlayerPrefs.GetInt("ResolutionWidth"));
@@ -135,7 +130,7 @@ public class OptionsTests
         // Only the first row waited; Escape became its key and did not close the panel.
         Assert.Equal(KeyCode.Escape, Play.Key("EndTurn"));
         Assert.Equal(KeyCode.Return, Play.Key("Confirm"));
-        Assert.Equal("Return", Shown(MENU_OPTIONS + "Keys/KeyList/KeyPanel(Clone)#2/KeyButton/KeyText"));
+        Assert.Equal("Return", Play.Text(MENU_OPTIONS + "Keys/KeyList/KeyPanel(Clone)#2/KeyButton/KeyText"));
         Assert.True(Engine.Find(panel).activeSelf);
 
         // A modifier alone is a key too; Cancel, now no longer waited for, closes the panel.

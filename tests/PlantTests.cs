@@ -8,7 +8,6 @@ using Jalmeria.Recipe;
 using Jalmeria.UI.Tab.Content;
 using Jalmeria.Village;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 using Village = Jalmeria.Village.Village;
 
@@ -23,31 +22,21 @@ public class PlantTests
     private const string Tab = "Canvas/TabSelector/BottomParchment/Tabs/PlantTab";
     private const string Recipe = Tab + "/Content/SelectedRecipe";
 
-    private static string Cell(int i, int j)
-    {
-        return "LevelMap/Cells/Column_" + i + "/Cell_" + i + "_" + j;
-    }
-
     private static void Open()
     {
         Play.Load(1);
-        ((SandboxLevel)Level.Instance).stormDatas = new SandboxLevel.StormData[0];
+        Play.NoStorms();
         Play.Do("click Canvas/TabSelector/TabButtons/PlantTabButton");
     }
 
     private static void PlantAt(int i, int j, string button = "")
     {
-        Play.Do("enter " + Cell(i, j), "click " + Cell(i, j) + button, "exit " + Cell(i, j));
+        Play.Do("enter " + Play.Cell(i, j), "click " + Play.Cell(i, j) + button, "exit " + Play.Cell(i, j));
     }
 
     private static void SelectVillager(int row)
     {
         Play.Do("click Canvas/TopBar/VillagerSelector", "click Canvas/TopParchment/VillagerList/Content/VillagerListItem(Clone)#" + row);
-    }
-
-    private static void EndTurn()
-    {
-        Play.Do("click Canvas/Calendar/EndTurnButton", "key " + Play.Key("Confirm"), "wait 6");
     }
 
     /// <summary>
@@ -67,29 +56,24 @@ public class PlantTests
 
     private static string Message()
     {
-        return Engine.Find(Recipe + "/Message").GetComponent<Text>().text;
+        return Play.Text(Recipe + "/Message");
     }
 
     private static int Seeds()
     {
-        return Village.Instance.GetItemInstances().Where(i => i.Item.name == "BerrySeed").Sum(i => i.Quantity);
-    }
-
-    private static Villager Named(string name)
-    {
-        return Village.Instance.Villagers.Find(v => v.name == name);
+        return Play.Quantity("BerrySeed");
     }
 
     [Fact]
     public void ASeedPlantedOnTurnedSoilGrowsIntoABerryBushTwoTurnsLater()
     {
         Open();
-        Play.Do("enter " + Cell(4, 5));
+        Play.Do("enter " + Play.Cell(4, 5));
         Assert.Equal("YoungBerryBush(ghost)", NamesAt(4, 5));
 
-        Play.Do("click " + Cell(4, 5), "exit " + Cell(4, 5));
+        Play.Do("click " + Play.Cell(4, 5), "exit " + Play.Cell(4, 5));
         Assert.Equal("YoungBerryBush", NamesAt(4, 5));
-        Assert.Equal(6, Named("Aldo").actionTime);
+        Assert.Equal(6, Play.Villager("Aldo").actionTime);
         Assert.Equal(1, Seeds());
         Assert.Contains("\"1/1\"", Play.Do("show " + Recipe + "/Materials"));
         Assert.Equal("Ready to plant.", Message());
@@ -97,9 +81,9 @@ public class PlantTests
         Assert.Equal(1, Seeds());
         Assert.Equal("YoungBerryBush", NamesAt(4, 5));
 
-        EndTurn();
+        Play.EndTurn();
         Assert.Equal("YoungBerryBush", NamesAt(4, 5));
-        EndTurn();
+        Play.EndTurn();
         Assert.Equal(2, Level.Instance.turn);
         Assert.Equal("BerryBush", NamesAt(4, 5));
         // The scene's young bush, there from turn 0, has grown too.
@@ -110,7 +94,7 @@ public class PlantTests
     public void CanPlantRefusesTheUnskilledTheTiredAndPlainGrass()
     {
         Open();
-        Villager aldo = Named("Aldo");
+        Villager aldo = Play.Villager("Aldo");
         SkillRequirement requirement = Engine.Find(Tab + "/Content").GetComponent<PlantTabContent>().defaultSkillRequirement;
 
         requirement.minLevel = 1;
@@ -124,9 +108,9 @@ public class PlantTests
         aldo.actionTime = 10;
 
         // The ghost shows on grass (fertile enough for the bush), but grass is not turned soil.
-        Play.Do("enter " + Cell(3, 4));
+        Play.Do("enter " + Play.Cell(3, 4));
         Assert.Equal("YoungBerryBush(ghost)", NamesAt(3, 4));
-        Play.Do("click " + Cell(3, 4), "exit " + Cell(3, 4));
+        Play.Do("click " + Play.Cell(3, 4), "exit " + Play.Cell(3, 4));
         Assert.Equal("The soil is not fertile enough.", Message());
         Assert.Equal("", NamesAt(3, 4));
 
@@ -143,7 +127,7 @@ public class PlantTests
     {
         Open();
         SelectVillager(2);
-        Villager berta = Named("Berta");
+        Villager berta = Play.Villager("Berta");
 
         PlantAt(4, 5);
         // The planted cell takes no second plant (no ghost there).
@@ -166,11 +150,11 @@ public class PlantTests
     public void TheGhostShowsOnlyOnFreeFertileGroundAndGoesWithTheTab()
     {
         Open();
-        Play.Do("enter " + Cell(3, 6));
+        Play.Do("enter " + Play.Cell(3, 6));
         Assert.Equal("YoungBerryBush", NamesAt(3, 6));
-        Play.Do("exit " + Cell(3, 6), "enter " + Cell(7, 2));
+        Play.Do("exit " + Play.Cell(3, 6), "enter " + Play.Cell(7, 2));
         Assert.DoesNotContain("YoungBerryBush", NamesAt(7, 2));
-        Play.Do("exit " + Cell(7, 2), "enter " + Cell(5, 5));
+        Play.Do("exit " + Play.Cell(7, 2), "enter " + Play.Cell(5, 5));
         Assert.Equal("YoungBerryBush(ghost)", NamesAt(5, 5));
 
         Play.Do("click " + Tab + "/Button", "wait 1");
@@ -185,10 +169,10 @@ public class PlantTests
         PlantAt(6, 2);
         Assert.Equal("The soil is not fertile enough.", Message());
 
-        EndTurn();
-        Assert.Equal(1.5f, PlantUtil.GetFertility(Engine.Find(Cell(6, 2)).GetComponent<MapCell>()));
-        EndTurn();
-        MapCell cell = Engine.Find(Cell(6, 2)).GetComponent<MapCell>();
+        Play.EndTurn();
+        Assert.Equal(1.5f, PlantUtil.GetFertility(Engine.Find(Play.Cell(6, 2)).GetComponent<MapCell>()));
+        Play.EndTurn();
+        MapCell cell = Engine.Find(Play.Cell(6, 2)).GetComponent<MapCell>();
         Assert.True(PlantUtil.CanManuallyPlantOnCell(cell));
         Assert.Equal(2f, PlantUtil.GetFertility(cell));
 

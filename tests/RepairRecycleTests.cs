@@ -1,17 +1,14 @@
-using System;
-using System.IO;
 using System.Linq;
 using Jalmeria;
 using Jalmeria.Building;
 using Jalmeria.UI.VillagerUI;
 using Jalmeria.Village;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 using Building = Jalmeria.Building.Building;
 using Village = Jalmeria.Village.Village;
 
-public class RepairRecycleTests : IDisposable
+public class RepairRecycleTests : FailsOnLoggedExceptions
 {
     private const string Tabs = "Canvas/TabSelector/BottomParchment/Tabs";
     private const string Repair = Tabs + "/RepairTab/Content";
@@ -19,31 +16,6 @@ public class RepairRecycleTests : IDisposable
     private const string List = "Canvas/TopParchment/VillagerList";
     // The scene's workshop, structure 2 of 3: its wall is damaged (oak wood 1, stone 1, 1 h).
     private const string Workshop = "LevelMap/Cells/Column_4/Cell_4_1";
-
-    // What the engine logs (exceptions of the game's code) goes to standard error.
-    private readonly TextWriter standardError = Console.Error;
-    private readonly StringWriter errors = new StringWriter();
-
-    public RepairRecycleTests()
-    {
-        Console.SetError(errors);
-    }
-
-    public void Dispose()
-    {
-        Console.SetError(standardError);
-        Assert.DoesNotContain("Exception", errors.ToString());
-    }
-
-    private static int Quantity(string itemName)
-    {
-        return Village.Instance.GetItemInstances().Where(x => x.Item.name == itemName).Sum(x => x.Quantity);
-    }
-
-    private static string Text(string path)
-    {
-        return Engine.Find(path).GetComponent<Text>().text;
-    }
 
     private static Building WorkshopBuilding()
     {
@@ -62,7 +34,7 @@ public class RepairRecycleTests : IDisposable
     {
         Play.Load(1);
         Play.Do("click Canvas/TabSelector/TabButtons/RepairTabButton", "click " + Workshop);
-        Assert.Equal("Workshop", Text(Repair + "/Selection/Name"));
+        Assert.Equal("Workshop", Play.Text(Repair + "/Selection/Name"));
     }
 
     [Fact]
@@ -71,14 +43,14 @@ public class RepairRecycleTests : IDisposable
         Play.Load(1);
         Building workshop = WorkshopBuilding();
         Play.Do("click Canvas/TabSelector/TabButtons/RepairTabButton");
-        Assert.Equal("Select a damaged building on the map.", Text(Repair + "/NoSelection/Text"));
+        Assert.Equal("Select a damaged building on the map.", Play.Text(Repair + "/NoSelection/Text"));
         // A finished building at full structure is not picked.
         Play.Do("click LevelMap/Cells/Column_1/Cell_1_4");
         Assert.False(Engine.Find(Repair + "/Selection").activeInHierarchy);
 
         Play.Do("click " + Workshop);
-        Assert.Equal("Ready to repair.", Text(Repair + "/Selection/Message"));
-        Assert.Equal("1 h", Text(Repair + "/Selection/RequiredTime/Text"));
+        Assert.Equal("Ready to repair.", Play.Text(Repair + "/Selection/Message"));
+        Assert.Equal("1 h", Play.Text(Repair + "/Selection/RequiredTime/Text"));
         Assert.Equal(2, workshop.CurrentStructure);
         Play.Do("click " + Repair + "/Selection/RepairButton", "wait 3");
 
@@ -86,10 +58,10 @@ public class RepairRecycleTests : IDisposable
         Assert.All(workshop.GetElementInstances(true), e => Assert.False(e.damaged));
         Assert.False(Utility.IsRepairable(workshop));
         Assert.Equal(9, Aldo().actionTime);
-        Assert.Equal(4, Quantity("OakWood"));
-        Assert.Equal(3, Quantity("Stone"));
+        Assert.Equal(4, Play.Quantity("OakWood"));
+        Assert.Equal(3, Play.Quantity("Stone"));
         Assert.True(InteractionManager.Instance.UIInteractionPermitted);
-        Assert.Equal("No building is damaged.", Text(Repair + "/NoSelection/Text"));
+        Assert.Equal("No building is damaged.", Play.Text(Repair + "/NoSelection/Text"));
     }
 
     [Fact]
@@ -100,22 +72,22 @@ public class RepairRecycleTests : IDisposable
         // The stone has gone elsewhere.
         Village.Instance.GetItemInstances().Single(x => x.Item.name == "Stone").ReduceQuantity(4);
         Play.Do("click " + Workshop);
-        Assert.Equal("Not enough Stone.", Text(Repair + "/Selection/Message"));
+        Assert.Equal("Not enough Stone.", Play.Text(Repair + "/Selection/Message"));
         Play.Do("click " + Repair + "/Selection/RepairButton", "wait 3");
         Assert.Equal(2, workshop.CurrentStructure);
         Assert.Equal(10, Aldo().actionTime);
-        Assert.Equal(5, Quantity("OakWood"));
+        Assert.Equal(5, Play.Quantity("OakWood"));
 
         // Materials enough, but no time left.
         PickWorkshopToRepair();
         workshop = WorkshopBuilding();
         Aldo().actionTime = 0;
         Play.Do("click " + Workshop);
-        Assert.Equal("Not enough time.", Text(Repair + "/Selection/Message"));
+        Assert.Equal("Not enough time.", Play.Text(Repair + "/Selection/Message"));
         Play.Do("click " + Repair + "/Selection/RepairButton", "wait 3");
         Assert.Equal(2, workshop.CurrentStructure);
-        Assert.Equal(5, Quantity("OakWood"));
-        Assert.Equal(4, Quantity("Stone"));
+        Assert.Equal(5, Play.Quantity("OakWood"));
+        Assert.Equal(4, Play.Quantity("Stone"));
         Assert.True(InteractionManager.Instance.UIInteractionPermitted);
     }
 
@@ -127,11 +99,11 @@ public class RepairRecycleTests : IDisposable
         BuildingElementInstance wall = WorkshopBuilding().GetElementInstances(true).Single(e => e.damaged);
         wall.buildingElement.materialQuantities = new float[] { 0, 2 };
         Play.Do("click Canvas/TabSelector/TabButtons/RepairTabButton", "click " + Workshop);
-        Assert.Equal("4/2", Text(Repair + "/Selection/Materials/Content/RequiredMaterialSelector(Clone)/RequiredMaterialFrame(Clone)/Quantities/Text"));
+        Assert.Equal("4/2", Play.Text(Repair + "/Selection/Materials/Content/RequiredMaterialSelector(Clone)/RequiredMaterialFrame(Clone)/Quantities/Text"));
         Play.Do("click " + Repair + "/Selection/RepairButton", "wait 3");
 
-        Assert.Equal(5, Quantity("OakWood"));
-        Assert.Equal(2, Quantity("Stone"));
+        Assert.Equal(5, Play.Quantity("OakWood"));
+        Assert.Equal(2, Play.Quantity("Stone"));
     }
 
     [Fact]
@@ -146,17 +118,17 @@ public class RepairRecycleTests : IDisposable
         Play.Do("click Canvas/TabSelector/TabButtons/RecycleTabButton", "enter " + Workshop);
 
         // Built in full at structure 2 of 3: 0.25 + 0.5 * 2/3 of oak wood 3 and stone 1; 2 h.
-        Assert.Equal("Ready to recycle.", Text(Recycle + "/Selection/Message"));
-        Assert.Equal("2 h", Text(Recycle + "/Selection/RequiredTime/Text"));
-        Assert.Equal("x2", Text(Recycle + "/Selection/Products/Content/RecyclingProductPanel(Clone)#1/Quantity"));
-        Assert.Equal("x1", Text(Recycle + "/Selection/Products/Content/RecyclingProductPanel(Clone)#2/Quantity"));
+        Assert.Equal("Ready to recycle.", Play.Text(Recycle + "/Selection/Message"));
+        Assert.Equal("2 h", Play.Text(Recycle + "/Selection/RequiredTime/Text"));
+        Assert.Equal("x2", Play.Text(Recycle + "/Selection/Products/Content/RecyclingProductPanel(Clone)#1/Quantity"));
+        Assert.Equal("x1", Play.Text(Recycle + "/Selection/Products/Content/RecyclingProductPanel(Clone)#2/Quantity"));
         Play.Do("click " + Workshop, "wait 4", "exit " + Workshop);
 
         Assert.True(workshop == null);
         Assert.Null(WorkshopBuilding());
         Assert.Equal(8, Aldo().actionTime);
-        Assert.Equal(7, Quantity("OakWood"));
-        Assert.Equal(5, Quantity("Stone"));
+        Assert.Equal(7, Play.Quantity("OakWood"));
+        Assert.Equal(5, Play.Quantity("Stone"));
         // The products lie in the storage.
         Assert.True(Village.Instance.stockManager.IsStorageFull());
         Assert.False(Engine.Find(Recycle + "/Selection").activeInHierarchy);
@@ -169,12 +141,12 @@ public class RepairRecycleTests : IDisposable
         Building workshop = WorkshopBuilding();
         // One slot free for two products.
         Play.Do("click Canvas/TabSelector/TabButtons/RecycleTabButton", "enter " + Workshop);
-        Assert.Equal("The warehouses are full.", Text(Recycle + "/Selection/Message"));
+        Assert.Equal("The warehouses are full.", Play.Text(Recycle + "/Selection/Message"));
         Play.Do("click " + Workshop, "wait 4");
         Assert.True(workshop != null);
         Assert.False(workshop.IsRecycled());
         Assert.Equal(10, Aldo().actionTime);
-        Assert.Equal(5, Quantity("OakWood"));
+        Assert.Equal(5, Play.Quantity("OakWood"));
 
         // The pickaxe goes too, but Aldo has only 1 h of the 2.
         Play.Do("exit " + Workshop, "click Canvas/TopBar/VillagerSelector",
@@ -182,12 +154,12 @@ public class RepairRecycleTests : IDisposable
             "click Canvas/TopBar/VillagerSelector", "wait 1.5");
         Aldo().actionTime = 1;
         Play.Do("enter " + Workshop);
-        Assert.Equal("Not enough time.", Text(Recycle + "/Selection/Message"));
+        Assert.Equal("Not enough time.", Play.Text(Recycle + "/Selection/Message"));
         Play.Do("click " + Workshop, "wait 4");
         Assert.True(workshop != null);
         Assert.Same(workshop, WorkshopBuilding());
         Assert.Equal(1, Aldo().actionTime);
-        Assert.Equal(5, Quantity("OakWood"));
-        Assert.Equal(4, Quantity("Stone"));
+        Assert.Equal(5, Play.Quantity("OakWood"));
+        Assert.Equal(4, Play.Quantity("Stone"));
     }
 }

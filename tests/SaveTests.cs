@@ -63,7 +63,7 @@ public class SaveTests
     {
         Play.Load(1);
         Save("a");
-        Play.Do("click Canvas/Calendar/EndTurnButton", "key " + Play.Key("Confirm"), "wait 6");
+        Play.EndTurn();
         Save("b");
         Save("c");
         Assert.Equal(new[] { "c", "b", "a" }, OpenList());
@@ -115,14 +115,14 @@ public class SaveTests
     {
         Play.Load(1);
         Play.Do("key " + Play.Key("QuickSave"));
-        Play.Do("click Canvas/Calendar/EndTurnButton", "key " + Play.Key("Confirm"), "wait 6");
+        Play.EndTurn();
         string quickSaved = Snapshot();
         Play.Do("key " + Play.Key("QuickSave"));
         string[] files = SaveFiles();
         Assert.Equal(2, files.Length);
         Assert.All(files, f => Assert.StartsWith("QuickSave_", Path.GetFileName(f)));
 
-        Play.Do("click Canvas/Calendar/EndTurnButton", "key " + Play.Key("Confirm"), "wait 6");
+        Play.EndTurn();
         Assert.Equal(2, Level.Instance.turn);
         Play.Do("key " + Play.Key("QuickLoad"), "wait 1");
         Assert.Equal(quickSaved, Snapshot());
@@ -135,7 +135,7 @@ public class SaveTests
         GlobalControl.Instance.gameVersion = "0.9.0";
         Save("old");
         GlobalControl.Instance.gameVersion = "1.0.0";
-        Play.Do("click Canvas/Calendar/EndTurnButton", "key " + Play.Key("Confirm"), "wait 6");
+        Play.EndTurn();
         OpenList();
 
         Play.Do("click " + LIST + "SavedGamePreview(Clone)/LoadButton");

@@ -24,11 +24,6 @@ public class SelectionTests
     private const string FishingHut = "LevelMap/Cells/Column_6/Cell_6_5";
     private const string Farm = "LevelMap/Cells/Column_5/Cell_5_3";
 
-    private static string Cell(int i, int j)
-    {
-        return "LevelMap/Cells/Column_" + i + "/Cell_" + i + "_" + j;
-    }
-
     private static T OnCell<T>(int i, int j) where T : MonoBehaviour
     {
         return MapUtility.GetEntityComponentInCell<T>(Village.Instance.levelMap.GetCell(new Vector2I(i, j)));
@@ -66,7 +61,7 @@ public class SelectionTests
         Assert.Equal(new[] { "Fish x5", "Fish x1" }, Stored("Fish"));
         Assert.True(Village.Instance.stockManager.IsStorageFull());
         Assert.True(InteractionManager.Instance.UIInteractionPermitted);
-        Assert.Equal(Translation("WarehousesFullMessage"), Engine.Find(Content + "FishingBuildingDetails/Message").GetComponent<Text>().text);
+        Assert.Equal(Translation("WarehousesFullMessage"), Play.Text(Content + "FishingBuildingDetails/Message"));
     }
 
     [Fact]
@@ -79,11 +74,11 @@ public class SelectionTests
 
         (string cell, string panel)[] cases =
         {
-            (Cell(0, 6), "HarvestableDetails"),         // a tree
-            (Cell(4, 4), "VillagerOnMapDetails"),       // Aldo
-            (Cell(1, 4), "DwellingDetails"),            // the hut
-            (Cell(2, 2), "WarehouseDetails"),           // the warehouse, items lying on it
-            (Cell(4, 1), "WorkshopDetails"),
+            (Play.Cell(0, 6), "HarvestableDetails"),         // a tree
+            (Play.Cell(4, 4), "VillagerOnMapDetails"),       // Aldo
+            (Play.Cell(1, 4), "DwellingDetails"),            // the hut
+            (Play.Cell(2, 2), "WarehouseDetails"),           // the warehouse, items lying on it
+            (Play.Cell(4, 1), "WorkshopDetails"),
             (FishingHut, "FishingBuildingDetails"),     // a farming building that keeps its type
             (Farm, "FarmingBuildingDetails"),
         };

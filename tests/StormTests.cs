@@ -197,8 +197,8 @@ public class StormTests
     public void RaftBringsNewcomersIntoTheVillageAndEndsTheTurn()
     {
         Play.Load(1);
+        Play.NoStorms();
         SandboxLevel level = (SandboxLevel)Level.Instance;
-        level.stormDatas = new SandboxLevel.StormData[0];
         List<Villager> waiting = level.newcomersList.GetComponentsInChildren<Villager>().ToList();
 
         // A raft within 3 to 5 nights: it leaves at dawn with one or two of them.

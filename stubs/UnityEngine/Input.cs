@@ -34,7 +34,7 @@ namespace UnityEngine
             return down.Contains(key);
         }
 
-        public static bool GetKeyUp(KeyCode key)
+        internal static bool GetKeyUp(KeyCode key)
         {
             return up.Contains(key);
         }

@@ -130,10 +130,6 @@ namespace UnityEngine
             this.a = a;
         }
 
-        public Color(float r, float g, float b) : this(r, g, b, 1f)
-        {
-        }
-
         public static Color red
         {
             get { return new Color(1, 0, 0, 1); }
@@ -147,16 +143,6 @@ namespace UnityEngine
         public static Color white
         {
             get { return new Color(1, 1, 1, 1); }
-        }
-
-        public static Color black
-        {
-            get { return new Color(0, 0, 0, 1); }
-        }
-
-        public static Color clear
-        {
-            get { return new Color(0, 0, 0, 0); }
         }
     }
 
@@ -210,23 +196,13 @@ namespace UnityEngine
         public float xMin
         {
             get { return m_XMin; }
-            set
-            {
-                float oldxmax = xMax;
-                m_XMin = value;
-                m_Width = oldxmax - m_XMin;
-            }
+            set { MoveMin(ref m_XMin, ref m_Width, value); }
         }
 
         public float yMin
         {
             get { return m_YMin; }
-            set
-            {
-                float oldymax = yMax;
-                m_YMin = value;
-                m_Height = oldymax - m_YMin;
-            }
+            set { MoveMin(ref m_YMin, ref m_Height, value); }
         }
 
         public float xMax
@@ -239,6 +215,14 @@ namespace UnityEngine
         {
             get { return m_Height + m_YMin; }
             set { m_Height = value - m_YMin; }
+        }
+
+        // The low side of an axis moves to newMin, the high side (min + size) stays.
+        private static void MoveMin(ref float min, ref float size, float newMin)
+        {
+            float oldMax = size + min;
+            min = newMin;
+            size = oldMax - min;
         }
     }
 }

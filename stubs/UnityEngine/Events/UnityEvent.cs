@@ -16,12 +16,7 @@ namespace UnityEngine.Events
             calls.Add(call);
         }
 
-        internal void Remove(Delegate call)
-        {
-            calls.RemoveAll(c => c.Equals(call));
-        }
-
-        // The listeners as they are when the event is raised: those added or removed meanwhile
+        // The listeners as they are when the event is raised: those added meanwhile
         // take effect on the next call.
         internal Delegate[] Snapshot()
         {
@@ -35,11 +30,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction call)
         {
             Add(call);
-        }
-
-        public void RemoveListener(UnityAction call)
-        {
-            Remove(call);
         }
 
         public void Invoke()
@@ -59,12 +49,7 @@ namespace UnityEngine.Events
             Add(call);
         }
 
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            Remove(call);
-        }
-
-        public void Invoke(T0 arg0)
+        internal void Invoke(T0 arg0)
         {
             foreach (Delegate call in Snapshot())
             {

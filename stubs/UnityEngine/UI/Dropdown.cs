@@ -12,11 +12,7 @@ namespace UnityEngine.UI
         [Serializable]
         public class OptionData
         {
-            public OptionData()
-            {
-            }
-
-            public OptionData(string text)
+            internal OptionData(string text)
             {
                 this.text = text;
             }

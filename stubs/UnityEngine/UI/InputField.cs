@@ -8,20 +8,20 @@ namespace UnityEngine.UI
     public class InputField : Selectable
     {
         [Serializable]
-        public class OnChangeEvent : UnityEvent<string>
+        internal class OnChangeEvent : UnityEvent<string>
         {
         }
 
         [Serializable]
-        public class SubmitEvent : UnityEvent<string>
+        internal class SubmitEvent : UnityEvent<string>
         {
         }
 
         private string current = "";
         private bool editing;
 
-        public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
-        public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
+        internal OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
+        internal SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
 
         public string text
         {

@@ -22,27 +22,13 @@ namespace UnityEngine.UI
         public float minValue
         {
             get { return minimum; }
-            set
-            {
-                if (minimum != value)
-                {
-                    minimum = value;
-                    Set(current);
-                }
-            }
+            set { SetBound(ref minimum, value); }
         }
 
         public float maxValue
         {
             get { return maximum; }
-            set
-            {
-                if (maximum != value)
-                {
-                    maximum = value;
-                    Set(current);
-                }
-            }
+            set { SetBound(ref maximum, value); }
         }
 
         public bool wholeNumbers
@@ -62,6 +48,16 @@ namespace UnityEngine.UI
         {
             get { return whole ? Mathf.Round(current) : current; }
             set { Set(value); }
+        }
+
+        // A bound that really changes moves the value into the new range.
+        private void SetBound(ref float bound, float newBound)
+        {
+            if (bound != newBound)
+            {
+                bound = newBound;
+                Set(current);
+            }
         }
 
         private void Set(float input)

@@ -9,13 +9,13 @@ namespace UnityEngine.UI
     public class Toggle : Selectable, IPointerClickHandler
     {
         [Serializable]
-        public class ToggleEvent : UnityEvent<bool>
+        internal class ToggleEvent : UnityEvent<bool>
         {
         }
 
         private bool on;
 
-        public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
+        internal ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
 
         public bool isOn
         {
