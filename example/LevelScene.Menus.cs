@@ -4,6 +4,7 @@ using Jalmeria;
 using Jalmeria.UI;
 using Jalmeria.UI.SaveLoad;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using static SceneKit;
 
@@ -63,8 +64,9 @@ public static partial class LevelScene
         help.onClick.AddListener(escMenu.FadeOut);
         help.onClick.AddListener(helpButton.OpenTutorial);
         MakeLocalizedButton("RestartButton", menu, "MenuRestart").onClick.AddListener(level.RestartLevel);
-        // The sandbox (index 1) leads on to the scenario, the next index of the build settings.
-        if (level is SandboxLevel)
+        // The sandbox (index 1) leads on to the scenario, the next index of the build settings;
+        // the developers' scene (3) leads nowhere.
+        if (SceneManager.GetActiveScene().buildIndex == 1)
             MakeLocalizedButton("NextLevelButton", menu, "MenuNextLevel").onClick.AddListener(level.NextLevel);
         MakeLocalizedButton("MainMenuButton", menu, "MenuMainMenu").onClick.AddListener(level.ReturnToMainMenu);
         MakeLocalizedButton("QuitButton", menu, "MenuQuit").onClick.AddListener(level.ExitGame);

@@ -10,5 +10,6 @@ public static class Scenes
         Engine.RegisterScene(0, "MainMenu", MainMenuScene.Build);
         Engine.RegisterScene(1, "SandboxLevel", LevelScene.BuildSandbox);
         Engine.RegisterScene(2, "ScenarioLevel", LevelScene.BuildScenario);
+        Engine.RegisterScene(3, "DeveloperTest", LevelScene.BuildDeveloper);
     }
 }

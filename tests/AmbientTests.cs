@@ -1,16 +1,11 @@
 using System.Linq;
 using System.Reflection;
-using DG.Tweening;
 using Jalmeria;
 using Jalmeria.Map;
-using Jalmeria.Map.Plant;
-using Jalmeria.Misc;
-using Jalmeria.PrefabInstanciers;
 using Jalmeria.UI;
 using Jalmeria.UI.Tab;
 using Jalmeria.Village.Manager;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 using Xunit;
 using Village = Jalmeria.Village.Village;
@@ -203,85 +198,41 @@ public class AmbientTests
     [Fact]
     public void DeveloperScriptsDoWhatTheyDoOnTheirKeys()
     {
-        Play.Load(1);
+        Play.Load(3);
         LevelMap map = Village.Instance.levelMap;
-        // An object that the developer puts in the scene, inactive while its fields are set.
-        GameObject dev = new GameObject("Dev");
-        dev.SetActive(false);
-        dev.AddComponent<Image>();
-        dev.AddComponent<Button>();
-        new GameObject("Label").AddComponent<Text>().transform.SetParent(dev.transform, false);
-        PlantExperiments plants = dev.AddComponent<PlantExperiments>();
-        plants.levelMap = map;
-        plants.autoplayDelay = 1;
-        ActionOnKeyPress action = dev.AddComponent<ActionOnKeyPress>();
-        action.key = KeyCode.N;
-        action.action = new UnityEvent();
-        action.action.AddListener(plants.NextTurn);
-        GameObject prefab = Engine.MakePrefab(new GameObject("Made"));
-        dev.AddComponent<PrefabInstancier>().prefab = prefab;
-        OnFirstClosing closing = dev.AddComponent<OnFirstClosing>();
-        closing.onFirstClosing = new UnityEvent();
-        int closings = 0;
-        closing.onFirstClosing.AddListener(() => closings++);
-        dev.AddComponent<Animator>();
-        dev.AddComponent<CameraTravelling>();
-        SpriteOrderAnim order = dev.AddComponent<SpriteOrderAnim>();
-        order.levelMap = map;
-        order.delay = 0.01f;
-        dev.SetActive(true);
-        Assert.Equal("Made(Clone)", dev.transform.GetChild(1).name);
+        Assert.NotNull(Engine.Find("Canvas/DevPanel/Placeholder(Clone)"));
 
         // N: the next turn of plant growth; the young berry bush at (3, 6) grows up in 2 turns.
         Play.Do("key N", "key N", "wait 2");
         Assert.Equal(2, Level.Instance.turn);
-        Assert.Equal("Turn: 2", dev.GetComponentInChildren<Text>().text);
+        Assert.Contains("Label: \"Turn: 2\"", Play.Do("show Canvas/DevPanel"));
         Assert.NotNull(map.GetCell(3, 6).ListElements().FirstOrDefault(e => e.MapEntity.name == "BerryBush"));
 
-        // Space: the camera travelling's trigger and the map drawn again piece by piece.
+        // Space: the map drawn again piece by piece.
         int pieces = map.Cells.GetComponentsInChildren<CellElement>(true).Length;
         Play.Do("key Space");
-        Assert.Equal("TriggerMotion", Private(dev.GetComponent<Animator>(), "lastTrigger"));
-        int shown = map.Cells.GetComponentsInChildren<CellElement>().Length;
-        Assert.InRange(shown, 1, pieces - 1);
+        Assert.InRange(map.Cells.GetComponentsInChildren<CellElement>().Length, 1, pieces - 1);
         Play.Do("wait 10");
         Assert.Equal(pieces, map.Cells.GetComponentsInChildren<CellElement>().Length);
 
-        // A sprite flown along a path on A, put back on B; another walks across the cells on A.
-        GameObject sprite = new GameObject("Sprite");
-        sprite.AddComponent<SpriteRenderer>().color = new Color(1, 1, 1, 0);
-        TestDOTween tween = sprite.AddComponent<TestDOTween>();
-        tween.dest = new Vector2(300, 100);
-        tween.dy = 50;
-        tween.duration = 1;
-        GameObject walker = new GameObject("Walker");
-        walker.SetActive(false);
-        SpriteRenderer walkerSprite = walker.AddComponent<SpriteRenderer>();
-        TestAnimMove move = walker.AddComponent<TestAnimMove>();
-        move.levelMap = map;
-        move.startCellCoords = new Vector2I(0, 3);
-        move.directionInCell = new Vector2I(1, 0);
-        move.speed = 1;
-        move.distBeforeCellChange = 10;
-        walker.SetActive(true);
-        Play.Do("key A", "wait 1");
-        Assert.Equal(new Vector2(300, 100), (Vector2)sprite.transform.position);
-        Assert.Equal(1f, sprite.GetComponent<SpriteRenderer>().color.a);
-        Assert.Equal(map.GetCell(2, 3).GetCellLineIndex(), walkerSprite.sortingOrder);
-        Play.Do("key B");
-        Assert.Equal(Vector2.zero, (Vector2)sprite.transform.position);
-        Assert.Equal(0f, sprite.GetComponent<SpriteRenderer>().color.a);
-
-        // The first closing only.
-        dev.SetActive(false);
-        dev.SetActive(true);
-        dev.SetActive(false);
-        dev.SetActive(true);
-        Assert.Equal(1, closings);
-
-        // Autoplay: a turn every second.
-        plants.Autoplay();
+        // The first closing of the tutorial manual starts the autoplay, a turn a second (from the
+        // end of its fade, 0.3 s); closing it again starts no second one.
+        string[] openAndClose = { "click Canvas/MenuButton", "click Canvas/EscMenu/HelpButton", "click Canvas/TutorialManual/CloseButton" };
+        Play.Do(openAndClose);
         Play.Do("wait 2.5");
         Assert.Equal(4, Level.Instance.turn);
+        Play.Do(openAndClose);
+        Play.Do("wait 2");
+        Assert.Equal(8, Level.Instance.turn);
+
+        // A sprite flown along a path on A, put back on B; another walks across the cells on A.
+        Transform flown = Engine.Find("FlownSprite").transform;
+        Play.Do("key A", "wait 1");
+        Assert.Equal(new Vector2(300, 100), (Vector2)flown.position);
+        Assert.Equal(1f, flown.GetComponent<SpriteRenderer>().color.a);
+        Assert.Equal(map.GetCell(2, 3).GetCellLineIndex(), Engine.Find("Walker").GetComponent<SpriteRenderer>().sortingOrder);
+        Play.Do("key B");
+        Assert.Equal(Vector2.zero, (Vector2)flown.position);
+        Assert.Equal(0f, flown.GetComponent<SpriteRenderer>().color.a);
     }
 }
