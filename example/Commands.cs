@@ -8,8 +8,8 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
-/// The input commands of the device stand-in (DESIGN.md, "Input commands"), one a line. The
-/// example reads them from standard input; tests call Run with the same lines.
+/// The input commands of the device stand-in, one a line. The example reads them from standard
+/// input; tests call Run with the same lines.
 /// </summary>
 public static class Commands
 {

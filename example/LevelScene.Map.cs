@@ -159,7 +159,7 @@ public static partial class LevelScene
         GameObject mapObject = Make("LevelMap");
         levelMap = mapObject.AddComponent<LevelMap>();
         levelMap.size = MAP_SIZE;
-        levelMap.mapName = "Jalmeria";
+        levelMap.mapName = "Island";
         GameObject cells = Make("Cells", mapObject);
         Make("Entities", mapObject);
 

@@ -26,6 +26,7 @@ public static partial class LevelScene
     private static InteractionBlocker defaultInteractionBlocker;
     private static GameObject alerts;
     private static InfoDialog infoDialog;
+    private static VillagerDialogPanel villagerDialogPanel;
 
     // Prefabs of the villager UI.
     private static SkillIcon skillIconPrefab;
@@ -476,5 +477,13 @@ public static partial class LevelScene
         MakeLocalizedText("Label", MakeButton("OkButton", infoObject, infoObject.GetComponent<FadingUI>().FadeOut).gameObject, "Ok");
         dialogManager.infoDialog = info;
         infoDialog = info;
+
+        // A villager speaking a line; a click on the panel closes it once its reading time is over.
+        GameObject speakingObject = DialogPanel("VillagerDialogPanel", dialogs);
+        villagerDialogPanel = speakingObject.AddComponent<VillagerDialogPanel>();
+        villagerDialogPanel.portrait = MakeImage("Portrait", speakingObject);
+        villagerDialogPanel.nameText = MakeText("Name", speakingObject);
+        villagerDialogPanel.dialogText = MakeText("Text", speakingObject);
+        speakingObject.AddComponent<Button>().onClick.AddListener(villagerDialogPanel.FadeOutIfNotTooEarly);
     }
 }

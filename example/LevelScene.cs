@@ -157,9 +157,10 @@ public static partial class LevelScene
         {
             events[i] = new UnityEvent();
         }
-        // The morning of the third turn: a message; of the fourth: a warning of the tornado.
+        // The morning of the third turn: a message; of the fourth: Aldo warns of the tornado.
         events[2].AddListener(() => infoDialog.Open("ScenarioTurn3Message"));
-        events[3].AddListener(() => infoDialog.Open("ScenarioTurn4Message"));
+        events[3].AddListener(() => villagerDialogPanel.SetSpeakingVillager(aldo));
+        events[3].AddListener(() => villagerDialogPanel.SetText("ScenarioTurn4Message"));
         scenarioLevel.eventByTurn = events;
 
         // The first tree cut: a message (a harvest event of the harvest tool).

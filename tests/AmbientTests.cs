@@ -150,6 +150,10 @@ public class AmbientTests
         Assert.Matches("^FPSCount: \"6[0-9]\"", Play.Do("show Canvas/FPSCount"));
         Play.Do("key " + Play.Key("DebugInfo"));
         Assert.False(Engine.Find("Canvas/FPSCount").activeSelf);
+
+        // A villager's state indicator shows its value.
+        Play.Do("click Canvas/TopBar/VillagerSelector", "enter Canvas/TopParchment/VillagerList/Content/VillagerListItem(Clone)#1/States/Health");
+        Assert.Contains("Text: \"Health: 100%\"", Play.Do("show Canvas/ToolTipLayer"));
     }
 
     [Fact]

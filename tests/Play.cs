@@ -21,7 +21,7 @@ public static class Play
     /// </summary>
     public static string Load(int scene, string dataPath = null)
     {
-        dataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "jalmeria-tests", Guid.NewGuid().ToString("N"));
+        dataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "village-game-tests", Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dataPath);
         // The run before ends first, in its own folder (what it writes as it quits stays there).
         Engine.Reset();

@@ -47,18 +47,19 @@ public class SelectionTests
     public void ClickOnFishingHutThenFishStoresTheCatchAndSpendsTheTime()
     {
         Play.Load(1);
-        // A sure catch: probability 2 times Aldo's factor 0.5 (he has no fishing skill) is one fish
-        // an iteration.
+        // A sure catch: probability 2 times the fisher's skill factor is two fish an iteration for
+        // Carlo (fishing progress 1: factor 1). The wheel selects the next villager: Berta, then Carlo.
         OnCell<FishingBuilding>(6, 5).probabilities[0] = 2f;
-        Villager aldo = VillagerSelector.Instance.SelectedVillager;
-        Assert.Equal("Aldo", aldo.name);
+        Play.Do("wheel -1", "wheel -1");
+        Villager carlo = VillagerSelector.Instance.SelectedVillager;
+        Assert.Equal("Carlo", carlo.name);
 
         Play.Do("click " + FishingHut);
         Assert.True(Engine.Find(Content + "FishingBuildingDetails").activeInHierarchy);
         Play.Do("set " + Content + "FishingBuildingDetails/SelectTime/Slider 1", "click " + Content + "FishingBuildingDetails/FishButton", "wait 2");
 
-        Assert.Equal(9, aldo.actionTime);
-        Assert.Equal(new[] { "Fish x5", "Fish x1" }, Stored("Fish"));
+        Assert.Equal(9, carlo.actionTime);
+        Assert.Equal(new[] { "Fish x5", "Fish x2" }, Stored("Fish"));
         Assert.True(Village.Instance.stockManager.IsStorageFull());
         Assert.True(InteractionManager.Instance.UIInteractionPermitted);
         Assert.Equal(Translation("WarehousesFullMessage"), Play.Text(Content + "FishingBuildingDetails/Message"));
@@ -90,22 +91,6 @@ public class SelectionTests
         }
         // The panel shows the entity clicked.
         Assert.Contains("Name: \"Farm\"", Play.Do("show " + Content + "FarmingBuildingDetails"));
-    }
-
-    [Fact]
-    public void FishingCatchIsScaledByTheVillagersFishingSkill()
-    {
-        Play.Load(1);
-        OnCell<FishingBuilding>(6, 5).probabilities[0] = 2f;
-        // The wheel selects the next villager: Berta, then Carlo (fishing progress 1: factor 1).
-        Play.Do("wheel -1", "wheel -1");
-        Villager carlo = VillagerSelector.Instance.SelectedVillager;
-        Assert.Equal("Carlo", carlo.name);
-
-        Play.Do("click " + FishingHut, "set " + Content + "FishingBuildingDetails/SelectTime/Slider 1", "click " + Content + "FishingBuildingDetails/FishButton", "wait 2");
-
-        Assert.Equal(new[] { "Fish x5", "Fish x2" }, Stored("Fish"));
-        Assert.Equal(9, carlo.actionTime);
     }
 
     [Fact]

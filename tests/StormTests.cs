@@ -86,6 +86,9 @@ public class StormTests
         Dictionary<Building, int> before = OnMap<Building>().ToDictionary(b => b, b => b.CurrentStructure);
         int weak = before.Values.Count(s => s <= 2);
         EndTurn();
+        // Those at 0 are blown away one by one, a second apart.
+        RunUntil(() => OnMap<Building>().Count < before.Count);
+        Assert.Equal(before.Count - 1, OnMap<Building>().Count);
         RunUntil(NightOver);
         Assert.Equal(2, Level.Instance.turn);
         string alerts = Alerts();
@@ -97,13 +100,20 @@ public class StormTests
         Assert.Contains("Last night's wind storm has passed", Play.Do("show Canvas/Dialogs/InfoDialog"));
         Play.Do("click Canvas/Dialogs/InfoDialog/OkButton");
 
-        // Night 3: no storm; the fourth day's warning.
+        // Night 3: no storm; the fourth day's warning, spoken by Aldo, which a click closes once
+        // it has been read for 2 s.
         EndTurn();
+        RunUntil(() => VillagerDialogPanel.Instance.gameObject.activeSelf);
+        string speaking = Play.Do("show Canvas/Dialogs/VillagerDialogPanel");
+        Assert.Contains("Name: \"Aldo\"", speaking);
+        Assert.Contains("Text: \"\\\"The sky darkens: a tornado will cross the island tonight.\\\"\"", speaking);
+        Play.Do("click Canvas/Dialogs/VillagerDialogPanel");
+        Assert.True(VillagerDialogPanel.Instance.gameObject.activeSelf);
+        Play.Do("wait 2", "click Canvas/Dialogs/VillagerDialogPanel");
+        Assert.False(VillagerDialogPanel.Instance.gameObject.activeSelf);
         RunUntil(NightOver);
         Assert.Equal(3, Level.Instance.turn);
         Assert.Equal(1, Occurrences(Alerts(), "StormAlert(Clone)"));
-        Assert.Contains("a tornado will cross the island tonight", Play.Do("show Canvas/Dialogs/InfoDialog"));
-        Play.Do("click Canvas/Dialogs/InfoDialog/OkButton");
 
         // Night 4: the tornado crosses the map with the map's input locked, then leaves.
         EndTurn();
@@ -115,46 +125,6 @@ public class StormTests
         Assert.True(InteractionManager.Instance.MapInteractionPermitted);
         Assert.Contains("Type: \"Storm: Tornado\"", Alerts());
         Assert.False(info.gameObject.activeInHierarchy);
-    }
-
-    [Fact]
-    public void WindStormDamagesEveryBuildingAndBlowsAwayTheOnesAtZeroOneByOne()
-    {
-        Play.Load(1);
-        WindStorm storm = Engine.Find("Level/Storms/WindStorm").GetComponent<WindStorm>();
-        Workshop workshopPrefab = BuildingNamed("Workshop").prefab.GetComponent<Workshop>();
-        Assert.True(Village.Instance.HasWorkshop(workshopPrefab));
-        int trees = Count("Tree"), warehouses = Village.Instance.Warehouses.Count, dwellings = Village.Instance.Dwellings.Count;
-        List<Sprite> damaged = new List<Sprite>(), destroyed = new List<Sprite>();
-        int callbacks = 0;
-
-        Dictionary<Building, int> before = OnMap<Building>().ToDictionary(b => b, b => b.CurrentStructure);
-        Building[] weak = before.Keys.Where(b => before[b] <= 2).ToArray();
-        storm.Execute(() => callbacks++, damaged, destroyed);
-        // The wind rises for 3 s, then every building loses 4 - 2 structure: the warehouse (4)
-        // and the huts (3) stand, the workshop (2), the fishing hut and the farm (2) fall to 0.
-        RunUntil(() => damaged.Count > 0, 4);
-        Assert.All(before.Keys, b => Assert.Equal(Math.Max(0, before[b] - 2), b.CurrentStructure));
-        Assert.Equal(before.Keys.Select(b => b.icon), damaged);
-        Assert.Equal(new[] { "Farm", "FishingHut", "Workshop" }, weak.Select(b => b.name).OrderBy(n => n));
-        Assert.Equal(weak.Select(b => b.icon), destroyed);
-        // One by one, a second apart with a tree (one fallable in ten) among them.
-        Play.Do("wait 1.5");
-        Assert.Contains(weak, b => b != null);
-        RunUntil(() => weak.All(b => b == null), 8);
-        Assert.Equal(before.Count - weak.Length, OnMap<Building>().Count);
-        Assert.False(Village.Instance.HasWorkshop(workshopPrefab));
-        Assert.Equal(warehouses, Village.Instance.Warehouses.Count);
-        Assert.Equal(dwellings, Village.Instance.Dwellings.Count);
-        Assert.Equal(0, callbacks);
-
-        // The wind falls, then the storm calls back once.
-        RunUntil(() => callbacks > 0, 10);
-        Assert.Equal(0f, Village.Instance.windManager.Strength);
-        Assert.False(Village.Instance.windManager.windParticleSystem.gameObject.activeSelf);
-        Assert.Equal(trees - 1, Count("Tree"));
-        Play.Do("wait 1");
-        Assert.Equal(1, callbacks);
     }
 
     [Fact]

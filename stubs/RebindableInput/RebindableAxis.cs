@@ -1,5 +1,5 @@
-// Stand-in for the rebindable-input library (RebindableAxis): an axis binding. The game lists the
-// axes but reads nothing of them, so it holds nothing.
+// Replacement for the rebindable-input library (RebindableAxis): an axis binding. The game lists
+// the axes but reads nothing of them, so it holds nothing.
 using System;
 
 [Serializable]

@@ -1,5 +1,5 @@
-// Stand-in for the rebindable-input library (RebindableData): the scene component holding the key
-// bindings; loads the saved ones from PlayerPrefs when it wakes and saves them on SaveKeys.
+// Replacement for the rebindable-input library (RebindableData): the scene component holding the
+// key bindings; loads the saved ones from PlayerPrefs when it wakes and saves them on SaveKeys.
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,5 +1,5 @@
-// Stand-in for the rebindable-input library (RebindableInput): asks UnityEngine.Input about the key
-// bound to a name in RebindableData.
+// Replacement for the rebindable-input library (RebindableInput): asks UnityEngine.Input about the
+// key bound to a name in RebindableData.
 using UnityEngine;
 
 public static class RebindableInput

@@ -1,4 +1,4 @@
-// Stand-in for the rebindable-input library (RebindableKey): a named input and the key bound to it.
+// Replacement for the rebindable-input library (RebindableKey): a named input and its key.
 using System;
 using UnityEngine;
 
