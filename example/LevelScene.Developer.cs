@@ -22,11 +22,12 @@ public static partial class LevelScene
         Build(true);
 
         // The plant experiment's button: it plays a turn, on a click or on N, and shows the turn.
-        GameObject panel = MakeButton("DevPanel", canvas, null, "Turn: 0").gameObject;
+        UnityEngine.UI.Button button = MakeButton("DevPanel", canvas, null, "Turn: 0");
+        GameObject panel = button.gameObject;
         PlantExperiments plants = panel.AddComponent<PlantExperiments>();
         plants.levelMap = levelMap;
         plants.autoplayDelay = 1;
-        panel.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(plants.NextTurn);
+        button.onClick.AddListener(plants.NextTurn);
         ActionOnKeyPress nextTurnKey = panel.AddComponent<ActionOnKeyPress>();
         nextTurnKey.key = KeyCode.N;
         nextTurnKey.action = new UnityEvent();
