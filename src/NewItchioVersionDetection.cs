@@ -33,11 +33,15 @@ namespace Jalmeria
             {
                 yield return www;
 
-                // No check is made on the request result; text that fails to parse will throw
-                // here.
+                // A failed request (offline, or an error answer) or an answer without the version
+                // offers nothing.
+                if (!string.IsNullOrEmpty(www.error))
+                {
+                    yield break;
+                }
                 VersionInfo versionInfo = JsonUtility.FromJson<VersionInfo>(www.text);
                 // Any difference counts as new, so an older remote version also opens the dialog.
-                if (!versionInfo.latest.Equals(GlobalControl.Instance.gameVersion))
+                if (versionInfo.latest != null && !versionInfo.latest.Equals(GlobalControl.Instance.gameVersion))
                 {
                     DialogManager.Instance.confirmDialog.Open("NewGameVersionAvailableOnItchio", OpenDownloadLink, null);
                 }

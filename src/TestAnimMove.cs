@@ -42,9 +42,9 @@ public class TestAnimMove : MonoBehaviour
             transform.Translate(diff);
             distBeforeCellChange -= diff.magnitude;
 
-            // Sorting order is bumped once the sprite crosses into the next cell, before the cell
-            // switch below, so the sprite draws above the new row.
-            if (!shiftedInAdvance && distBeforeCellChange < 0)
+            // Sorting order is bumped once the sprite crosses into the next cell, half a cell before
+            // the cell switch below, so the sprite draws above the new row.
+            if (!shiftedInAdvance && distBeforeCellChange < direction.magnitude / 2)
             {
                 shiftedInAdvance = true;
                 ++spriteRenderer.sortingOrder;

@@ -19,7 +19,7 @@ public class TestDOTween : MonoBehaviour
 
     private void Update()
     {
-        if (Input.GetKey(KeyCode.A))
+        if (Input.GetKeyDown(KeyCode.A))
         {
             // Control points are inset by a tenth of the horizontal span and raised by dy, peaking
             // at 1.25 * dy midway.

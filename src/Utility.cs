@@ -477,9 +477,8 @@ namespace Jalmeria
 
         public static string GetSceneGameObjectPath(Transform transform)
         {
-            // Every ancestor adds an extra leading '/'. A root object named A gives "/A", and its
-            // child B gives "//A/B".
-            return (transform.parent == null ? string.Empty : "/" + GetSceneGameObjectPath(transform.parent)) + "/" + transform.name;
+            // A root object named A gives "/A", and its child B gives "/A/B".
+            return (transform.parent == null ? string.Empty : GetSceneGameObjectPath(transform.parent)) + "/" + transform.name;
         }
 
         /// <summary>

@@ -238,5 +238,8 @@ public class AmbientTests
         Play.Do("key B");
         Assert.Equal(Vector2.zero, (Vector2)flown.position);
         Assert.Equal(0f, flown.GetComponent<SpriteRenderer>().color.a);
+        // A held down flies it once, in its second.
+        Play.Do("key A 0.5", "wait 0.1");
+        Assert.Equal(new Vector2(300, 100), (Vector2)flown.position);
     }
 }

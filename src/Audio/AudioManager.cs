@@ -55,6 +55,10 @@ namespace Jalmeria.Audio
 		{
 			seaWavesSound.SetActive(false);
 		}
+		void OnDestroy()
+		{
+			fallingTreeSoundInstance.release();
+		}
 
 		public void SetDay(bool day)
 		{

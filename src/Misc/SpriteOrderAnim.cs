@@ -31,6 +31,7 @@ namespace Jalmeria.Misc
 
         void StartAnim()
         {
+            CancelInvoke("NextStep");
             cellI = cellJ = elementIndex = spriteIndex = 0;
 
             if(decomposeElements)

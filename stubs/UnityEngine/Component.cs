@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine.Component, Behaviour, MonoBehaviour): component lookup, enabled,
-// coroutines and Invoke. The lifecycle calls are made by Engine.
+// coroutines, Invoke and CancelInvoke. The lifecycle calls are made by Engine.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -137,6 +137,11 @@ namespace UnityEngine
                 return;
             }
             Engine.invokes.Add(new Engine.Invocation { target = this, method = m, due = Engine.now + time, order = Engine.invokeCount++ });
+        }
+
+        public void CancelInvoke(string methodName)
+        {
+            Engine.invokes.RemoveAll(i => i.target == this && i.method.Name == methodName);
         }
     }
 

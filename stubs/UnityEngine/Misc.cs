@@ -312,16 +312,24 @@ namespace UnityEngine
                 using (HttpResponseMessage response = client.GetAsync(url).GetAwaiter().GetResult())
                 {
                     text = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
+                    if (!response.IsSuccessStatusCode)
+                    {
+                        error = (int)response.StatusCode + " " + response.ReasonPhrase;
+                    }
                 }
             }
-            catch (Exception)
+            catch (Exception e)
             {
                 text = "";
+                error = e.Message;
             }
         }
 
         // The body of the answer; "" when the request failed.
         public string text { get; }
+
+        // What went wrong: no answer, or an answer of an error status; null when the request succeeded.
+        public string error { get; }
 
         public void Dispose()
         {
