@@ -15,7 +15,7 @@ using Village = Jalmeria.Village.Village;
 /// slots, slot k on cell k of its 2x2 footprint; 7 stacks lie in slots 0-6 (the axe in slot 4 on
 /// (2,2), the pickaxe in slot 5 on (3,2)), so one slot is free.
 /// </summary>
-public class HarvestTests
+public class HarvestTests : FailsOnLoggedExceptions
 {
     private const string Selector = "Canvas/TopBar/VillagerSelector";
     private const string List = "Canvas/TopParchment/VillagerList";
@@ -210,6 +210,9 @@ public class HarvestTests
         // Between villagers: to one without a tool, then a swap of two tools.
         Play.Do("drag " + RowTool(1) + " " + RowTool(2));
         Assert.Null(aldo.EquippedTool);
+        Assert.Same(pickaxe, berta.EquippedTool);
+        // Aldo's empty slot, dropped on Berta's, carries no tool: refused.
+        Play.Do("drag " + RowTool(1) + " " + RowTool(2));
         Assert.Same(pickaxe, berta.EquippedTool);
         Play.Do("drag " + StockTool("StoneAxe") + " " + RowTool(3));
         Play.Do("drag " + RowTool(2) + " " + RowTool(3));

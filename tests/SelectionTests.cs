@@ -125,6 +125,11 @@ public class SelectionTests
         Assert.Equal(Translation("FarmTimeZero"), message.text);
         Assert.Equal(10, aldo.actionTime);
 
+        // Each hour's products take a slot of their own: two hours want two, and one is free.
+        Play.Do("set " + path + "SelectTime/Slider 2", "click " + path + button, "wait 3");
+        Assert.Equal(Translation("WarehousesFullMessage"), message.text);
+        Assert.Equal(10, aldo.actionTime);
+
         // One hour fills the last free slot; then ten hours are more than Aldo has left.
         Play.Do("set " + path + "SelectTime/Slider 1", "click " + path + button, "wait 2");
         Assert.Equal(9, aldo.actionTime);

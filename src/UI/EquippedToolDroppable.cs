@@ -51,15 +51,15 @@ namespace Jalmeria.UI
         }
 
         /// <summary>
-        /// Only frames other than this one, carrying an item with a Tool component, are accepted.
-        /// The source's ItemInstance is read without a null check.
+        /// Only frames other than this one, carrying an item with a Tool component, are accepted;
+        /// an empty frame carries none.
         /// </summary>
         private bool DropAccepted(PointerEventData eventData)
         {
             if (eventData.pointerDrag != null)
             {
                 DraggableItemFrame source = eventData.pointerDrag.GetComponent<DraggableItemFrame>();
-                if (source != null && source != this)
+                if (source != null && source != this && source.ItemInstance != null)
                 {
                     Tool t = source.ItemInstance.Item.GetComponent<Tool>();
                     if (t != null)

@@ -7,6 +7,7 @@ using Jalmeria.Recipe;
 using Jalmeria.UI.Time;
 using Jalmeria.UI.VillagerUI;
 using Jalmeria.Village;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -148,12 +149,13 @@ namespace Jalmeria.UI.Tab.Content
 			for (int i = 0; i < items.Length; i++)
 			{
 				items[i] = fishingBuilding.fishZoneTypes[i].fishedItem.Item;
-				// Storage is checked for one iteration's rounded-up yield per zone, e.g.
-				// probability 1.2 needs room for 2.
+				// Storage is checked for each iteration's rounded-up yield per zone, e.g.
+				// probability 1.2 needs room for 2, and for every hour chosen.
 				quantities[i] = Mathf.CeilToInt(fishingBuilding.probabilities[i]);
 			}
 
-			if (!Village.Village.Instance.stockManager.CanStore(items, quantities))
+			int hours = selectTimeAmountBar.CurrentReqTime;
+			if (!Village.Village.Instance.stockManager.CanStore(Enumerable.Repeat(items, hours).SelectMany(x => x).ToArray(), Enumerable.Repeat(quantities, hours).SelectMany(x => x).ToArray()))
 			{
 				if (message == null)
 				{
