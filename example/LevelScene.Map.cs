@@ -381,9 +381,21 @@ public static partial class LevelScene
         return entity;
     }
 
+    /// <summary>
+    /// A stump: recycled for pine wood. Its skin is one object holding two sprites, the stump and
+    /// its roots.
+    /// </summary>
     private static MapEntity Stump()
     {
+        GameObject graphics = Make("Graphics_StumpAndRoots");
+        graphics.AddComponent<SimpleRendererGraphics>();
+        GameObject skin = Make("Skin0", graphics);
+        Make<SpriteRenderer>("Stump", skin).sprite = Sprite("Stump");
+        Make<SpriteRenderer>("Roots", skin).sprite = Sprite("StumpRoots");
+        Prefab(graphics);
+
         MapEntity entity = GroundEntity("Stump");
+        entity.GetComponent<SimpleRenderer>().graphics = graphics.GetComponent<SimpleRendererGraphics>();
         AddRecyclable(entity, 1, null, new RecyclingProduct { itemEntity = pineWood.MapEntity.GetComponent<ItemOnMap>(), quantity = 1 });
         return entity;
     }

@@ -1,6 +1,8 @@
 using System.Linq;
 using Jalmeria;
 using Jalmeria.Building;
+using Jalmeria.Map;
+using Jalmeria.Map.Renderer;
 using Jalmeria.UI.VillagerUI;
 using Jalmeria.Village;
 using UnityEngine;
@@ -132,6 +134,24 @@ public class RepairRecycleTests : FailsOnLoggedExceptions
         // The products lie in the storage.
         Assert.True(Village.Instance.stockManager.IsStorageFull());
         Assert.False(Engine.Find(Recycle + "/Selection").activeInHierarchy);
+    }
+
+    [Fact]
+    public void ARecycledStumpFadesAllItsSpritesThenLeaves()
+    {
+        Play.Load(1);
+        const string stump = "LevelMap/Cells/Column_4/Cell_4_6";
+        MapEntity entity = Village.Instance.levelMap.GetCell(4, 6).ListElements().Select(e => e.MapEntity).First(e => e.name == "Stump");
+        MapEntityRenderer renderer = entity.GetComponent<MapEntityRenderer>();
+        // Its skin holds the stump and its roots, one level down.
+        Assert.Equal(2, renderer.GetSprites(Village.Instance.levelMap).Count);
+        Play.Do("click Canvas/TabSelector/TabButtons/RecycleTabButton", "enter " + stump, "click " + stump);
+
+        // Part way through the fade, both show the entity's alpha; at its end the stump is gone.
+        Assert.InRange(renderer.Alpha, 0.1f, 0.9f);
+        Assert.All(renderer.GetSprites(Village.Instance.levelMap), s => Assert.Equal(renderer.Alpha, s.color.a));
+        Play.Do("wait 1.5");
+        Assert.True(entity == null);
     }
 
     [Fact]

@@ -199,4 +199,23 @@ public class StormTests
         Play.Do("wait 2");
         Assert.Equal(0, Count("Raft"));
     }
+
+    [Fact]
+    public void ARaftSentBackMidwayTurnsFromTheCellItIsOn()
+    {
+        Play.Load(1);
+        Play.NoStorms();
+        for (int night = 0; night < 5 && Count("Raft") == 0; night++)
+        {
+            EndTurn();
+            RunUntil(() => NightOver() || Count("Raft") > 0);
+        }
+        MapEntity raft = OnMap<MovingOnWater>().Single().GetComponent<MapEntity>();
+
+        // Half way down the coast, from (7, 0) to (7, 4), it is sent back to (7, 1): it lands there.
+        RunUntil(() => raft.positionOnMap == new Vector2I(7, 2), 5);
+        raft.GetComponent<MovingOnWater>().Go(Map.GetCell(7, 1));
+        RunUntil(NightOver, 5);
+        Assert.Equal(new Vector2I(7, 1), raft.positionOnMap);
+    }
 }

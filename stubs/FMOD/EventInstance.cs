@@ -46,6 +46,13 @@ namespace FMOD.Studio
             }
         }
 
+        /// <summary>
+        /// Frees the instance once it has stopped; here there is nothing to free.
+        /// </summary>
+        public void release()
+        {
+        }
+
         public void setVolume(float volume)
         {
             if (state != null)

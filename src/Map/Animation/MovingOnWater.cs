@@ -88,16 +88,19 @@ namespace Jalmeria.Map.Animation
 
         public void Go()
         {
-            // An empty event path plays no sound.
+            // An empty event path plays no sound. The sound of a trip still going stops; each
+            // instance is released as it starts, so it is freed once it has stopped.
             if (movingSound != string.Empty)
             {
+                movingSoundInstance.stop(STOP_MODE.ALLOWFADEOUT);
                 movingSoundInstance = RuntimeManager.CreateInstance(movingSound);
                 movingSoundInstance.start();
+                movingSoundInstance.release();
             }
             going = true;
-            // The direction is taken from startPos, not from the current cell. destination must
-            // lie on a straight grid line from startPos, or the entity never reaches it exactly.
-            mapCellDirection = destination - startPos;
+            // The direction is taken from the current cell. destination must lie on a straight
+            // grid line from it, or the entity never reaches it exactly.
+            mapCellDirection = destination - mapEntity.positionOnMap;
             mapCellDirection.Normalize();
             transformDirection = MapUtility.CellPositionToTransformPosition(mapCellDirection.x, mapCellDirection.y);
             travelledDistance = 0;

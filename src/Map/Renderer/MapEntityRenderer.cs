@@ -443,9 +443,9 @@ namespace Jalmeria.Map.Renderer
                     {
                         for(int k = 0; k < cellElement.transform.childCount; k++)
                         {
-                            // Only direct children count, and a child without a SpriteRenderer
-                            // adds a null entry.
-                            result.Add(cellElement.transform.GetChild(k).GetComponent<SpriteRenderer>());
+                            // Each child adds its own and its nested sprites, inactive ones
+                            // included, as AddSpriteCommon set them up; a child with none adds none.
+                            result.AddAll(cellElement.transform.GetChild(k).GetComponentsInChildren<SpriteRenderer>(true));
                         }
                     }
                 }
