@@ -61,11 +61,6 @@ namespace FMOD.Studio
             }
         }
 
-        // The stand-in holds no native instance to free.
-        public void release()
-        {
-        }
-
         public void getPlaybackState(out PLAYBACK_STATE state)
         {
             state = this.state != null && this.state.playing ? PLAYBACK_STATE.PLAYING : PLAYBACK_STATE.STOPPED;
