@@ -40,7 +40,7 @@ namespace Jalmeria
             // rounding.
             List<float> quantities = new List<float>(); // as a float, for averages
 
-            // initialize with base quantities
+            // initialize with base requirements; their quantities come from the elements below
             foreach (MaterialRequirement matRec in building.buildingProcess.materialRequirements)
             {
                 materialRequirements.Add(matRec);

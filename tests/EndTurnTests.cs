@@ -90,6 +90,19 @@ public class EndTurnTests
     }
 
     [Fact]
+    public void TheVillagerListOpenAtNightReopensThatMorningOnly()
+    {
+        Play.Load(1);
+        Play.Do("click Canvas/TopBar/VillagerSelector");
+        Play.EndTurn();
+        Assert.True(Village.Instance.topMovingParchment.IsOpen());
+        // Closed by the player, it stays closed after the next night.
+        Play.Do("click Canvas/TopBar/VillagerSelector");
+        Play.EndTurn();
+        Assert.False(Village.Instance.topMovingParchment.IsOpen());
+    }
+
+    [Fact]
     public void StarvedAndFrozenVillagersDieLeaveTheirBedAndAreReported()
     {
         Play.Load(1);

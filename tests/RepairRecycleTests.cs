@@ -135,6 +135,17 @@ public class RepairRecycleTests : FailsOnLoggedExceptions
     }
 
     [Fact]
+    public void ABuildingWithNoBuildTimeRecyclesAsBuiltInFull()
+    {
+        Play.Load(1);
+        // Built at once when placed (0 h spent of 0): it gives back what one built in full does.
+        WorkshopBuilding().requiredBuildTime = WorkshopBuilding().spentBuildTime = 0;
+        Play.Do("click Canvas/TabSelector/TabButtons/RecycleTabButton", "enter " + Workshop);
+        Assert.Equal("x2", Play.Text(Recycle + "/Selection/Products/Content/RecyclingProductPanel(Clone)#1/Quantity"));
+        Assert.Equal("x1", Play.Text(Recycle + "/Selection/Products/Content/RecyclingProductPanel(Clone)#2/Quantity"));
+    }
+
+    [Fact]
     public void RecycleIsRefusedWithFullStorageOrTooLittleTime()
     {
         Play.Load(1);

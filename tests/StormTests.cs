@@ -17,7 +17,7 @@ using Village = Jalmeria.Village.Village;
 /// Storms, newcomers and scripted scenario turns (issue 7). A stormy night lasts longer: the
 /// scene starts the storm 1 s into the night and the night slows down while it plays.
 /// </summary>
-public class StormTests
+public class StormTests : FailsOnLoggedExceptions
 {
     private static LevelMap Map { get { return Village.Instance.levelMap; } }
 
@@ -186,7 +186,8 @@ public class StormTests
         Assert.False(InteractionManager.Instance.UIInteractionPermitted);
         Assert.Same(raft, MainCamera.Instance.FollowedMapEntity);
 
-        // It lands on the beach: they join with a full day's time, the turn ends, the raft fades.
+        // It lands on the beach (no tab open): they join with a full day's time, the turn ends, the
+        // raft fades.
         RunUntil(NightOver, 10);
         Assert.Equal(level.raftDestPos, raft.positionOnMap);
         Assert.All(aboard, v => Assert.Contains(v, Village.Instance.Villagers));

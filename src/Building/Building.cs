@@ -338,10 +338,11 @@ namespace Jalmeria.Building
 			List<MaterialRequirement> materialRequirements = BuildingUtility.GetMaterialRequirements(this);
 			// The unbuilt share returns in full, while the built share returns a fixed part plus a
 			// part scaled by structure. At half built, 0.2 fixed, 0.4 by structure and half
-			// structure: 0.5*(0.2+0.2)+0.5 = 0.7.
-			float recyclePercentage = (float)spentBuildTime / requiredBuildTime *
+			// structure: 0.5*(0.2+0.2)+0.5 = 0.7. Zero build time counts as built in full.
+			float builtShare = requiredBuildTime == 0 ? 1 : (float)spentBuildTime / requiredBuildTime;
+			float recyclePercentage = builtShare *
 				(GameConstants.Instance.buildingAlwaysRecycledPercentage + GameConstants.Instance.buildingRecycledAccordingToStructPercentage * ((float)currentStructure / maxStructure)) +
-				(1 - (float)spentBuildTime / requiredBuildTime);
+				(1 - builtShare);
 			List<RecyclingProduct> products = new List<RecyclingProduct>();
 			for (int i = 0; i < materialRequirements.Count; i++)
 			{

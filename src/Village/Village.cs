@@ -174,9 +174,9 @@ namespace Jalmeria.Village
             {
                 tabSelector.SelectedTabItem = null;
             }
-            if (topMovingParchment.IsOpen())
+            reopenTMPOnNewTurn = topMovingParchment.IsOpen();
+            if (reopenTMPOnNewTurn)
             {
-                reopenTMPOnNewTurn = true;
                 topMovingParchment.SetOpen(false);
             }
 

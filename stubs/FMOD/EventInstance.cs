@@ -54,6 +54,11 @@ namespace FMOD.Studio
             }
         }
 
+        // Frees the instance once it is stopped; the stand-in holds nothing to free.
+        public void release()
+        {
+        }
+
         public void getPlaybackState(out PLAYBACK_STATE state)
         {
             state = this.state != null && this.state.playing ? PLAYBACK_STATE.PLAYING : PLAYBACK_STATE.STOPPED;

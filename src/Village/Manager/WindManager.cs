@@ -45,7 +45,15 @@ namespace Jalmeria.Village.Manager
         /// </summary>
         public void SetWindSound(string windSound)
         {
+            // The instance of the storm before is stopped by then; it is released for the new one.
+            windSoundInstance.release();
             windSoundInstance = RuntimeManager.CreateInstance(windSound);
+        }
+
+        private void OnDestroy()
+        {
+            windSoundInstance.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+            windSoundInstance.release();
         }
 
         /// <summary>
