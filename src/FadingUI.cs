@@ -43,7 +43,7 @@ public class FadingUI : MonoBehaviour
         if(firstCall)
         {
             firstCall = false;
-            Graphic[] graphics = GetComponentsInChildren<Graphic>();
+            Graphic[] graphics = GetComponentsInChildren<Graphic>(true);
             foreach (Graphic graphic in graphics)
             {
                 graphic.color = new Color(graphic.color.r, graphic.color.g, graphic.color.b, 0);

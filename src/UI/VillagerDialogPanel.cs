@@ -76,9 +76,8 @@ namespace Jalmeria.UI
         }
         private void OnLanguageChanged()
         {
-            // Only the name redraws on language change; the dialog line keeps its old language
-            // until the next SetText.
             UpdateVillagerNameText();
+            UpdateDialogText();
         }
 
 

@@ -30,6 +30,7 @@ namespace Jalmeria.UI.Material
         private AvailableItemInfo itemInfo;
         private int availableQuantity;
         private int requiredQuantity;
+        private bool interactable;
 
         /// <summary>
         /// Subscribed only while enabled, so a disabled frame is never updated on a language change
@@ -66,6 +67,7 @@ namespace Jalmeria.UI.Material
             icon.sprite = itemInfo.item.icon;
             availableQuantity = itemInfo.quantity;
             this.requiredQuantity = requiredQuantity;
+            this.interactable = interactable;
 
             toolTipItemNameText.Key = LocalizationManager.Instance.GetKey(itemInfo.item.name, LocalizationManager.TranslationCateg.Item);
             toolTipItemDescText.Key = LocalizationManager.Instance.GetKey(itemInfo.item.name, LocalizationManager.TranslationCateg.ItemDesc);
@@ -155,13 +157,14 @@ namespace Jalmeria.UI.Material
         }
 
         /// <summary>
-        /// Mirrors OnPointerEnter and restores the badge even when no recipe was found.
+        /// Mirrors OnPointerEnter and restores the badge even when no recipe was found, as SetData
+        /// left it: hidden on a non-interactable frame.
         /// </summary>
         public void OnPointerExit(PointerEventData eventData)
         {
             if (availableQuantity < requiredQuantity)
             {
-                quantitiesBackgroundImage.gameObject.SetActive(true);
+                quantitiesBackgroundImage.gameObject.SetActive(interactable);
                 craftableIcon.SetActive(false);
                 UIManager.Instance.StopBrightFlicker();
             }

@@ -107,7 +107,11 @@ namespace Jalmeria.UI.MovingParchment
 
         private void CloseParchmentComplete()
         {
-            tabSelector.SelectedTabItem = null;
+            // A panel reopened before this close tween ended keeps its new tab.
+            if (!open)
+            {
+                tabSelector.SelectedTabItem = null;
+            }
         }
     }
 }

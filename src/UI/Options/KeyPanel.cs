@@ -39,22 +39,23 @@ namespace Jalmeria.UI.Options
         }
 
         /// <summary>
-        /// Hover changes are ignored while selected so the selected color stays.
+        /// Hover is tracked while selected, for the color after Unselect, but the selected color
+        /// stays.
         /// </summary>
         public void OnPointerEnter(PointerEventData eventData)
         {
+            hovered = true;
             if (!selected)
             {
-                hovered = true;
                 UpdateColor();
             }
         }
 
         public void OnPointerExit(PointerEventData eventData)
         {
+            hovered = false;
             if (!selected)
             {
-                hovered = false;
                 UpdateColor();
             }
         }

@@ -24,7 +24,14 @@ namespace Jalmeria.UI.VillagerUI
         private void OnEnable()
         {
             // Restores the highlight on re-enable so the row for the selected villager stays
-            // highlighted when the list is rebuilt.
+            // highlighted when the list is shown again.
+            background.color = GetDefaultColor();
+        }
+
+        private void Start()
+        {
+            // A new row runs OnEnable inside Instantiate, before SetVillager, so its highlight is
+            // set again once it has its villager.
             background.color = GetDefaultColor();
         }
 

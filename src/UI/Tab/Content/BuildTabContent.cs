@@ -246,6 +246,10 @@ namespace Jalmeria.UI.Tab.Content
             }
             else
             {
+                if (selectedBuilding != null)
+                {
+                    Utility.SetBuildingSelected(selectedBuilding, false);
+                }
                 selectedBuilding = null;
                 requiredTimeBar.gameObject.SetActive(false);
             }
