@@ -129,6 +129,21 @@ public class SaveTests
     }
 
     [Fact]
+    public void QuickSaveDuringTheBuildPreviewLoadsTheGameWithoutThePreview()
+    {
+        // The preview: a ghost hut and a marker (no prefab identifier) on the cell under the pointer.
+        const string content = "Canvas/TabSelector/BottomParchment/Tabs/BuildTab/Content";
+        Play.Load(1);
+        string before = Snapshot();
+        Play.Do("click Canvas/TabSelector/TabButtons/BuildTabButton", "click " + content + "/GroupButtons/HousingButton",
+            "click " + content + "/Buildings/Content/Small/SmallBuildingButton(Clone)", "enter " + Play.Cell(3, 4),
+            "key " + Play.Key("QuickSave"), "click " + Play.Cell(3, 4) + " right");
+        Play.EndTurn();
+        Play.Do("key " + Play.Key("QuickLoad"), "wait 1");
+        Assert.Equal(before, Snapshot());
+    }
+
+    [Fact]
     public void SaveOfAnotherVersionLoadsOnlyOnceTheWarningIsConfirmed()
     {
         Play.Load(1);
@@ -145,6 +160,34 @@ public class SaveTests
 
         Play.Do("click " + LIST + "SavedGamePreview(Clone)/LoadButton", "click Canvas/Dialogs/ConfirmDialog/YesButton", "wait 1");
         Assert.Equal(0, Level.Instance.turn);
+    }
+
+    [Fact]
+    public void SaveFileOfATypeNoSaveHoldsIsRefused()
+    {
+        // A save of another person's beside one's own: its .info holds an object of another type.
+        string dataPath = Play.Load(1);
+        Save("mine");
+        Play.Load(0, dataPath);
+        using (FileStream file = File.Create(Path.Combine(dataPath, SaveController.SAVE_DIR_PATH, "ManualSave_other.info")))
+            new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(file, new NotASave());
+        NotASave.Read = false;
+
+        Play.Do("click Canvas/MainMenu/MainButtons/LoadGameButton");
+        Assert.False(NotASave.Read);
+        Assert.Equal(new[] { "mine" }, Rows());
+    }
+
+    [System.Serializable]
+    private class NotASave
+    {
+        public static bool Read;
+
+        [System.Runtime.Serialization.OnDeserialized]
+        private void OnDeserialized(System.Runtime.Serialization.StreamingContext context)
+        {
+            Read = true;
+        }
     }
 
     /// <summary>

@@ -40,6 +40,7 @@ namespace Jalmeria.Save {
 			surrogateSelector.AddSurrogate(typeof(MaterialEssence), streamingContext, monoBehaviourSurrogate);
 
 			binaryFormatter.SurrogateSelector = surrogateSelector;
+			binaryFormatter.Binder = new SaveBinder();
 
 			return binaryFormatter;
 		}
@@ -81,9 +82,9 @@ namespace Jalmeria.Save {
 		}
 
 		private static void CreateSaveFile(System.Object objectToSave, string fileNameWithExtension, BinaryFormatter binaryFormatter) {
-			FileStream fileStream = File.Create(GetSavePath(fileNameWithExtension));
-			binaryFormatter.Serialize(fileStream, objectToSave);
-			fileStream.Close();
+			using (FileStream fileStream = File.Create(GetSavePath(fileNameWithExtension))) {
+				binaryFormatter.Serialize(fileStream, objectToSave);
+			}
 		}
 
 		// Call this function to load a game from the specified file name
@@ -94,10 +95,9 @@ namespace Jalmeria.Save {
 		}		
 		//use FileMode.Open
 		private static T LoadSaveFile<T>(string fileNameWithExtension, BinaryFormatter binaryFormatter) {
-			FileStream fileStream = File.Open(GetSavePath(fileNameWithExtension), FileMode.Open);
-			T t = (T)binaryFormatter.Deserialize(fileStream);
-			fileStream.Close();
-			return t;
+			using (FileStream fileStream = File.Open(GetSavePath(fileNameWithExtension), FileMode.Open)) {
+				return (T)binaryFormatter.Deserialize(fileStream);
+			}
 		}
 
 		//gets the save name with the extension, i.e QuickSave_f7cb30e5.data
@@ -178,7 +178,7 @@ namespace Jalmeria.Save {
 			for (int i = 0; i < gameObjectDatas.Length; i++) {
 				gameObjectDatas[i] = CreateGameObjectData(gameObjects[i].gameObject, includeChildren);
 			}
-			return gameObjectDatas;	
+			return System.Array.FindAll(gameObjectDatas, data => data != null);
 		}
 
 		private static GameObjectData[] CreateGameObjectDatas(MonoBehaviour[] gameObjects, bool includeChildren=false) {
@@ -186,7 +186,7 @@ namespace Jalmeria.Save {
 			for (int i = 0; i < gameObjectDatas.Length; i++) {
 				gameObjectDatas[i] = CreateGameObjectData(gameObjects[i].gameObject, includeChildren);
 			}
-			return gameObjectDatas;	
+			return System.Array.FindAll(gameObjectDatas, data => data != null);
 		}
 
 		private static GameObjectData CreateGameObjectData(GameObject gameObject, bool includeChildren=false) {
@@ -194,7 +194,12 @@ namespace Jalmeria.Save {
 			gameObjectData.id = GetGameObjectId(gameObject);
 			gameObjectData.name = gameObject.name;
 			if (gameObject.GetComponent<PrefabIdentifier>() == null) {
-				UnityEngine.Debug.LogError(gameObjectData.name + " has no prefab identifier");
+				UnityEngine.Debug.LogError(gameObjectData.name + " has no prefab identifier: it is not saved");
+				return null;
+			}
+			// A tool's preview (a ghost) is not saved: loaded, it would be a real entity
+			if (gameObject.GetComponent<MapEntity>() != null && gameObject.GetComponent<MapEntity>().ghost) {
+				return null;
 			}
 			gameObjectData.prefabId = gameObject.GetComponent<PrefabIdentifier>().id;
 			MonoBehaviour[] components = gameObject.GetComponents<MonoBehaviour>();
@@ -209,6 +214,7 @@ namespace Jalmeria.Save {
 				for (int i=0; i < gameObject.transform.childCount; i++) {
 					gameObjectData.children[i] = CreateGameObjectData(gameObject.transform.GetChild(i).gameObject, false);
 				}
+				gameObjectData.children = System.Array.FindAll(gameObjectData.children, child => child != null);
 			}
 			return gameObjectData;
 		}
@@ -276,6 +282,7 @@ namespace Jalmeria.Save {
 			System.Object component = gameObject.GetComponent(componentType);
       if (component == null) {
         UnityEngine.Debug.Log(gameObject + " ; " + component + " ; " + componentData.componentType);
+        return;
       }
 			foreach (FieldData fieldData in componentData.fieldDatas) {
 				componentType.GetField(fieldData.name).SetValue(component, fieldData.value);
@@ -303,8 +310,12 @@ namespace Jalmeria.Save {
 					//remove EXTENSION and directories
           int index = 1 + Mathf.Max(file.LastIndexOf("\\"), file.LastIndexOf("/"));
 					string saveName = file.Substring(index, file.LastIndexOf(".") - index);
-					//add to dictionary
-					dictionary.Add(saveName, LoadSaveFile<SaveInfo>(saveName + SAVE_INFO_EXTENSION, GetBinaryFormatter()));
+					//add to dictionary; a file that the binder refuses is left out, so the other saves show
+					try {
+						dictionary.Add(saveName, LoadSaveFile<SaveInfo>(saveName + SAVE_INFO_EXTENSION, GetBinaryFormatter()));
+					} catch (SerializationException e) {
+						UnityEngine.Debug.LogError(file + " is not a save: " + e.Message);
+					}
 				}
 			}
 			return dictionary;
