@@ -55,9 +55,9 @@ namespace Jalmeria.Village.Manager
         /// <summary>
         /// True when the free slots can take all the products at once: each product with a
         /// quantity above 0 becomes one item on the map and needs a slot, and a quantity of 0 is
-        /// never produced.
+        /// never produced. Each of the batches produces them all again.
         /// </summary>
-        public bool CanStore(Item.Item[] items, int[] quantities)
+        public bool CanStore(Item.Item[] items, int[] quantities, int batches = 1)
         {
             int requiredSlotCount = 0;
             for (int i = 0; i < items.Length; i++)
@@ -67,7 +67,7 @@ namespace Jalmeria.Village.Manager
                     requiredSlotCount++;
                 }
             }
-            return requiredSlotCount <= CountFreeSlots();
+            return requiredSlotCount * batches <= CountFreeSlots();
         }
 
         public bool IsStorageFull()

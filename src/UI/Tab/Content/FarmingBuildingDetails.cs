@@ -1,6 +1,5 @@
 namespace Jalmeria.UI.Tab.Content
 {
-    using System.Linq;
     using UnityEngine;
     using UnityEngine.UI;
     using DG.Tweening;
@@ -128,8 +127,7 @@ namespace Jalmeria.UI.Tab.Content
             }
 
             // Check slots: every hour chosen spawns the products again, so each needs its own room
-            int hours = selectTimeAmountBar.CurrentReqTime;
-            if (!Village.Instance.stockManager.CanStore(Enumerable.Repeat(farmingBuilding.GetProductTypes(), hours).SelectMany(x => x).ToArray(), Enumerable.Repeat(farmingBuilding.GetProductQuantities(), hours).SelectMany(x => x).ToArray()))
+            if (!Village.Instance.stockManager.CanStore(farmingBuilding.GetProductTypes(), farmingBuilding.GetProductQuantities(), selectTimeAmountBar.CurrentReqTime))
             {
                 if (errorMessage == null)
                 {

@@ -7,7 +7,6 @@ using Jalmeria.Recipe;
 using Jalmeria.UI.Time;
 using Jalmeria.UI.VillagerUI;
 using Jalmeria.Village;
-using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -154,8 +153,7 @@ namespace Jalmeria.UI.Tab.Content
 				quantities[i] = Mathf.CeilToInt(fishingBuilding.probabilities[i]);
 			}
 
-			int hours = selectTimeAmountBar.CurrentReqTime;
-			if (!Village.Village.Instance.stockManager.CanStore(Enumerable.Repeat(items, hours).SelectMany(x => x).ToArray(), Enumerable.Repeat(quantities, hours).SelectMany(x => x).ToArray()))
+			if (!Village.Village.Instance.stockManager.CanStore(items, quantities, selectTimeAmountBar.CurrentReqTime))
 			{
 				if (message == null)
 				{
