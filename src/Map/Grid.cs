@@ -8,7 +8,7 @@ namespace Jalmeria.Map
 	    /// <summary>
 	    /// 88 / 2 / 50 = 0.88, the line spacing used by the gizmo grid.
 	    /// </summary>
-	    public float size = 88f / 2f / 50f;
+	    public float size = MapCell.CELL_WIDTH / 2f / 50f;
 	    public Color color = Color.white;
 
 		void OnDrawGizmos () 

@@ -63,7 +63,7 @@ namespace Jalmeria.Map
                     // AddToMap.
                     levelMap.AddEntityToMap(this);
                     if (fade && renderer != null)
-                        renderer.FadeIn(1.5f);
+                        renderer.FadeIn(MapEntityRenderer.DEFAULT_FADE_DURATION);
                     else if (renderer != null)
                     {
                         // Without a fade the completion event is raised at once, so listeners run
@@ -75,7 +75,7 @@ namespace Jalmeria.Map
                 else
                 {
                     if (fade && renderer != null)
-                        renderer.FadeOutThenDeactivate(1.5f);
+                        renderer.FadeOutThenDeactivate(MapEntityRenderer.DEFAULT_FADE_DURATION);
                     else
                         levelMap.RemoveEntityFromMap(this);
                 }

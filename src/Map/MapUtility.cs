@@ -101,8 +101,8 @@ namespace Jalmeria.Map {
 
         public static Vector2I MousePositionToCellCoords(Vector2 mousePosition, int referenceAltitude) {
             // u et v sont d'abord calculées en coordonnées de cellule
-			float u = mousePosition.x / (88f) + ((-mousePosition.y + referenceAltitude) / 44f);
-			float v = u - (2f * mousePosition.x) / 88f;
+			float u = mousePosition.x / MapCell.CELL_WIDTH + ((-mousePosition.y + referenceAltitude) / MapCell.CELL_HEIGHT);
+			float v = u - (2f * mousePosition.x) / MapCell.CELL_WIDTH;
 			// Transformation en entiers pour les coordonnées d'index de cellule
 			return new Vector2I((int)u, (int)v);
         }
@@ -243,8 +243,8 @@ namespace Jalmeria.Map {
         /// </summary>
         public static Vector2 CellPositionToTransformPosition(int i, int j) {
             return new Vector2(
-                (i - j) * 88f / 2f,
-                -(i + j) * 44f / 2f
+                (i - j) * MapCell.CELL_WIDTH / 2f,
+                -(i + j) * MapCell.CELL_HEIGHT / 2f
                 );
         }
 
@@ -253,8 +253,8 @@ namespace Jalmeria.Map {
         /// </summary>
         public static Vector2 CellPositionToTransformPosition(int i, int j, int altitude) {
             return new Vector2(
-                (i - j) * 88f / 2f,
-                altitude - (i + j) * 44f / 2f
+                (i - j) * MapCell.CELL_WIDTH / 2f,
+                altitude - (i + j) * MapCell.CELL_HEIGHT / 2f
                 );
         }
 
@@ -268,7 +268,7 @@ namespace Jalmeria.Map {
                 MapUtility.RemoveMapEntityWithFadeOut(entity, levelMap, destroyEntity);
         }
 
-        public static void AddMapEntityWithFadeIn(MapEntity newEntity, LevelMap levelMap, Vector2I position, bool addEntityToParent = true, float duration = 1.5f) {
+        public static void AddMapEntityWithFadeIn(MapEntity newEntity, LevelMap levelMap, Vector2I position, bool addEntityToParent = true, float duration = MapEntityRenderer.DEFAULT_FADE_DURATION) {
 
             MapEntityRenderer mapEntityRenderer = newEntity.GetComponent<MapEntityRenderer>();
             // The entity is added first so its renderer exists on the map before the fade starts.
@@ -282,7 +282,7 @@ namespace Jalmeria.Map {
         /// Without a renderer the entity is removed at once; otherwise the fade removes it at the
         /// end.
         /// </summary>
-        public static void RemoveMapEntityWithFadeOut(MapEntity entity, LevelMap levelMap, bool destroyEntity = true, float duration = 1.5f) {
+        public static void RemoveMapEntityWithFadeOut(MapEntity entity, LevelMap levelMap, bool destroyEntity = true, float duration = MapEntityRenderer.DEFAULT_FADE_DURATION) {
             MapEntityRenderer mapEntityRenderer = entity.GetComponent<MapEntityRenderer>();
                 
             if(mapEntityRenderer != null)

@@ -95,7 +95,7 @@ namespace Jalmeria.Map.Plant {
                         MapEntity newEntity = GameObject.Instantiate(spawner.spawn);
                         newEntity.name = spawner.spawn.name;
 
-                        MapUtility.AddMapEntityWithFadeIn(newEntity, levelMap, cell.Position, true, 1.5f);
+                        MapUtility.AddMapEntityWithFadeIn(newEntity, levelMap, cell.Position, true, MapEntityRenderer.DEFAULT_FADE_DURATION);
 
                         ChangingWithTime[] changesWithTimes = newEntity.GetComponents<ChangingWithTime>();
                         for (int k = 0; k < changesWithTimes.Length; k++) {
@@ -120,8 +120,8 @@ namespace Jalmeria.Map.Plant {
                             // The replacement is added before the old entity is removed; the old
                             // one stays through its fade and is only skipped by the collision
                             // check.
-                            AddNextEntity(changingWithTime.replacementEntity, mapEntity, levelMap, 1.5f);
-                            MapUtility.RemoveMapEntityWithFadeOut(mapEntity, levelMap, true, 1.5f);
+                            AddNextEntity(changingWithTime.replacementEntity, mapEntity, levelMap, MapEntityRenderer.DEFAULT_FADE_DURATION);
+                            MapUtility.RemoveMapEntityWithFadeOut(mapEntity, levelMap, true, MapEntityRenderer.DEFAULT_FADE_DURATION);
 
                             hasReplaced = true;
                         }
@@ -169,7 +169,7 @@ namespace Jalmeria.Map.Plant {
         /// Returns null and adds nothing when there is no prefab. The skin and growth timers carry
         /// over from the old entity.
         /// </summary>
-        public static MapEntity AddNextEntity(MapEntity newEntityPrefab, MapEntity oldEntity, LevelMap levelMap, float fadeInDuration = 1.5f) {
+        public static MapEntity AddNextEntity(MapEntity newEntityPrefab, MapEntity oldEntity, LevelMap levelMap, float fadeInDuration = MapEntityRenderer.DEFAULT_FADE_DURATION) {
             if (newEntityPrefab != null) {
                 MapEntity newEntity = GameObject.Instantiate(newEntityPrefab); // Clone        
                 newEntity.name = newEntityPrefab.name;

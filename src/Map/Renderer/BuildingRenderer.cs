@@ -35,7 +35,7 @@ namespace Jalmeria.Map.Renderer {
 
                         // Each floor above the first raises the sprite by 66 units and its z-index
                         // by 10, so upper floors draw over lower ones.
-                        GameObject gameObject = AddSpriteFromGameObject(levelMap, i + elementInstance.relativePosition.x, j + elementInstance.relativePosition.y, graphicsSprite.gameObject, graphicsSprite.zIndex + (elementInstance.floor - 1) * 10, (elementInstance.floor - 1) * 66f);
+                        GameObject gameObject = AddSpriteFromGameObject(levelMap, i + elementInstance.relativePosition.x, j + elementInstance.relativePosition.y, graphicsSprite.gameObject, graphicsSprite.zIndex + (elementInstance.floor - 1) * Z_INDICES_PER_FLOOR, (elementInstance.floor - 1) * MapCell.FLOOR_HEIGHT);
 
                         BuildingElementSprite buildingSprite = gameObject.AddComponent<BuildingElementSprite>();
                         buildingSprite.buildingElementInstance = elementInstance;

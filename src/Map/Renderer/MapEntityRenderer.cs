@@ -125,13 +125,13 @@ namespace Jalmeria.Map.Renderer
             return tween;
         }
 
-        public TweenerCore<float, float, DG.Tweening.Plugins.Options.FloatOptions> FadeOutThenDeactivate(float duration = 1.5f)
+        public TweenerCore<float, float, DG.Tweening.Plugins.Options.FloatOptions> FadeOutThenDeactivate(float duration = DEFAULT_FADE_DURATION)
         {
             Alpha = 1;
             return FadeTo(0, duration, DeactivateEntity);
         }
 
-        public TweenerCore<float, float, DG.Tweening.Plugins.Options.FloatOptions> FadeOutThenDelete(bool destroyEntity = true, float duration = 1.5f)
+        public TweenerCore<float, float, DG.Tweening.Plugins.Options.FloatOptions> FadeOutThenDelete(bool destroyEntity = true, float duration = DEFAULT_FADE_DURATION)
         {
             Alpha = 1;
             if(destroyEntity)
