@@ -79,7 +79,7 @@ namespace Jalmeria.Map
             {
                 Vector2I direction = CurrentDirection;
                 Vector2I currentSectionEnd = CurrentSectionEnd;
-                Vector2 direction2 = MapUtility.CellPositionToTransformPosition(direction.x, direction.y);
+                Vector2 transformDirection = MapUtility.CellPositionToTransformPosition(direction.x, direction.y);
                 // A positive step moves to the cell first and then slides from 0 to 1. A negative
                 // or zero step counts down. This is the opposite of MovingOnGround's split.
                 if (direction.x > 0 || direction.y > 0)
@@ -95,7 +95,7 @@ namespace Jalmeria.Map
                             CurrentSectionFinished();
                         }
                     }
-                    cellElement.transform.localPosition = travelledDistance * direction2;
+                    cellElement.transform.localPosition = travelledDistance * transformDirection;
                 }
                 else
                 {
@@ -113,7 +113,7 @@ namespace Jalmeria.Map
                             UpdatePosition(this.positionOnMap + direction);
                         }
                     }
-                    cellElement.transform.localPosition = -travelledDistance * direction2;
+                    cellElement.transform.localPosition = -travelledDistance * transformDirection;
                 }
             }
         }

@@ -322,8 +322,8 @@ namespace Jalmeria.Map {
 
         public static bool Collides(MapEntity mapEntity, MapCell cell, PhysicalSpace[] physicalSpaces, int firstFloor) {
             // The cell must lie inside the entity's footprint, or the model indexing throws.
-            PhysicalSpace[] physicalSpaces1 = mapEntity.physicsModel.GetSpacesAt(cell.I - mapEntity.positionOnMap.x, cell.J - mapEntity.positionOnMap.y);
-            return Physics.Physics.Collides(physicalSpaces1, mapEntity.firstFloor, physicalSpaces, firstFloor);
+            PhysicalSpace[] entitySpaces = mapEntity.physicsModel.GetSpacesAt(cell.I - mapEntity.positionOnMap.x, cell.J - mapEntity.positionOnMap.y);
+            return Physics.Physics.Collides(entitySpaces, mapEntity.firstFloor, physicalSpaces, firstFloor);
         }
   
         public static Vector2I GetCenterPosition(MapEntity mapEntity) {

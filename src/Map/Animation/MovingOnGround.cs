@@ -89,7 +89,7 @@ namespace Jalmeria.Map.Animation
             {
                 Vector2I direction = CurrentDirection;
                 Vector2I currentSectionEnd = CurrentSectionEnd;
-                Vector2 direction2 = MapUtility.CellPositionToTransformPosition(direction.x, direction.y);
+                Vector2 transformDirection = MapUtility.CellPositionToTransformPosition(direction.x, direction.y);
                 // For a negative step the entity moves to the next cell first and then slides up
                 // to 1 cell back toward the old cell. A positive step counts down from 1 to 0
                 // instead. Either way the sprite stays offset on the drawing side.
@@ -108,7 +108,7 @@ namespace Jalmeria.Map.Animation
                             CurrentSectionFinished();
                         }
                     }
-                    cellElement.transform.localPosition = travelledDistance * direction2;
+                    cellElement.transform.localPosition = travelledDistance * transformDirection;
                 }
                 else
                 {
@@ -126,7 +126,7 @@ namespace Jalmeria.Map.Animation
                             UpdatePosition(this.mapEntity.positionOnMap + direction);
                         }
                     }
-                        cellElement.transform.localPosition = -travelledDistance * direction2;
+                        cellElement.transform.localPosition = -travelledDistance * transformDirection;
                 }
             }
         }

@@ -46,10 +46,10 @@ namespace Jalmeria.Map.Graphics
             {
                 // Height is stored only as the child count of each column, so setting it with zero
                 // columns has no effect.
-                int heigth = Mathf.Max(0, value);
+                int height = Mathf.Max(0, value);
                 for (int i = 0; i < this.Width; ++i)
                 {
-                    this.ValidateColumn(this.transform.GetChild(i).gameObject, i, heigth);
+                    this.ValidateColumn(this.transform.GetChild(i).gameObject, i, height);
                 }
             }
         }

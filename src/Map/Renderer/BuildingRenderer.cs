@@ -35,9 +35,9 @@ namespace Jalmeria.Map.Renderer {
 
                         // Each floor above the first raises the sprite by 66 units and its z-index
                         // by 10, so upper floors draw over lower ones.
-                        GameObject gameObject = AddSpriteFromGameObject(levelMap, i + elementInstance.relativePosition.x, j + elementInstance.relativePosition.y, graphicsSprite.gameObject, graphicsSprite.zIndex + (elementInstance.floor - 1) * Z_INDICES_PER_FLOOR, (elementInstance.floor - 1) * MapCell.FLOOR_HEIGHT);
+                        GameObject spriteObject = AddSpriteFromGameObject(levelMap, i + elementInstance.relativePosition.x, j + elementInstance.relativePosition.y, graphicsSprite.gameObject, graphicsSprite.zIndex + (elementInstance.floor - 1) * Z_INDICES_PER_FLOOR, (elementInstance.floor - 1) * MapCell.FLOOR_HEIGHT);
 
-                        BuildingElementSprite buildingSprite = gameObject.AddComponent<BuildingElementSprite>();
+                        BuildingElementSprite buildingSprite = spriteObject.AddComponent<BuildingElementSprite>();
                         buildingSprite.buildingElementInstance = elementInstance;
                         buildingSprites.Add(buildingSprite);
                     }

@@ -290,10 +290,10 @@ namespace Jalmeria.Map.Renderer
 
         protected SpriteRenderer AddSpriteFromSpriteRef(LevelMap levelMap, int i, int j, Sprite sprite, int dx, int dy, float zIndex)
         {
-            CellElement cell = GetCellElements(levelMap)[i][j];
+            CellElement cellElement = GetCellElements(levelMap)[i][j];
             // The name uses the child count at creation only to tell sibling sprites apart.
-            GameObject spriteObject = new GameObject("Sprite " + cell.transform.childCount);
-            spriteObject.transform.SetParent(cell.transform, false);
+            GameObject spriteObject = new GameObject("Sprite " + cellElement.transform.childCount);
+            spriteObject.transform.SetParent(cellElement.transform, false);
             // dx and dy are in pixels; z depends on the floor, so a higher floor draws closer to
             // the camera.
             spriteObject.transform.localPosition = new Vector3(dx, GetAugmentedPosY(dy, levelMap, i, j), GetRealZIndex(zIndex));
@@ -458,11 +458,11 @@ namespace Jalmeria.Map.Renderer
         private void UpdateAlpha(SpriteRenderer spriteRenderer)
         {
 
-            float currentAlpha;
+            float originalAlpha;
             // A sprite with no stored alpha is treated as fully opaque.
-            if(!originalAlphas.TryGetValue(spriteRenderer, out currentAlpha)) currentAlpha = 1;
+            if(!originalAlphas.TryGetValue(spriteRenderer, out originalAlpha)) originalAlpha = 1;
             spriteRenderer.color = new Color(spriteRenderer.color.r, spriteRenderer.color.g, spriteRenderer.color.b,
-                Alpha * currentAlpha);
+                Alpha * originalAlpha);
         }
 
         private void OnFadeInCompleted()
