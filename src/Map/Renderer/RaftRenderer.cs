@@ -15,7 +15,7 @@ namespace Jalmeria.Map.Renderer
             {
                 SpriteRenderer spriteRenderer = AddSpriteFromGameObject(levelMap, (MapEntity.physicsModel.Width - 1) / 2, (MapEntity.physicsModel.Height - 1) / 2, graphics.GetSkin(i), zIndex + graphics.GetZIndex(i) + i * 0.1f / graphics.SkinCount).GetComponent<SpriteRenderer>();
 
-                int spriteVillagerIndex = this.graphics.GetComponent<RaftRendererGraphics>().GetSpriteVillagerIndex(i);
+                int spriteVillagerIndex = raftGraphics.GetSpriteVillagerIndex(i);
                 if(spriteVillagerIndex != -1)
                 {
                     // A slot beyond the villagers on board is hidden rather than left showing the
