@@ -80,8 +80,9 @@ namespace Jalmeria.Map
                 Vector2I direction = CurrentDirection;
                 Vector2I currentSectionEnd = CurrentSectionEnd;
                 Vector2 transformDirection = MapUtility.CellPositionToTransformPosition(direction.x, direction.y);
-                // A positive step moves to the cell first and then slides from 0 to 1. A negative
-                // or zero step counts down. This is the opposite of MovingOnGround's split.
+                // A positive step slides from 0 to 1 and then moves to the next cell. A negative
+                // or zero step moves first and counts down. This is the opposite of
+                // MovingOnGround's split.
                 if (direction.x > 0 || direction.y > 0)
                 {
                     travelledDistance += Time.deltaTime * speed;

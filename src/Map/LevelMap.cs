@@ -345,7 +345,7 @@ namespace Jalmeria.Map
         }
 
         /// <summary>
-        /// Removes every entity, inactive ones included, and destroys each one.
+        /// Removes every active entity and destroys each one; inactive ones are not found.
         /// </summary>
         public void RemoveAllEntities()
         {

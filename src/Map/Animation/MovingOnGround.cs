@@ -90,9 +90,10 @@ namespace Jalmeria.Map.Animation
                 Vector2I direction = CurrentDirection;
                 Vector2I currentSectionEnd = CurrentSectionEnd;
                 Vector2 transformDirection = MapUtility.CellPositionToTransformPosition(direction.x, direction.y);
-                // For a negative step the entity moves to the next cell first and then slides up
-                // to 1 cell back toward the old cell. A positive step counts down from 1 to 0
-                // instead. Either way the sprite stays offset on the drawing side.
+                // For a negative step the entity slides from its cell up to 1 cell toward the
+                // next one and only then moves there. A positive step moves to the next cell first
+                // and counts down from 1 cell back to 0. Either way the sprite stays offset on the
+                // drawing side.
                 if (direction.x < 0 || direction.y < 0)
                 {
                     travelledDistance += Time.deltaTime * speed;
