@@ -48,7 +48,7 @@ namespace Jalmeria.Village.Manager
         case PointerEventData.InputButton.Left:
           // The ghost itself is excluded from the lookup so that a click reads the real building
           // beneath the preview.
-          Building.Building entityComponentInCell = MapUtility.GetEntityComponentInCell<Building.Building>(cell, (UnityEngine.Object)this.ghostBuildingEntity == (UnityEngine.Object)null ? (Building.Building)null : this.ghostBuildingEntity.GetComponent<Building.Building>());
+          Building.Building entityComponentInCell = MapUtility.GetEntityComponentInCell<Building.Building>(cell, this.ghostBuildingEntity == null ? null : this.ghostBuildingEntity.GetComponent<Building.Building>());
           if (this.placeNewSiteMode)
           {
             // A press that may become a drag, or a ghost on a blocked position, never starts a
@@ -60,7 +60,7 @@ namespace Jalmeria.Village.Manager
           }
           // Only unfinished sites (spent time below required time) can be selected from the map;
           // finished buildings are ignored.
-          if (!((UnityEngine.Object)entityComponentInCell != (UnityEngine.Object)null) || (double)entityComponentInCell.spentBuildTime >= (double)entityComponentInCell.requiredBuildTime)
+          if (!(entityComponentInCell != null) || entityComponentInCell.spentBuildTime >= entityComponentInCell.requiredBuildTime)
             break;
           this.buildTabContent.SetSelectedBuildingFromMap(entityComponentInCell);
           break;
@@ -73,7 +73,7 @@ namespace Jalmeria.Village.Manager
             this.buildTabContent.SetSelectedBuildingButton(null);
             break;
           }
-          this.buildTabContent.SetSelectedBuildingFromMap((Building.Building)null);
+          this.buildTabContent.SetSelectedBuildingFromMap(null);
           break;
       }
     }
@@ -91,8 +91,8 @@ namespace Jalmeria.Village.Manager
       }
       else
       {
-        Building.Building entityComponentInCell = MapUtility.GetEntityComponentInCell<Building.Building>(cell, (UnityEngine.Object)this.ghostBuildingEntity == (UnityEngine.Object)null ? (Building.Building)null : this.ghostBuildingEntity.GetComponent<Building.Building>());
-        if (!((UnityEngine.Object)entityComponentInCell != (UnityEngine.Object)null) || (double)entityComponentInCell.spentBuildTime >= (double)entityComponentInCell.requiredBuildTime)
+        Building.Building entityComponentInCell = MapUtility.GetEntityComponentInCell<Building.Building>(cell, this.ghostBuildingEntity == null ? null : this.ghostBuildingEntity.GetComponent<Building.Building>());
+        if (!(entityComponentInCell != null) || entityComponentInCell.spentBuildTime >= entityComponentInCell.requiredBuildTime)
           return;
         Utility.SetBuildingSelected(entityComponentInCell, true);
       }
@@ -104,17 +104,17 @@ namespace Jalmeria.Village.Manager
         return;
       if (this.placeNewSiteMode)
       {
-        this.hoveredCell = (MapCell)null;
-        if (!((UnityEngine.Object)this.ghostBuildingEntity != (UnityEngine.Object)null))
+        this.hoveredCell = null;
+        if (!(this.ghostBuildingEntity != null))
           return;
         this.RemoveGhostBuilding();
       }
       else
       {
-        Building.Building entityComponentInCell = MapUtility.GetEntityComponentInCell<Building.Building>(cell, (UnityEngine.Object)this.ghostBuildingEntity == (UnityEngine.Object)null ? (Building.Building)null : this.ghostBuildingEntity.GetComponent<Building.Building>());
+        Building.Building entityComponentInCell = MapUtility.GetEntityComponentInCell<Building.Building>(cell, this.ghostBuildingEntity == null ? null : this.ghostBuildingEntity.GetComponent<Building.Building>());
         // The building picked in the tab stays highlighted when the cursor leaves it; only other
         // hovered sites lose the highlight.
-        if (!((UnityEngine.Object)entityComponentInCell != (UnityEngine.Object)null) || (double)entityComponentInCell.spentBuildTime >= (double)entityComponentInCell.requiredBuildTime || !((UnityEngine.Object)entityComponentInCell != (UnityEngine.Object)this.buildTabContent.SelectedBuilding))
+        if (!(entityComponentInCell != null) || entityComponentInCell.spentBuildTime >= entityComponentInCell.requiredBuildTime || !(entityComponentInCell != this.buildTabContent.SelectedBuilding))
           return;
         Utility.SetBuildingSelected(entityComponentInCell, false);
       }
@@ -129,7 +129,7 @@ namespace Jalmeria.Village.Manager
     {
       bool valid = BuildingUtility.ManageConstraints(buildingEntity.GetComponent<Building.Building>(), levelMap, pos, out cellsValidity, false);
       bool[][] collisionMap;
-      List<MapEntity> collidingEntities = MapUtility.GetCollidingEntities(levelMap, this.ghostBuildingEntity, pos.x, pos.y, out collisionMap, out this.entitiesToOverride, true, (MapEntity)null);
+      List<MapEntity> collidingEntities = MapUtility.GetCollidingEntities(levelMap, this.ghostBuildingEntity, pos.x, pos.y, out collisionMap, out this.entitiesToOverride, true, null);
       for (int index1 = 0; index1 < collisionMap.Length; ++index1)
       {
         for (int index2 = 0; index2 < collisionMap[index1].Length; ++index2)
@@ -210,11 +210,11 @@ namespace Jalmeria.Village.Manager
     /// </summary>
     public void RemoveGhostBuilding()
     {
-      if (!((UnityEngine.Object)this.ghostBuildingEntity != (UnityEngine.Object)null))
+      if (!(this.ghostBuildingEntity != null))
         return;
       this.RemoveFeedbackEntities();
       Village.Instance.levelMap.RemoveEntity(this.ghostBuildingEntity, true);
-      this.ghostBuildingEntity = (MapEntity)null;
+      this.ghostBuildingEntity = null;
       this.positionValid = false;
     }
 
@@ -232,11 +232,11 @@ namespace Jalmeria.Village.Manager
 
     private void RotateGhostBuilding(float value)
     {
-      if (!((UnityEngine.Object)this.hoveredCell != (UnityEngine.Object)null) || !((UnityEngine.Object)this.ghostBuildingEntity != (UnityEngine.Object)null))
+      if (!(this.hoveredCell != null) || !(this.ghostBuildingEntity != null))
         return;
       // Rotation stays in 0..3; a positive wheel value turns one way (+3 is -1 mod 4), anything
       // else the other way.
-      this.rotation = (this.rotation + ((double)value > 0.0 ? 3 : 1)) % 4;
+      this.rotation = (this.rotation + (value > 0 ? 3 : 1)) % 4;
       // Rotation is applied by rebuilding the ghost from the prefab, not by turning the existing
       // one.
       this.RemoveGhostBuilding();
@@ -249,10 +249,10 @@ namespace Jalmeria.Village.Manager
     /// </summary>
     public void StartSite(List<ConsumeItemInfo> consumeItemInfos)
     {
-      if (!((UnityEngine.Object)this.ghostBuildingEntity != (UnityEngine.Object)null))
+      if (!(this.ghostBuildingEntity != null))
         return;
       this.buildingBeingPlaced = this.ghostBuildingEntity;
-      this.ghostBuildingEntity = (MapEntity)null;
+      this.ghostBuildingEntity = null;
       this.RemoveFeedbackEntities();
       Utility.MakeReqItemsFly(this.buildingBeingPlaced, consumeItemInfos);
       LevelMap levelMap = Village.Instance.levelMap;
@@ -273,15 +273,15 @@ namespace Jalmeria.Village.Manager
       // valid on them meanwhile.
       Sequence s = DOTween.Sequence();
       s.AppendCallback(new TweenCallback(inter.HoldInteraction));
-      s.Append((Tween)this.buildingBeingPlaced.GetComponent<MapEntityRenderer>().FadeTo(0.0f, 0.5f, (TweenCallback)null));
+      s.Append(this.buildingBeingPlaced.GetComponent<MapEntityRenderer>().FadeTo(0.0f, 0.5f, null));
       s.AppendCallback(new TweenCallback(inter.Step1));
       s.AppendInterval(0.6f);
       s.AppendCallback(new TweenCallback(inter.Step2));
       s.AppendInterval(0.1f);
-      s.Append((Tween)this.buildingBeingPlaced.GetComponent<MapEntityRenderer>().FadeTo(1f, 1f, (TweenCallback)null));
+      s.Append(this.buildingBeingPlaced.GetComponent<MapEntityRenderer>().FadeTo(1f, 1f, null));
       s.AppendCallback(new TweenCallback(inter.ReleaseInteraction));
       // Reported at once, while the animation still runs.
-      this.buildTabContent.OnBuildingPlaced((object)this.buildingBeingPlaced as Building.Building);
+      this.buildTabContent.OnBuildingPlaced(this.buildingBeingPlaced as Building.Building);
     }
 
     private void Update()

@@ -31,7 +31,7 @@ namespace Jalmeria.Village.Manager
       // Progress is cast to int, dropping the fraction; e.g. progress 3.7 reports level 3.
       report.reachedLevel = (int) knownSkill.progress;
       SkillUpAlert alert = this.CreateAlert<SkillUpAlert>(this.skillUpAlertPrefab);
-      alert.report = (SkillUpReport) report;
+      alert.report = report;
       alert.InitContent();
     }
 
@@ -41,7 +41,7 @@ namespace Jalmeria.Village.Manager
       // The list is passed by reference, so later changes by the caller show up in the report.
       report.newRecipes = recipes;
       NewCraftRecipesAlert alert = this.CreateAlert<NewCraftRecipesAlert>(this.newCraftRecipesAlertPrefab);
-      alert.report = (NewCraftRecipesReport) report;
+      alert.report = report;
       alert.InitContent();
     }
 
@@ -50,7 +50,7 @@ namespace Jalmeria.Village.Manager
       NewBuildingsReport report = new NewBuildingsReport();
       report.newBuildings = buildings;
       NewBuildingsAlert alert = this.CreateAlert<NewBuildingsAlert>(this.newBuildingsAlertPrefab);
-      alert.report = (NewBuildingsReport) report;
+      alert.report = report;
       alert.InitContent();
     }
     
@@ -64,7 +64,7 @@ namespace Jalmeria.Village.Manager
       report.stormTypeLangKey = storm.GetStormTypeLangKey();
       report.strength = storm.GetStrength();
       StormAlert alert = this.CreateAlert<StormAlert>(this.stormAlertPrefab);
-      alert.report = (StormReport) report;
+      alert.report = report;
       alert.InitContent();
     }
 
@@ -73,7 +73,7 @@ namespace Jalmeria.Village.Manager
       DestroyedBuildingsReport report = new DestroyedBuildingsReport();
       report.destroyedBuildingIcons = destroyedBuildingIcons;
       DestroyedBuildingsAlert alert = this.CreateAlert<DestroyedBuildingsAlert>(this.destroyedBuildingsAlertPrefab);
-      alert.report = (DestroyedBuildingsReport) report;
+      alert.report = report;
       alert.InitContent();
     }
 
@@ -82,7 +82,7 @@ namespace Jalmeria.Village.Manager
       DeadVillagersReport report = new DeadVillagersReport();
       report.villagers = villagers;
       DeadVillagersAlert alert = this.CreateAlert<DeadVillagersAlert>(this.deadVillagersAlertPrefab);
-      alert.report = (DeadVillagersReport) report;
+      alert.report = report;
       alert.InitContent();
     }
 
@@ -91,7 +91,7 @@ namespace Jalmeria.Village.Manager
       NewcomersReport report = new NewcomersReport();
       report.villagers = villagers;
       NewcomersAlert alert = this.CreateAlert<NewcomersAlert>(this.newcomersAlertPrefab);
-      alert.report = (NewcomersReport) report;
+      alert.report = report;
       alert.InitContent();
     }
 

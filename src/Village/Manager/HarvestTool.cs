@@ -45,11 +45,11 @@ namespace Jalmeria.Village.Manager
     {
       if (!InteractionManager.Instance.UIInteractionPermitted)
         return;
-      this.hoveredCell = (MapCell) null;
+      this.hoveredCell = null;
       Harvestable harvestableEntity = this.FindHarvestableEntity(cell);
-      if ((Object) harvestableEntity != (Object) null)
+      if (harvestableEntity != null)
         this.SetGraphicFeedback(harvestableEntity, false, 0);
-      this.hoveredHarvestable = (Harvestable) null;
+      this.hoveredHarvestable = null;
     }
 
     public override void MouseDownOnCell(MapCell cell, PointerEventData.InputButton button)
@@ -59,7 +59,7 @@ namespace Jalmeria.Village.Manager
       if (!InteractionManager.Instance.UIInteractionPermitted || this.canDrag)
         return;
       Harvestable harvestableEntity = this.FindHarvestableEntity(cell);
-      if (!((Object) harvestableEntity != (Object) null))
+      if (!(harvestableEntity != null))
         return;
       this.HarvestIfPossible(harvestableEntity);
     }
@@ -75,7 +75,7 @@ namespace Jalmeria.Village.Manager
         if (MapUtility.PhysicallyOccupiesCenter(mapEntity, cell) || MapUtility.PhysicallyOccupiesWaterCenter(mapEntity, cell) || MapUtility.PhysicallyOccupiesTerrain(mapEntity, cell))
           return harvestable;
       }
-      return (Harvestable) null;
+      return null;
     }
 
     private void HarvestIfPossible(Harvestable harvestable)
@@ -114,8 +114,8 @@ namespace Jalmeria.Village.Manager
         // A tool at zero uses is destroyed and unequipped; the panel is refreshed either way.
         if (toolInstance.remainingUses <= 0)
         {
-          Object.Destroy((Object) toolInstance.gameObject);
-          villager.EquippedTool = (Item.ItemInstance) null;
+          Object.Destroy(toolInstance.gameObject);
+          villager.EquippedTool = null;
         }
         VillagerSelector.Instance.selectedVillagerPanel.toolItemFrame.ItemInstance = villager.EquippedTool;
       }
@@ -129,17 +129,17 @@ namespace Jalmeria.Village.Manager
         itemRenderer.FadeIn(0.2f);
         // Each product starts its flight 0.3 s after the previous one, e.g. the third leaves at
         // 0.6 s.
-        new FlyingItem(itemOnMap, Village.Instance.stockManager.GetStorageCell(itemOnMap, true).Position, Village.Instance.stockManager, (float) index * 0.3f);
+        new FlyingItem(itemOnMap, Village.Instance.stockManager.GetStorageCell(itemOnMap, true).Position, Village.Instance.stockManager, index * 0.3f);
       }
       this.SetGraphicFeedback(harvestable, false, 0);
       Fallable fallable = harvestable.GetComponent<Fallable>();
-      if ((Object) fallable != (Object) null)
+      if (fallable != null)
         fallable.FallAndFade(levelMap, Random.Range(0, 2) * 2 - 1, 1.5f, 1.25f);
       else
         MapUtility.RemoveMapEntityWithFadeOut(harvestedEntity, levelMap, true, 1.5f);
       if (this.harvestListeners != null)
         this.harvestListeners(harvestable);
-      this.harvestTabContent.SetSelectedHarvestable((Harvestable) null);
+      this.harvestTabContent.SetSelectedHarvestable(null);
       if (Village.Instance.villageItemsChanged != null)
         Village.Instance.villageItemsChanged.Invoke();
       this.CallHarvestEvents(harvestable);
@@ -169,14 +169,14 @@ namespace Jalmeria.Village.Manager
         OutlineEffect.Outline outline = spriteRenderer.gameObject.GetComponent<OutlineEffect.Outline>();
         if (marked)
         {
-          if ((Object) outline == (Object) null)
+          if (outline == null)
             outline = spriteRenderer.gameObject.AddComponent<OutlineEffect.Outline>();
           // Colour 1 means harvestable now, 2 means not; unmarking removes the outline component
           // entirely.
           outline.color = colorIndex;
         }
-        else if ((Object) outline != (Object) null)
-          Object.Destroy((Object) outline);
+        else if (outline != null)
+          Object.Destroy(outline);
       }
     }
 
@@ -188,7 +188,7 @@ namespace Jalmeria.Village.Manager
 
     public void UpdateHoveredHarvestableGraphicFeedback()
     {
-      if (!((Object) this.hoveredHarvestable != (Object) null) || this.hoveredHarvestable.harvested)
+      if (!(this.hoveredHarvestable != null) || this.hoveredHarvestable.harvested)
         return;
       this.SetGraphicFeedback(this.hoveredHarvestable, true, this.harvestTabContent.CanHarvest(false) ? 1 : 2);
     }
@@ -197,7 +197,7 @@ namespace Jalmeria.Village.Manager
     {
       // Re-checked each frame, as the entity under a still cursor may change (for example after a
       // harvest).
-      if (!((Object) this.hoveredCell != (Object) null))
+      if (!(this.hoveredCell != null))
         return;
       this.hoveredHarvestable = this.FindHarvestableEntity(this.hoveredCell);
       this.harvestTabContent.SetSelectedHarvestable(this.hoveredHarvestable);
@@ -209,7 +209,7 @@ namespace Jalmeria.Village.Manager
     /// </summary>
     public void RemoveGraphicFeedback()
     {
-      if (!((Object) this.hoveredCell != (Object) null))
+      if (!(this.hoveredCell != null))
         return;
       this.MouseExitCell(this.hoveredCell);
     }

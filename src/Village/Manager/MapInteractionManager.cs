@@ -20,20 +20,20 @@ namespace Jalmeria.Village.Manager
       if (this.currentTool != null)
       {
         this.currentTool.SetSelected(false);
-        Village.Instance.levelMap.RemoveListener((Map.LevelMapListener) this.currentTool);
+        Village.Instance.levelMap.RemoveListener(this.currentTool);
       }
       this.currentTool = tool;
       // A null tool leaves no tool listening and collider settings unchanged.
       if (this.currentTool == null)
         return;
       this.currentTool.SetSelected(true);
-      Village.Instance.levelMap.AddListener((Map.LevelMapListener) this.currentTool);
+      Village.Instance.levelMap.AddListener(this.currentTool);
       Village.Instance.levelMap.DisableElementColliders = this.currentTool.GetInteractWithCellSurfaceOnly();
     }
 
     public void SelectDefaultTool()
     {
-      this.SetSelectedTool((MapInteractionTool) this.selectionTool);
+      this.SetSelectedTool(this.selectionTool);
     }
 
     private void Update()
@@ -43,7 +43,7 @@ namespace Jalmeria.Village.Manager
       if (!this.mouseOverScrollView)
       {
         float axis = Input.GetAxis("Mouse ScrollWheel");
-        if ((double) axis != 0.0)
+        if (axis != 0)
         {
           // The current tool gets the wheel before the other listeners.
           if (this.currentTool != null)

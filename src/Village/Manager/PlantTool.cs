@@ -41,7 +41,7 @@ namespace Jalmeria.Village.Manager
     {
       if (!InteractionManager.Instance.UIInteractionPermitted)
         return;
-      this.hoveredCell = (MapCell) null;
+      this.hoveredCell = null;
       this.RemoveGhostPlant();
     }
 
@@ -67,7 +67,7 @@ namespace Jalmeria.Village.Manager
       LevelMap levelMap = Village.Instance.levelMap;
       MapEntity plantPrefab = this.plantTabContent.GetSelectedPlantEntityToGrow();
       Vector2I pos = cell.Position - new Vector2I(plantPrefab.physicsModel.Width / 2, plantPrefab.physicsModel.Height / 2);
-      this.positionValid = PlantUtil.CanAddEntity(plantPrefab, pos, levelMap, (MapEntity) null);
+      this.positionValid = PlantUtil.CanAddEntity(plantPrefab, pos, levelMap, null);
       if (!this.positionValid)
         return;
       this.ghostPlantEntity = Object.Instantiate(plantPrefab);
@@ -84,10 +84,10 @@ namespace Jalmeria.Village.Manager
     public void RemoveGhostPlant()
     {
       this.positionValid = false;
-      if (!((Object) this.ghostPlantEntity != (Object) null))
+      if (!(this.ghostPlantEntity != null))
         return;
       Village.Instance.levelMap.RemoveEntity(this.ghostPlantEntity, true);
-      this.ghostPlantEntity = (MapEntity) null;
+      this.ghostPlantEntity = null;
     }
 
     public bool IsPositionValid()
@@ -101,11 +101,11 @@ namespace Jalmeria.Village.Manager
     /// </summary>
     public void PlacePlantOnMap(List<ConsumeItemInfo> consumeItemInfos)
     {
-      if (!((Object) this.ghostPlantEntity != (Object) null))
+      if (!(this.ghostPlantEntity != null))
         return;
       MapEntity plantEntity = this.ghostPlantEntity;
       // The ghost reference is dropped first, so later exits no longer remove the plant.
-      this.ghostPlantEntity = (MapEntity) null;
+      this.ghostPlantEntity = null;
       this.positionValid = false;
       plantEntity.GetComponent<MapEntityRenderer>().SetSpecialMaterial(GameConstants.Instance.defaultEntityMaterial, Village.Instance.levelMap);
       plantEntity.ghost = false;

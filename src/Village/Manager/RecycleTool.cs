@@ -42,11 +42,11 @@ namespace Jalmeria.Village.Manager
     {
       if (!InteractionManager.Instance.UIInteractionPermitted)
         return;
-      this.hoveredCell = (MapCell) null;
+      this.hoveredCell = null;
       IRecyclable recyclable = this.FindRecyclable(cell);
-      if ((Object) recyclable != (Object) null)
+      if ((Object) recyclable != null)
         this.SetGraphicFeedback(recyclable, false, 0);
-      this.hoveredRecyclable = (IRecyclable) null;
+      this.hoveredRecyclable = null;
     }
 
     public override void MouseDownOnCell(MapCell cell, PointerEventData.InputButton button)
@@ -56,7 +56,7 @@ namespace Jalmeria.Village.Manager
       if (!InteractionManager.Instance.UIInteractionPermitted || this.canDrag)
         return;
       IRecyclable recyclable = this.FindRecyclable(cell);
-      if ((Object) recyclable == (Object) null)
+      if ((Object) recyclable == null)
         return;
       // The tab checks its own selection, so the clicked recyclable must be the selected one.
       if (recyclable != this.hoveredRecyclable)
@@ -78,7 +78,7 @@ namespace Jalmeria.Village.Manager
         if (MapUtility.PhysicallyOccupiesCenter(mapEntity, cell) || MapUtility.PhysicallyOccupiesWaterCenter(mapEntity, cell) || MapUtility.PhysicallyOccupiesTerrain(mapEntity, cell))
           return recyclable;
       }
-      return (IRecyclable) null;
+      return null;
     }
 
     private void RecycleIfPossible(IRecyclable recyclable)
@@ -119,15 +119,15 @@ namespace Jalmeria.Village.Manager
         // A tool at zero uses is destroyed and unequipped; the panel is refreshed either way.
         if (toolInstance.remainingUses <= 0)
         {
-          Object.Destroy((Object) toolInstance.gameObject);
-          villager.EquippedTool = (Item.ItemInstance) null;
+          Object.Destroy(toolInstance.gameObject);
+          villager.EquippedTool = null;
         }
         VillagerSelector.Instance.selectedVillagerPanel.toolItemFrame.ItemInstance = villager.EquippedTool;
       }
       // A recycled building leaves the village's lists at once, so nothing is stored in a
       // warehouse that is going away.
       Building.Building building = recycledEntity as Building.Building;
-      if ((Object) building != (Object) null)
+      if (building != null)
         Village.Instance.BuildingDestroyed(building);
       RecyclingProduct[] products = recyclable.GetRecycleProducts();
       for (int index = 0; index < products.Length; ++index)
@@ -139,11 +139,11 @@ namespace Jalmeria.Village.Manager
         MapEntityRenderer itemRenderer = itemOnMap.GetComponent<MapEntityRenderer>();
         itemRenderer.FadeIn(0.2f);
         // Each product starts its flight 0.3 s after the previous one.
-        new FlyingItem(itemOnMap, Village.Instance.stockManager.GetStorageCell(itemOnMap, true).Position, Village.Instance.stockManager, (float) index * 0.3f);
+        new FlyingItem(itemOnMap, Village.Instance.stockManager.GetStorageCell(itemOnMap, true).Position, Village.Instance.stockManager, index * 0.3f);
       }
       this.SetGraphicFeedback(recyclable, false, 0);
       MapUtility.RemoveMapEntityWithFadeOut(recycledEntity, levelMap, true, 1.5f);
-      this.recycleTabContent.SetSelectedRecyclable((IRecyclable) null);
+      this.recycleTabContent.SetSelectedRecyclable(null);
       if (Village.Instance.villageItemsChanged != null)
         Village.Instance.villageItemsChanged.Invoke();
       RuntimeManager.PlayOneShot(recyclable.GetRecycledSound());
@@ -157,20 +157,20 @@ namespace Jalmeria.Village.Manager
         OutlineEffect.Outline outline = spriteRenderer.gameObject.GetComponent<OutlineEffect.Outline>();
         if (marked)
         {
-          if ((Object) outline == (Object) null)
+          if (outline == null)
             outline = spriteRenderer.gameObject.AddComponent<OutlineEffect.Outline>();
           // Colour 1 means recyclable now, 2 means not; unmarking removes the outline component
           // entirely.
           outline.color = colorIndex;
         }
-        else if ((Object) outline != (Object) null)
-          Object.Destroy((Object) outline);
+        else if (outline != null)
+          Object.Destroy(outline);
       }
     }
 
     public void UpdateHoveredRecyclableGraphicFeedback()
     {
-      if (!((Object) this.hoveredRecyclable != (Object) null) || this.hoveredRecyclable.IsRecycled())
+      if (!((Object) this.hoveredRecyclable != null) || this.hoveredRecyclable.IsRecycled())
         return;
       this.SetGraphicFeedback(this.hoveredRecyclable, true, this.recycleTabContent.CanRecycle(false) ? 1 : 2);
     }
@@ -179,7 +179,7 @@ namespace Jalmeria.Village.Manager
     {
       // Re-checked each frame, as the entity under a still cursor may change (for example after a
       // recycle). The tab is only told of a change, as selecting rebuilds its product list.
-      if (!((Object) this.hoveredCell != (Object) null))
+      if (!(this.hoveredCell != null))
         return;
       IRecyclable recyclable = this.FindRecyclable(this.hoveredCell);
       if (recyclable != this.hoveredRecyclable)
@@ -195,7 +195,7 @@ namespace Jalmeria.Village.Manager
     /// </summary>
     public void RemoveGraphicFeedback()
     {
-      if (!((Object) this.hoveredCell != (Object) null))
+      if (!(this.hoveredCell != null))
         return;
       this.MouseExitCell(this.hoveredCell);
     }

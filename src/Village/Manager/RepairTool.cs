@@ -25,7 +25,7 @@ namespace Jalmeria.Village.Manager
         return;
       Building.Building building = MapUtility.GetEntityComponentInCell<Building.Building>(cell);
       // Only finished buildings missing structure can be repaired.
-      if ((Object) building == (Object) null || !Utility.IsRepairable(building))
+      if (building == null || !Utility.IsRepairable(building))
         return;
       // The tab unmarks the previous building, so the new one is marked after it is selected.
       this.repairTabContent.SelectBuilding(building);

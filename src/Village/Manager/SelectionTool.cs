@@ -50,7 +50,7 @@ namespace Jalmeria.Village.Manager
     private object FindSelectableEntity(MapCell cell, out System.Type entityType)
     {
       VillagerOnMap villagerOnMap = MapUtility.GetEntityComponentInCell<VillagerOnMap>(cell);
-      if ((Object) villagerOnMap != (Object) null)
+      if (villagerOnMap != null)
       {
         entityType = typeof (VillagerOnMap);
         return villagerOnMap;
@@ -60,7 +60,7 @@ namespace Jalmeria.Village.Manager
         foreach (System.Type buildingKind in SelectionTool.buildingKinds)
         {
           Component kind = building.gameObject.GetComponent(buildingKind);
-          if ((Object) kind != (Object) null)
+          if (kind != null)
           {
             entityType = kind.GetType();
             return kind;
@@ -68,13 +68,13 @@ namespace Jalmeria.Village.Manager
         }
       }
       Harvestable harvestable = MapUtility.GetEntityComponentInCell<Harvestable>(cell);
-      if ((Object) harvestable != (Object) null)
+      if (harvestable != null)
       {
         entityType = typeof (Harvestable);
         return harvestable;
       }
-      entityType = (System.Type) null;
-      return (object) null;
+      entityType = null;
+      return null;
     }
   }
 }
