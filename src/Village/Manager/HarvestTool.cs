@@ -66,8 +66,7 @@ namespace Jalmeria.Village.Manager
 
     private Harvestable FindHarvestableEntity(MapCell cell)
     {
-      List<Harvestable> entityComponentsInCell = MapUtility.GetEntityComponentsInCell<Harvestable>(cell);
-      foreach (Harvestable harvestable in entityComponentsInCell)
+      foreach (Harvestable harvestable in MapUtility.GetEntityComponentsInCell<Harvestable>(cell))
       {
         MapEntity mapEntity = harvestable.GetComponent<MapEntity>();
         // First match wins; the entity must physically occupy the cell's centre, water centre or

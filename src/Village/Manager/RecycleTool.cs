@@ -69,8 +69,7 @@ namespace Jalmeria.Village.Manager
 
     private IRecyclable FindRecyclable(MapCell cell)
     {
-      List<IRecyclable> entityComponentsInCell = MapUtility.GetEntityComponentsInCell<IRecyclable>(cell);
-      foreach (IRecyclable recyclable in entityComponentsInCell)
+      foreach (IRecyclable recyclable in MapUtility.GetEntityComponentsInCell<IRecyclable>(cell))
       {
         MapEntity mapEntity = ((MonoBehaviour) recyclable).GetComponent<MapEntity>();
         // First match wins; the entity must physically occupy the cell's centre, water centre or
