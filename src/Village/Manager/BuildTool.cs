@@ -48,7 +48,7 @@ namespace Jalmeria.Village.Manager
         case PointerEventData.InputButton.Left:
           // The ghost itself is excluded from the lookup so that a click reads the real building
           // beneath the preview.
-          Building.Building entityComponentInCell = MapUtility.GetEntityComponentInCell<Building.Building>(cell, this.ghostBuildingEntity == null ? null : this.ghostBuildingEntity.GetComponent<Building.Building>());
+          Building.Building building = MapUtility.GetEntityComponentInCell<Building.Building>(cell, this.ghostBuildingEntity == null ? null : this.ghostBuildingEntity.GetComponent<Building.Building>());
           if (this.placeNewSiteMode)
           {
             // A press that may become a drag, or a ghost on a blocked position, never starts a
@@ -60,9 +60,9 @@ namespace Jalmeria.Village.Manager
           }
           // Only unfinished sites (spent time below required time) can be selected from the map;
           // finished buildings are ignored.
-          if (!(entityComponentInCell != null) || entityComponentInCell.spentBuildTime >= entityComponentInCell.requiredBuildTime)
+          if (!(building != null) || building.spentBuildTime >= building.requiredBuildTime)
             break;
-          this.buildTabContent.SetSelectedBuildingFromMap(entityComponentInCell);
+          this.buildTabContent.SetSelectedBuildingFromMap(building);
           break;
         case PointerEventData.InputButton.Right:
           // In placement mode a right click cancels the preview and clears the chosen building;
@@ -91,10 +91,10 @@ namespace Jalmeria.Village.Manager
       }
       else
       {
-        Building.Building entityComponentInCell = MapUtility.GetEntityComponentInCell<Building.Building>(cell, this.ghostBuildingEntity == null ? null : this.ghostBuildingEntity.GetComponent<Building.Building>());
-        if (!(entityComponentInCell != null) || entityComponentInCell.spentBuildTime >= entityComponentInCell.requiredBuildTime)
+        Building.Building building = MapUtility.GetEntityComponentInCell<Building.Building>(cell, this.ghostBuildingEntity == null ? null : this.ghostBuildingEntity.GetComponent<Building.Building>());
+        if (!(building != null) || building.spentBuildTime >= building.requiredBuildTime)
           return;
-        Utility.SetBuildingSelected(entityComponentInCell, true);
+        Utility.SetBuildingSelected(building, true);
       }
     }
 
@@ -111,12 +111,12 @@ namespace Jalmeria.Village.Manager
       }
       else
       {
-        Building.Building entityComponentInCell = MapUtility.GetEntityComponentInCell<Building.Building>(cell, this.ghostBuildingEntity == null ? null : this.ghostBuildingEntity.GetComponent<Building.Building>());
+        Building.Building building = MapUtility.GetEntityComponentInCell<Building.Building>(cell, this.ghostBuildingEntity == null ? null : this.ghostBuildingEntity.GetComponent<Building.Building>());
         // The building picked in the tab stays highlighted when the cursor leaves it; only other
         // hovered sites lose the highlight.
-        if (!(entityComponentInCell != null) || entityComponentInCell.spentBuildTime >= entityComponentInCell.requiredBuildTime || !(entityComponentInCell != this.buildTabContent.SelectedBuilding))
+        if (!(building != null) || building.spentBuildTime >= building.requiredBuildTime || !(building != this.buildTabContent.SelectedBuilding))
           return;
-        Utility.SetBuildingSelected(entityComponentInCell, false);
+        Utility.SetBuildingSelected(building, false);
       }
     }
 
@@ -130,14 +130,14 @@ namespace Jalmeria.Village.Manager
       bool valid = BuildingUtility.ManageConstraints(buildingEntity.GetComponent<Building.Building>(), levelMap, pos, out cellsValidity, false);
       bool[][] collisionMap;
       List<MapEntity> collidingEntities = MapUtility.GetCollidingEntities(levelMap, this.ghostBuildingEntity, pos.x, pos.y, out collisionMap, out this.entitiesToOverride, true, null);
-      for (int index1 = 0; index1 < collisionMap.Length; ++index1)
+      for (int i = 0; i < collisionMap.Length; ++i)
       {
-        for (int index2 = 0; index2 < collisionMap[index1].Length; ++index2)
+        for (int j = 0; j < collisionMap[i].Length; ++j)
         {
-          if (collisionMap[index1][index2])
-            valid = cellsValidity[index1][index2] = false;
-          if (levelMap.GetCell(pos.x + index1, pos.y + index2).IsHoldForInteraction)
-            valid = cellsValidity[index1][index2] = false;
+          if (collisionMap[i][j])
+            valid = cellsValidity[i][j] = false;
+          if (levelMap.GetCell(pos.x + i, pos.y + j).IsHoldForInteraction)
+            valid = cellsValidity[i][j] = false;
         }
       }
       return valid;
@@ -181,15 +181,15 @@ namespace Jalmeria.Village.Manager
         levelMap.AddEntity(this.ghostBuildingEntity, pos.x, pos.y, true);
         added = true;
         this.ghostBuildingEntity.GetComponent<MapEntityRenderer>().SetSpecialMaterial(GameConstants.Instance.ghostBuildingMaterial, levelMap);
-        for (int index1 = 0; index1 < cellsValidity.Length; ++index1)
+        for (int i = 0; i < cellsValidity.Length; ++i)
         {
-          for (int index2 = 0; index2 < cellsValidity[index1].Length; ++index2)
+          for (int j = 0; j < cellsValidity[i].Length; ++j)
           {
-            Vector2I posInMap = new Vector2I(this.ghostBuildingEntity.positionOnMap.x + index1, this.ghostBuildingEntity.positionOnMap.y + index2);
+            Vector2I posInMap = new Vector2I(this.ghostBuildingEntity.positionOnMap.x + i, this.ghostBuildingEntity.positionOnMap.y + j);
             MapCell cellInMap = levelMap.GetCell(posInMap);
             // One marker per footprint cell, green or red by that cell's validity; they are owned
             // by feedbackEntities and removed with the ghost.
-            MapEntity feedbackEntity = (MapEntity)UnityEngine.Object.Instantiate((UnityEngine.Object)(cellsValidity[index1][index2] ? this.validBuildingCellEntityPrefab : this.invalidBuildingCellEntityPrefab));
+            MapEntity feedbackEntity = (MapEntity)UnityEngine.Object.Instantiate((UnityEngine.Object)(cellsValidity[i][j] ? this.validBuildingCellEntityPrefab : this.invalidBuildingCellEntityPrefab));
             this.feedbackEntities.Add(feedbackEntity);
             levelMap.AddEntity(feedbackEntity, posInMap.x, posInMap.y, true);
             // The marker outline is bound to the camera's outline effect, so it draws in the main
@@ -257,10 +257,10 @@ namespace Jalmeria.Village.Manager
       Utility.MakeReqItemsFly(this.buildingBeingPlaced, consumeItemInfos);
       LevelMap levelMap = Village.Instance.levelMap;
       MapCell[] cells = new MapCell[this.buildingBeingPlaced.physicsModel.Width * this.buildingBeingPlaced.physicsModel.Height];
-      for (int index1 = 0; index1 < this.buildingBeingPlaced.physicsModel.Width; ++index1)
+      for (int i = 0; i < this.buildingBeingPlaced.physicsModel.Width; ++i)
       {
-        for (int index2 = 0; index2 < this.buildingBeingPlaced.physicsModel.Height; ++index2)
-          cells[this.buildingBeingPlaced.physicsModel.Width * index2 + index1] = levelMap.GetCell(index1 + this.buildingBeingPlaced.positionOnMap.x, index2 + this.buildingBeingPlaced.positionOnMap.y);
+        for (int j = 0; j < this.buildingBeingPlaced.physicsModel.Height; ++j)
+          cells[this.buildingBeingPlaced.physicsModel.Width * j + i] = levelMap.GetCell(i + this.buildingBeingPlaced.positionOnMap.x, j + this.buildingBeingPlaced.positionOnMap.y);
       }
       BuildTool.InteractionHandler inter = new BuildTool.InteractionHandler(cells, this.buildingBeingPlaced, consumeItemInfos);
       // Entities found overlapping at the last validity check are removed to make room for the
@@ -274,9 +274,9 @@ namespace Jalmeria.Village.Manager
       Sequence s = DOTween.Sequence();
       s.AppendCallback(new TweenCallback(inter.HoldInteraction));
       s.Append(this.buildingBeingPlaced.GetComponent<MapEntityRenderer>().FadeTo(0.0f, 0.5f, null));
-      s.AppendCallback(new TweenCallback(inter.Step1));
+      s.AppendCallback(new TweenCallback(inter.TakeOffMap));
       s.AppendInterval(0.6f);
-      s.AppendCallback(new TweenCallback(inter.Step2));
+      s.AppendCallback(new TweenCallback(inter.AddSiteToMap));
       s.AppendInterval(0.1f);
       s.Append(this.buildingBeingPlaced.GetComponent<MapEntityRenderer>().FadeTo(1f, 1f, null));
       s.AppendCallback(new TweenCallback(inter.ReleaseInteraction));
@@ -321,12 +321,12 @@ namespace Jalmeria.Village.Manager
           this.cells[index].IsHoldForInteraction = true;
       }
 
-      public void Step1()
+      public void TakeOffMap()
       {
         Village.Instance.levelMap.RemoveEntityFromMap(this.buildingEntity);
       }
 
-      public void Step2()
+      public void AddSiteToMap()
       {
         LevelMap levelMap = Village.Instance.levelMap;
         Building.Building building = this.buildingEntity.GetComponent<Building.Building>();
