@@ -234,8 +234,8 @@ namespace Jalmeria.Village.Manager
     {
       if (!(this.hoveredCell != null) || !(this.ghostBuildingEntity != null))
         return;
-      // Rotation stays in 0..3; a positive wheel value turns one way (+3 is -1 mod 4), anything
-      // else the other way.
+      // Rotation stays in 0..3; a positive value turns one way (+3 is -1 mod 4), anything else
+      // the other way.
       this.rotation = (this.rotation + (value > 0 ? 3 : 1)) % 4;
       // Rotation is applied by rebuilding the ghost from the prefab, not by turning the existing
       // one.
@@ -288,7 +288,7 @@ namespace Jalmeria.Village.Manager
     {
       if (!RebindableInput.GetKeyDown("RotateBuilding"))
         return;
-      // The rotate key turns the same way as a negative wheel step.
+      // The rotate key turns with a negative value: rotation + 1.
       this.RotateGhostBuilding(-1f);
     }
 
