@@ -35,7 +35,7 @@ namespace Jalmeria.Recipe
             return retVal;
         }
 
-        static AvailableItemInfo NewAvaiableItemInfo(Jalmeria.Item.Item item)
+        static AvailableItemInfo NewAvailableItemInfo(Jalmeria.Item.Item item)
         {
             return new AvailableItemInfo
             {
@@ -50,7 +50,7 @@ namespace Jalmeria.Recipe
         /// </summary>
         public static AvailableItemInfo FindAvailableItems(List<ItemInstance> itemInstances, Jalmeria.Item.Item item)
         {
-            AvailableItemInfo itemInfo = NewAvaiableItemInfo(item);
+            AvailableItemInfo itemInfo = NewAvailableItemInfo(item);
 
             foreach (ItemInstance item_instance in itemInstances)
             {
@@ -152,8 +152,8 @@ namespace Jalmeria.Recipe
         public static int SumUpQuantities(List<AvailableItemInfo> itemInfos)
         {
             int retVal = 0;
-            foreach (AvailableItemInfo itemInstance in itemInfos)
-                retVal += itemInstance.quantity;
+            foreach (AvailableItemInfo itemInfo in itemInfos)
+                retVal += itemInfo.quantity;
             return retVal;
         }
 
@@ -259,13 +259,13 @@ namespace Jalmeria.Recipe
         /// Starts from the base amount of the selected material slot and adds the material's
         /// attribute value when that is enabled; the value is cut to an int.
         /// </summary>
-        public static int GetBarAmount(string attributeName, RequiredMaterialSelector selector, AttributeCalculations[] attributeCalculactions)
+        public static int GetBarAmount(string attributeName, RequiredMaterialSelector selector, AttributeCalculations[] attributeCalculations)
         {
-            AttributeCalculation calc = GetAttributeCalculation(attributeCalculactions, attributeName).calculations[selector.index];
-            int o = calc.amount;
+            AttributeCalculation calc = GetAttributeCalculation(attributeCalculations, attributeName).calculations[selector.index];
+            int barAmount = calc.amount;
             if (calc.addMaterialAttribute)
-                o += (int)GetAttributeValue(selector.GetSelectedFrame().GetItemInfo().item.GetComponent<Jalmeria.Item.Material.Material>(), attributeName);
-            return o;
+                barAmount += (int)GetAttributeValue(selector.GetSelectedFrame().GetItemInfo().item.GetComponent<Jalmeria.Item.Material.Material>(), attributeName);
+            return barAmount;
         }
 
         private static AttributeCalculations GetAttributeCalculation(AttributeCalculations[] attributeCalculations, string attributeName)
