@@ -445,23 +445,23 @@ namespace Jalmeria.UI.Tab.Content
             string message = null;
             // Selector i is matched to bar row i when flickering, so both lists must have the same
             // order.
-            RequiredMaterialSelector[] barParents = requiredElementMaterialList.GetComponentsInChildren<RequiredMaterialSelector>();
-            for (int i = 0; i < barParents.Length; i++)
+            RequiredMaterialSelector[] materialSelectors = requiredElementMaterialList.GetComponentsInChildren<RequiredMaterialSelector>();
+            for (int i = 0; i < materialSelectors.Length; i++)
             {
-                if (!barParents[i].GetSelectedFrame().IsQuantitySufficient())
+                if (!materialSelectors[i].GetSelectedFrame().IsQuantitySufficient())
                 {
                     // Only the first missing material is named in the message. Every missing row
                     // still flickers.
                     if (message == null)
                     {
-                        message = LocalizationManager.Instance.GetTranslation("NotEnoughMaterialMessage").Replace("%itemName%", LocalizationManager.Instance.GetTranslation(barParents[i].GetSelectedFrame().GetItemInfo().item.name, LocalizationManager.TranslationCateg.Item));
+                        message = LocalizationManager.Instance.GetTranslation("NotEnoughMaterialMessage").Replace("%itemName%", LocalizationManager.Instance.GetTranslation(materialSelectors[i].GetSelectedFrame().GetItemInfo().item.name, LocalizationManager.TranslationCateg.Item));
                     }
 
                     if (flicker)
                     {
                         // A yoyo tween of 4 loops at 0.25 s each: about a second of flashing that
                         // ends back on the original color.
-                        barParents[i].GetComponent<Image>().DOColor(notEnoughMaterialBackgroundColor, 0.25f).SetLoops(4, DG.Tweening.LoopType.Yoyo);
+                        materialSelectors[i].GetComponent<Image>().DOColor(notEnoughMaterialBackgroundColor, 0.25f).SetLoops(4, DG.Tweening.LoopType.Yoyo);
                         requiredElementBarsList.transform.GetChild(i).GetComponent<Image>().DOColor(notEnoughMaterialBackgroundColor, 0.25f).SetLoops(4, DG.Tweening.LoopType.Yoyo);
                     }
                 }
@@ -484,13 +484,13 @@ namespace Jalmeria.UI.Tab.Content
         }
         public void OnBuildingPlaced(Building.Building building)
         {
-            RequiredMaterialSelector[] barParents = requiredElementMaterialList.GetComponentsInChildren<RequiredMaterialSelector>();
+            RequiredMaterialSelector[] materialSelectors = requiredElementMaterialList.GetComponentsInChildren<RequiredMaterialSelector>();
             // One essence per selector, in requirement order. SetSelectedBuilding reads them back
             // by the same index for map-selected sites.
-            building.buildingChosenEssences = new MaterialEssence[barParents.Length];
+            building.buildingChosenEssences = new MaterialEssence[materialSelectors.Length];
             for (int i = 0; i < building.buildingChosenEssences.Length; i++)
             {
-                Jalmeria.Item.Material.Material material = barParents[i].GetSelectedFrame().GetItemInfo().item.GetComponent<Jalmeria.Item.Material.Material>();
+                Jalmeria.Item.Material.Material material = materialSelectors[i].GetSelectedFrame().GetItemInfo().item.GetComponent<Jalmeria.Item.Material.Material>();
                 // Items without a Material component store a null essence.
                 building.buildingChosenEssences[i] = material == null ? null : material.essence;
             }
@@ -519,11 +519,11 @@ namespace Jalmeria.UI.Tab.Content
         }
         void CreateBuildingSiteUIOnMap(Building.Building building)
         {
-            MapEntity me = building.GetComponent<MapEntity>();
+            MapEntity mapEntity = building.GetComponent<MapEntity>();
             BuildingSiteUIOnMap buildingSiteUIOnMap = Instantiate(buildingSiteUIOnMapPrefab, UIOnMapManager.Instance.transform, false);
             // The widget is placed at the cell matching the building's map position, under the
             // shared on-map UI root.
-            buildingSiteUIOnMap.transform.localPosition = MapUtility.CellPositionToTransformPosition(Village.Village.Instance.levelMap.GetCell(me.positionOnMap));
+            buildingSiteUIOnMap.transform.localPosition = MapUtility.CellPositionToTransformPosition(Village.Village.Instance.levelMap.GetCell(mapEntity.positionOnMap));
             buildingSiteUIOnMap.SetBuilding(building);
             building.uiOnMap = buildingSiteUIOnMap;
         }
@@ -597,7 +597,7 @@ namespace Jalmeria.UI.Tab.Content
             // advances each step so repeated calls take the next piece.
             BuildingElementInstance elementInstance = selectedBuilding.GetElementInstances(true)[currentElementCount];
             elementInstance.gameObject.SetActive(true);
-            List<BuildingElementSprite> elementSprites = selectedBuilding.GetComponent<BuildingRenderer>().AddElementSprites(elementInstance, Village.Village.Instance.levelMap);
+            selectedBuilding.GetComponent<BuildingRenderer>().AddElementSprites(elementInstance, Village.Village.Instance.levelMap);
             currentElementCount++;
             elementToAddCount--;
 

@@ -267,12 +267,12 @@ namespace Jalmeria.UI.Tab.Content
                     ToolRequiredElementBar name = Instantiate(toolRequiredElementBarPrefab, requiredElementNameList.transform, false);
                     name.GetComponentInChildren<LocalizedUIText>().Key = RecipeUtility.GetRequiredElementName(materialRequirement);
                 }
-                List<AvailableItemInfo> availableRecipes = RecipeUtility.FindAvailableItems(Jalmeria.Village.Village.Instance.GetItemInstances(), materialRequirement);
+                List<AvailableItemInfo> availableItems = RecipeUtility.FindAvailableItems(Jalmeria.Village.Village.Instance.GetItemInstances(), materialRequirement);
                 RequiredMaterialSelector selector = Instantiate(requiredElementMaterialPrefab, requiredElementMaterialList.transform, false);
 
                 // The name row is created before the selector because OnMaterialSelected reads the
                 // row at the selector's sibling index right away.
-                selector.SetData(availableRecipes, materialRequirement.quantity, true, null);
+                selector.SetData(availableItems, materialRequirement.quantity, true, null);
                 selector.index = i;
                 selector.SelectionChangeListeners += OnMaterialSelected;
                 // Called once by hand so each bar and the message show the default selection
@@ -337,7 +337,7 @@ namespace Jalmeria.UI.Tab.Content
             // animation runs.
             InteractionManager.Instance.SetAllInteractionsPermitted(false);
 
-            craftButtonAnim.StartAnim(2);
+            craftButtonAnim.StartAnim(ProgressBarAnim.DEFAULT_DURATION);
 
             // consume items
             RequiredMaterialSelector[] selectors = requiredElementMaterialList.GetComponentsInChildren<RequiredMaterialSelector>();

@@ -185,25 +185,25 @@ namespace Jalmeria.UI.Tab.Content
                 int quantity = farmingProducts[i].quantity;
                 if (quantity > 0)
                 {
-                    ItemOnMap temp = Instantiate(farmingProducts[i].itemEntity);
-                    temp.Quantity = quantity;
-                    temp.name = temp.name + " x" + temp.quantity;
+                    ItemOnMap farmedItem = Instantiate(farmingProducts[i].itemEntity);
+                    farmedItem.Quantity = quantity;
+                    farmedItem.name = farmedItem.name + " x" + farmedItem.quantity;
 
                     MapEntity buildingEntity = farmingBuilding.GetComponent<MapEntity>();
 
                     // Spawns at the footprint's centre cell. Integer division puts a width-3
                     // building at x + 1.
                     Village.Instance.levelMap.AddEntity(
-                        temp.GetComponent<MapEntity>(),
+                        farmedItem.GetComponent<MapEntity>(),
                         buildingEntity.positionOnMap.x + buildingEntity.physicsModel.Width / 2,
                         buildingEntity.positionOnMap.y + buildingEntity.physicsModel.Height / 2,
                         true);
 
-                    MapEntityRenderer renderer = temp.GetComponent<MapEntityRenderer>();
+                    MapEntityRenderer renderer = farmedItem.GetComponent<MapEntityRenderer>();
                     renderer.FadeIn(0.2f);
                     // Each product's flight is delayed by 0.3 s times its index, so items leave
                     // one after another.
-                    new FlyingItem(temp, Village.Instance.stockManager.GetStorageCell(temp, true).Position, Village.Instance.stockManager, i * 0.3f);
+                    new FlyingItem(farmedItem, Village.Instance.stockManager.GetStorageCell(farmedItem, true).Position, Village.Instance.stockManager, i * 0.3f);
                 }
             }
             FMODUnity.RuntimeManager.PlayOneShot(farmingBuilding.GetSound());

@@ -300,7 +300,7 @@ namespace Jalmeria.UI.Tab.Content
 
                 // A requirement on a specific item names the selected item; a category requirement
                 // names the category.
-                string itemNane = requirement.referenceItem
+                string itemName = requirement.referenceItem
                     ? LocalizationManager.Instance.GetTranslation(selector.GetSelectedFrame().GetItemInfo().item.name,
                         LocalizationManager.TranslationCateg.Item)
                     : LocalizationManager.Instance.GetTranslation(requirement.category.name,
@@ -308,7 +308,7 @@ namespace Jalmeria.UI.Tab.Content
 
                 if (message == null)
                     message = LocalizationManager.Instance.GetTranslation("NotEnoughMaterialMessage")
-                        .Replace("%itemName%", itemNane);
+                        .Replace("%itemName%", itemName);
 
                 if (flicker)
                 {

@@ -251,7 +251,7 @@ namespace Jalmeria.UI.Tab.Content
                 false);
 
             // Placement
-            uiOnMap.transform.localPosition = (Vector2)MapUtility.CellPositionToTransformPosition(Village.Instance.levelMap.GetCell(mapEntity.positionOnMap));
+            uiOnMap.transform.localPosition = MapUtility.CellPositionToTransformPosition(Village.Instance.levelMap.GetCell(mapEntity.positionOnMap));
 
             // Building info
             uiOnMap.SetBuilding(building);
@@ -356,7 +356,7 @@ namespace Jalmeria.UI.Tab.Content
 
             // Stars on the map marker are shown full right away, while the building's own
             // structure is set only when the animation ends.
-            repairButtonAnim.StartAnim(2);
+            repairButtonAnim.StartAnim(ProgressBarAnim.DEFAULT_DURATION);
             ((selectedBuilding.uiOnMap as DamagedBuildingUIOnMap)).SetStarsValues(selectedBuilding.maxStructure, selectedBuilding.maxStructure);
 
             List<ConsumeItemInfo> reqItemsInfos = Utility.GetConsumeItemInfo(requiredElementMaterialList, requiredMaterialQuantities.FindAll(q => q > 0).ToArray());

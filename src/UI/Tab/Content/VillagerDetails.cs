@@ -36,10 +36,10 @@ namespace Jalmeria.UI.Tab.Content
 			// The skill list is rebuilt on each update, one entry per known skill.
 			Utility.RemoveAllChildren(skillListContainer);
 
-			foreach (var item in villager.knownSkills)
+			foreach (var knownSkill in villager.knownSkills)
 			{
 				SkillDescription skillDescription = Instantiate(skillDescriptionPrefab, skillListContainer.transform, false);
-				skillDescription.SetData(item.skill, item.progress);
+				skillDescription.SetData(knownSkill.skill, knownSkill.progress);
 			}
 
 			villagerTimeBar.SetVillager(villager);

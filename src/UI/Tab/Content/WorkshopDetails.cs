@@ -34,8 +34,8 @@ namespace Jalmeria.UI.Tab.Content
 			var recipes = RecipeUtility.GetWorkshopRecipes(workshop);
 			foreach (var recipe in recipes)
 			{
-				ItemTypeFrame itemType = Instantiate(itemTypeFramePrefab, recipeListContainer.transform, false);
-				itemType.SetItem(recipe.product.item);
+				ItemTypeFrame frame = Instantiate(itemTypeFramePrefab, recipeListContainer.transform, false);
+				frame.SetItem(recipe.product.item);
 			}
 		}
 	}
