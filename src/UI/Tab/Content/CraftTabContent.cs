@@ -355,7 +355,7 @@ namespace Jalmeria.UI.Tab.Content
             {
                 ToolInstance itemTool = itemInstance.GetComponent<ToolInstance>();
                 // Uses the bar total as it stands at craft time. Example: a strength of 5 with a
-                // multiplier of 10 gives 10 uses, with remainingUses starting full at 50.
+                // multiplier of 10 gives 50 uses, with remainingUses starting full at 50.
                 itemTool.remainingUses = itemTool.maxUses = toolStrengthBar.Amount * GameConstants.Instance.toolStrengthMultiplier;
             }
 

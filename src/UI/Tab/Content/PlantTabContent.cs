@@ -254,8 +254,8 @@ namespace Jalmeria.UI.Tab.Content
 
         private int GetRequiredTime()
         {
-            // Base recipe time adjusted by the villager's progress in the default skill, with a
-            // count of 1.
+            // Base recipe time adjusted by the villager's progress in the default skill, with an
+            // additional factor of 1.
             return Utility.GetRequiredTime(selectedRecipe.requiredTime,
                 Utility.GetProgress(VillagerSelector.Instance.SelectedVillager,
                     defaultSkillRequirement.skill), 1);
@@ -273,7 +273,7 @@ namespace Jalmeria.UI.Tab.Content
         }
 
         /// <summary>
-        /// Returns wether or not we have the required thing to add the recipe to the crafting queue
+        /// Returns whether or not we have the required things to plant the selected recipe
         /// </summary>
         public bool CanPlant(bool flicker = false, MapCell cell = null)
         {
