@@ -50,12 +50,12 @@ namespace Jalmeria.UI
         {
             GameObject newDraggedObject = Instantiate(gameObject, draggedObjectsLayer, true);
 
-            var tootipDisplayers = newDraggedObject.GetComponentsInChildren<ToolTipDisplayer>();
+            var tooltipDisplayers = newDraggedObject.GetComponentsInChildren<ToolTipDisplayer>();
 
-            foreach (var tootipDisplayer in tootipDisplayers)
+            foreach (var tooltipDisplayer in tooltipDisplayers)
             {
                 // Tooltips on the copy are removed so they do not pop up while it moves.
-                Destroy(tootipDisplayer);
+                Destroy(tooltipDisplayer);
             }
 
             var graphics = newDraggedObject.GetComponentsInChildren<Graphic>();

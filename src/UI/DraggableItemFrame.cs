@@ -78,11 +78,11 @@ namespace Jalmeria.UI
         /// Static so a drop target can end the drag of the source frame. Does nothing if no copy
         /// exists.
         /// </summary>
-        public static void DestroyDraggedCopy(DraggableItemFrame d)
+        public static void DestroyDraggedCopy(DraggableItemFrame frame)
         {
-            if(d.DraggedCopy != null)
+            if(frame.DraggedCopy != null)
             {
-                Destroy(d.DraggedCopy.gameObject);
+                Destroy(frame.DraggedCopy.gameObject);
                 DragAndDropManager.Instance.currentlyDraggedObject = null;
             }
         }

@@ -186,10 +186,10 @@ namespace Jalmeria.UI
             UpdateTurnCountText(1);
         }
 
-        private void UpdateTurnCountText(int d = 0)
+        private void UpdateTurnCountText(int turnOffset = 0)
         {
-            // Turn is stored from 0 but displayed from 1; d = 1 previews the coming turn.
-            turnCountText.text = (Level.Instance.turn + 1 + d).ToString();
+            // Turn is stored from 0 but displayed from 1; turnOffset = 1 previews the coming turn.
+            turnCountText.text = (Level.Instance.turn + 1 + turnOffset).ToString();
         }
     }
 }

@@ -28,10 +28,10 @@ namespace Jalmeria.UI.MapUI
                 x += spaceBetweenItems;
                 // Each slot writes its villager back into dwelling.villagers by index, so
                 // slotIndex must be set before SetVillager.
-                DwellingVillagerSlot dvs = Instantiate(dwellingVillagerSlotPrefab, transform, false);
-                dvs.slotIndex = i;
-                dvs.SetVillager(dwelling.villagers[i]);
-                dvs.transform.localPosition = new Vector3(x, 0);
+                DwellingVillagerSlot slot = Instantiate(dwellingVillagerSlotPrefab, transform, false);
+                slot.slotIndex = i;
+                slot.SetVillager(dwelling.villagers[i]);
+                slot.transform.localPosition = new Vector3(x, 0);
             }
         }
 

@@ -34,11 +34,11 @@ namespace Jalmeria.UI.MapUI
         {
             // The highlight goes on whichever item is being dragged: a homeless list item always
             // highlights this slot, a dragged slot only if it carries a different villager.
-            HomelessVillagerListItem hvli = DragAndDropManager.Instance.GetDraggedComponent<HomelessVillagerListItem>();
-            if (hvli != null)
+            HomelessVillagerListItem homelessItem = DragAndDropManager.Instance.GetDraggedComponent<HomelessVillagerListItem>();
+            if (homelessItem != null)
             {
                 // The target is stored on the dragged object, which reads it when the drag ends.
-                hvli.hoveredSlot = this;
+                homelessItem.hoveredSlot = this;
                 backgroundSprite.material = hoveredMaterial;
             }
             else
@@ -57,10 +57,10 @@ namespace Jalmeria.UI.MapUI
 
         public void OnPointerExit(PointerEventData eventData)
         {
-            HomelessVillagerListItem hvli = DragAndDropManager.Instance.GetDraggedComponent<HomelessVillagerListItem>();
-            if (hvli != null)
+            HomelessVillagerListItem homelessItem = DragAndDropManager.Instance.GetDraggedComponent<HomelessVillagerListItem>();
+            if (homelessItem != null)
             {
-                hvli.hoveredSlot = null;
+                homelessItem.hoveredSlot = null;
                 backgroundSprite.material = defaultMaterial;
             }
             else
@@ -129,9 +129,9 @@ namespace Jalmeria.UI.MapUI
                     {//If it's not the same villager :
                         // Swap: the target's previous villager, possibly null, moves into this
                         // slot.
-                        Villager vil = hoveredSlot.GetVillager();
+                        Villager prevVillager = hoveredSlot.GetVillager();
                         hoveredSlot.SetVillager(villager);
-                        SetVillager(vil);
+                        SetVillager(prevVillager);
 
                         // This slot may now be empty, while the target always holds the dragged
                         // villager.

@@ -16,14 +16,14 @@ namespace Jalmeria.UI.MapUI
         {
             // e.g. a background 40 wide at 0.25 gives a fill of 10; values outside 0..1 are not
             // clamped.
-            float f = barBg.size.x * fillPercentage;
+            float fillWidth = barBg.size.x * fillPercentage;
             if (tween)
             {
-                DOTween.To(() => BarFillX, x => BarFillX = x, f, duration).SetEase(Ease.InOutSine);
+                DOTween.To(() => BarFillX, x => BarFillX = x, fillWidth, duration).SetEase(Ease.InOutSine);
             }
             else
             {
-                BarFillX = f;
+                BarFillX = fillWidth;
             }
         }
 

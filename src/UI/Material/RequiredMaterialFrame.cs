@@ -72,8 +72,7 @@ namespace Jalmeria.UI.Material
             toolTipItemNameText.Key = LocalizationManager.Instance.GetKey(itemInfo.item.name, LocalizationManager.TranslationCateg.Item);
             toolTipItemDescText.Key = LocalizationManager.Instance.GetKey(itemInfo.item.name, LocalizationManager.TranslationCateg.ItemDesc);
             quantitiesBackgroundImage.sprite = IsQuantitySufficient() ? sufficientQuantitySprite : insufficientQuantitySprite;
-            SpriteState spriteState = new SpriteState();
-            spriteState = button.spriteState;
+            SpriteState spriteState = button.spriteState;
             // A non-interactable frame shows the sufficient look only when selectNotInteractable
             // is set, which the selector passes for the essence already chosen.
             spriteState.disabledSprite = ((interactable && IsQuantitySufficient()) || (!interactable && selectNotInteractable)) ? 

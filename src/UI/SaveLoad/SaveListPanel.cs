@@ -25,33 +25,33 @@ namespace Jalmeria.UI.SaveLoad
             Utility.RemoveAllChildren(previewList);
 
             //Sort by datetime desc
-            KeyValuePair<string, SaveInfo>[] tmp = new KeyValuePair<string, SaveInfo>[saveInfos.Count];
+            KeyValuePair<string, SaveInfo>[] sortedSaveInfos = new KeyValuePair<string, SaveInfo>[saveInfos.Count];
             int i = 0;
             foreach (KeyValuePair<string, SaveInfo> kvp in saveInfos)
             {
-                tmp[i] = kvp;
+                sortedSaveInfos[i] = kvp;
                 i++;
             }
             // Bubble sort, newest first. Passes repeat until one makes no swaps. Saves with the
             // same time keep their dictionary order. An empty or one-entry dictionary skips the
             // inner loop.
-            bool ok = false;
-            while (!ok)
+            bool sorted = false;
+            while (!sorted)
             {
-                ok = true;
-                for (i = 0; i < tmp.Length - 1; i++)
+                sorted = true;
+                for (i = 0; i < sortedSaveInfos.Length - 1; i++)
                 {
-                    if (tmp[i].Value.dateTime < tmp[i + 1].Value.dateTime)
+                    if (sortedSaveInfos[i].Value.dateTime < sortedSaveInfos[i + 1].Value.dateTime)
                     {
-                        KeyValuePair<string, SaveInfo> tmpKvp = tmp[i];
-                        tmp[i] = tmp[i + 1];
-                        tmp[i + 1] = tmpKvp;
-                        ok = false;
+                        KeyValuePair<string, SaveInfo> tmpKvp = sortedSaveInfos[i];
+                        sortedSaveInfos[i] = sortedSaveInfos[i + 1];
+                        sortedSaveInfos[i + 1] = tmpKvp;
+                        sorted = false;
                     }
                 }
             }
 
-            foreach (KeyValuePair<string, SaveInfo> kvp in tmp)
+            foreach (KeyValuePair<string, SaveInfo> kvp in sortedSaveInfos)
             {
                 // The dictionary key is passed as the file name that later load, overwrite and
                 // delete calls use.

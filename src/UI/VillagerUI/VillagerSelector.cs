@@ -64,8 +64,8 @@ namespace Jalmeria.UI.VillagerUI
         {
             // Closing waits for the parchment tween to finish before hiding the list, so the
             // content does not vanish mid-animation.
-            bool deplaceVoteParchment = topMovingParchment.IsOpen();
-            if (deplaceVoteParchment)
+            bool parchmentOpen = topMovingParchment.IsOpen();
+            if (parchmentOpen)
             {
                 topMovingParchment.SetOpen(false).OnComplete(HideVillagerList);
             }
@@ -154,12 +154,12 @@ namespace Jalmeria.UI.VillagerUI
             Utility.RemoveAllChildren(villagerListContent);
             for (int i = 0; i < villagers.Count; i++)
             {
-                VillagerListItem vli = Instantiate(villagerListItemPrefab, villagerListContent.transform, false);
-                vli.SetVillager(villagers[i]);
+                VillagerListItem listItem = Instantiate(villagerListItemPrefab, villagerListContent.transform, false);
+                listItem.SetVillager(villagers[i]);
                 if (i == 0)
-                    vli.moveUpButton.interactable = false;
+                    listItem.moveUpButton.interactable = false;
                 if (i == villagers.Count - 1)
-                    vli.moveDownButton.interactable = false;
+                    listItem.moveDownButton.interactable = false;
             }
         }
 
@@ -179,8 +179,8 @@ namespace Jalmeria.UI.VillagerUI
 
         public void AddUnequippedToolFrame(ItemInstance itemInstance)
         {
-            UnequippedToolItemFrame uneqTool = Instantiate(unequippedToolFrame, unequippedToolList.transform, false);
-            uneqTool.ItemInstance = itemInstance;
+            UnequippedToolItemFrame toolFrame = Instantiate(unequippedToolFrame, unequippedToolList.transform, false);
+            toolFrame.ItemInstance = itemInstance;
         }
 
         public void SelectNext()

@@ -18,19 +18,19 @@ namespace Jalmeria.UI.VillagerUI
             int totalSkills = villager.knownSkills.Length;
             // One enumerator is shared: the loop consumes the best skills and the remainder goes
             // to the "see others" tooltip.
-            System.Collections.Generic.IEnumerator<KnownSkill> e = System.Linq.Enumerable.OrderByDescending(villager.knownSkills, skill => skill.progress).GetEnumerator();//order known skills by progress
+            System.Collections.Generic.IEnumerator<KnownSkill> orderedSkills = System.Linq.Enumerable.OrderByDescending(villager.knownSkills, skill => skill.progress).GetEnumerator();//order known skills by progress
             for(int i=0;i < (totalSkills > 3 ? 2:totalSkills); i++)
             {
-                e.MoveNext();
-                KnownSkill ks = e.Current;
+                orderedSkills.MoveNext();
+                KnownSkill knownSkill = orderedSkills.Current;
                 SkillIcon newSkillIcon = Instantiate(skillIconPrefab, transform, false);
-                newSkillIcon.SetData(ks.skill, ks.progress);
+                newSkillIcon.SetData(knownSkill.skill, knownSkill.progress);
             }
             // With exactly three skills all three are shown directly and no overflow icon appears.
             if(totalSkills > 3)
             {
                 VillagerSeeOtherSkillsIcon otherSkillsIcon = Instantiate(seeOtherSkillsIconPrefab, transform, false);
-                otherSkillsIcon.Init(e);
+                otherSkillsIcon.Init(orderedSkills);
             }
         }
     }
