@@ -30,7 +30,7 @@ namespace Jalmeria.UI.Build
             set
             {
                 // Values above the star count are clamped, e.g. 7 on a five-star bar stores 5;
-                // zero or a negative value turns every star off.
+                // zero turns every star off, and a negative value throws on the array lookup.
                 amount = Mathf.Min(value, StarImages.Length);
 
                 for (int i = 0; i < amount; i++)
