@@ -26,7 +26,7 @@ public class TestAnimMove : MonoBehaviour
     {
         // Converts a cell step into screen space for 88x44 isometric tiles. For example, (1,0)
         // becomes (44, -22).
-        direction = new Vector2((directionInCell.x - directionInCell.y) * 88f / 2, -(directionInCell.x + directionInCell.y) * 44f / 2);
+        direction = new Vector2((directionInCell.x - directionInCell.y) * MapCell.CELL_WIDTH / 2, -(directionInCell.x + directionInCell.y) * MapCell.CELL_HEIGHT / 2);
         spriteRenderer = GetComponent<SpriteRenderer>();
         currentCell = levelMap.GetCell(startCellCoords);
         UpdateSpriteOrder();
