@@ -131,8 +131,8 @@ namespace Jalmeria
             // variables for waterDepth constraints
             Dictionary<MapCell, WaterDepthConstraint> waterDepthConstraints = new Dictionary<MapCell, WaterDepthConstraint>();
 
-            // variables for noWaterConstraints
-            int? referenceAltitudeForNoWaterConstraint = null;
+            // variables for water cells with a reference altitude constraint
+            int? referenceWaterSurfaceAltitude = null;
 
             // Every cell starts as valid and is only ever switched to invalid.
             cellsValidity = Utility.InitArray(building.constraints.Length, building.constraints[0].Length, true);
@@ -165,11 +165,11 @@ namespace Jalmeria
                         // surface altitude, taken from the first such cell.
                         if (referenceAltitudeConstraint != null)
                         {
-                            if (!referenceAltitudeForNoWaterConstraint.HasValue)
+                            if (!referenceWaterSurfaceAltitude.HasValue)
                             {
-                                referenceAltitudeForNoWaterConstraint = elementTotalAltitude;
+                                referenceWaterSurfaceAltitude = elementTotalAltitude;
                             }
-                            else if (referenceAltitudeForNoWaterConstraint != elementTotalAltitude)
+                            else if (referenceWaterSurfaceAltitude != elementTotalAltitude)
                             {
                                 cellsValidity[i][j] = isValid = false;
                             }
@@ -216,7 +216,7 @@ namespace Jalmeria
             // altitude, or to 0 when there is none.
             if (building.firstFloor == 0)
             {
-                br.forcedAltitude = (referenceAltitudeForNoWaterConstraint ?? 0) - 66;
+                br.forcedAltitude = (referenceWaterSurfaceAltitude ?? 0) - 66;
             }
             else
             {

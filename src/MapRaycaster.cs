@@ -27,12 +27,12 @@ namespace Jalmeria
 
                 if(cell != null)
                 {
-                    int lineIndex, i2;
-                    ExtractResultOrderingInfo(cell, out lineIndex, out i2);
+                    int lineIndex, cellI;
+                    ExtractResultOrderingInfo(cell, out lineIndex, out cellI);
 
                     // The first cell hit is always taken; after that, a hit replaces the best so
                     // far only when it is strictly higher, so the earlier one wins an exact tie.
-                    if (!lastMaxResult.HasValue || ((lineIndex > maxLineIndex) || (lineIndex == maxLineIndex && i2 > maxI)))
+                    if (!lastMaxResult.HasValue || ((lineIndex > maxLineIndex) || (lineIndex == maxLineIndex && cellI > maxI)))
                     {
                         if (lastMaxResult.HasValue)
                         {
@@ -44,7 +44,7 @@ namespace Jalmeria
                            
                         lastMaxResult = r;
                         maxLineIndex = lineIndex;
-                        maxI = i2;
+                        maxI = cellI;
                     }
                     else
                     {

@@ -121,10 +121,10 @@ namespace Jalmeria
             // Map input stays off until the raft lands.
             InteractionManager.Instance.SetMapInteractionPermitted(false);
             // Random.Range with ints excludes the max, so one or two newcomers.
-            int num = Mathf.Min(newcomersList.transform.childCount, Random.Range(1, 3));
+            int newcomerCount = Mathf.Min(newcomersList.transform.childCount, Random.Range(1, 3));
             raftInstance = Instantiate(raftRendererPrefab);
-            raftInstance.villagers = new Villager[num];
-            for (int i = 0; i < num; i++)
+            raftInstance.villagers = new Villager[newcomerCount];
+            for (int i = 0; i < newcomerCount; i++)
             {
                 // Re-parenting removes the child from newcomersList, so each pick is distinct.
                 Villager newcomer = newcomersList.transform.GetChild(Random.Range(0, newcomersList.transform.childCount)).GetComponent<Villager>();

@@ -388,16 +388,16 @@ namespace Jalmeria
             foreach (ConsumeItemInfo itemInfo in consumeItemInfos)
             {
                 AvailableItemInfo availableItemInfo = itemInfo.availableItemInfo;
-                int consumedQuantity = itemInfo.quantityToConsume;
+                int quantityLeftToConsume = itemInfo.quantityToConsume;
                 // Takes from instances[0] until the requested amount is met or the available
                 // quantity runs out. availableItemInfo.quantity must match the sum of its
                 // instances, or instances[0] can run out early.
-                while (consumedQuantity > 0 && availableItemInfo.quantity > 0)
+                while (quantityLeftToConsume > 0 && availableItemInfo.quantity > 0)
                 {
                     ItemInstance itemInstance = availableItemInfo.instances[0];
-                    int numberOfConsumedItemsInThisLoop = Mathf.Min(consumedQuantity, itemInstance.Quantity);
+                    int numberOfConsumedItemsInThisLoop = Mathf.Min(quantityLeftToConsume, itemInstance.Quantity);
                     itemInstance.ReduceQuantity(numberOfConsumedItemsInThisLoop);
-                    consumedQuantity -= numberOfConsumedItemsInThisLoop;
+                    quantityLeftToConsume -= numberOfConsumedItemsInThisLoop;
                     availableItemInfo.quantity -= numberOfConsumedItemsInThisLoop;
                     if (itemInstance.Quantity <= 0)
                     {

@@ -42,12 +42,12 @@ namespace Jalmeria.Misc
                     sr.gameObject.SetActive(false);
 
                 // Bubble sort
-                bool tmpBool;
+                bool sorted;
                 // Keeps sweeping until a full pass makes no swap. This costs O(n²) for the whole
                 // map.
                 do
                 {
-                    tmpBool = true;
+                    sorted = true;
                     for (int x = 0; x < spriteRenderers.Count - 1; x++)
                     {
                         if (Compare(spriteRenderers[x], spriteRenderers[x + 1]) > 0)
@@ -55,10 +55,10 @@ namespace Jalmeria.Misc
                             SpriteRenderer temp = spriteRenderers[x];
                             spriteRenderers[x] = spriteRenderers[x + 1];
                             spriteRenderers[x + 1] = temp;
-                            tmpBool = false;
+                            sorted = false;
                         }
                     }
-                } while (tmpBool == false);
+                } while (sorted == false);
 
                 NextStep();
             }

@@ -83,11 +83,11 @@ namespace Jalmeria.Storm
         {
             // Picks a point on a ring around the centre. With size 100 and D in 0.6 to 0.8, the
             // radius is 30 to 40 cells.
-            float ra = Random.Range(0f, Mathf.PI * 2);
+            float angle = Random.Range(0f, Mathf.PI * 2);
             float r = Random.Range(startPosMinD, startPosMaxD) * levelMap.size / 2;
             return new Vector2I(
-                (int)(levelMap.size / 2 + Mathf.Cos(ra) * r),
-                (int)(levelMap.size / 2 + Mathf.Sin(ra) * r)
+                (int)(levelMap.size / 2 + Mathf.Cos(angle) * r),
+                (int)(levelMap.size / 2 + Mathf.Sin(angle) * r)
             );
         }
 
