@@ -150,7 +150,7 @@ namespace Jalmeria
                 Village.Village.Instance.AddVillager(v);
             }
             // The raft fades out over 1.5 s while villagers join.
-            MapUtility.RemoveMapEntityWithFadeOut(raftInstance.GetComponent<MapEntity>(), Village.Village.Instance.levelMap, true, 1.5f);
+            MapUtility.RemoveMapEntityWithFadeOut(raftInstance.GetComponent<MapEntity>(), Village.Village.Instance.levelMap, true, MapEntityRenderer.DEFAULT_FADE_DURATION);
             MainCamera.Instance.FollowedMapEntity = null;
             InteractionManager.Instance.SetMapInteractionPermitted(true);
             Village.Village.Instance.FinishNewTurnProcess();

@@ -13,6 +13,7 @@ using Jalmeria.UI.VillagerUI;
 using Jalmeria.Village.Manager;
 using Jalmeria.Map;
 using Jalmeria.Map.Plant;
+using Jalmeria.Map.Renderer;
 using Jalmeria.Save;
 using Jalmeria.Storm;
 using UnityEngine;
@@ -542,7 +543,7 @@ namespace Jalmeria.Village
         public void AddItemOnMapWithFadeIn(Jalmeria.Map.ItemOnMap itemOnMap, Vector2I defaultCellPosition)
         {
             MapUtility.AddMapEntityWithFadeIn(itemOnMap.GetComponent<Jalmeria.Map.MapEntity>(), levelMap,
-                stockManager.GetStorageCell(itemOnMap, true).Position, true, 1.5f);
+                stockManager.GetStorageCell(itemOnMap, true).Position, true, MapEntityRenderer.DEFAULT_FADE_DURATION);
         }
 
         public Dwelling GetDwelling(Villager villager)

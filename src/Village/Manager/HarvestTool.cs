@@ -103,7 +103,7 @@ namespace Jalmeria.Village.Manager
       int requiredTime = GetRequiredTime(villager, harvestable);
       VillagerSelector.Instance.SpendTime(requiredTime, harvestable.skillRequirement);
 
-      PlantUtil.AddNextEntity(harvestable.entityAfterExtraction, harvestedEntity, levelMap, 1.5f);
+      PlantUtil.AddNextEntity(harvestable.entityAfterExtraction, harvestedEntity, levelMap, MapEntityRenderer.DEFAULT_FADE_DURATION);
 
       // Wear applies whenever the skill needs a tool, whatever tool is equipped.
       if (harvestable.skillRequirement.skill != null && harvestable.skillRequirement.skill.requireTool != null)
@@ -135,7 +135,7 @@ namespace Jalmeria.Village.Manager
       if (fallable != null)
         fallable.FallAndFade(levelMap, Random.Range(0, 2) * 2 - 1, 1.5f, 1.25f);
       else
-        MapUtility.RemoveMapEntityWithFadeOut(harvestedEntity, levelMap, true, 1.5f);
+        MapUtility.RemoveMapEntityWithFadeOut(harvestedEntity, levelMap, true, MapEntityRenderer.DEFAULT_FADE_DURATION);
       if (this.harvestListeners != null)
         this.harvestListeners(harvestable);
       this.harvestTabContent.SetSelectedHarvestable(null);

@@ -108,7 +108,7 @@ namespace Jalmeria.Village.Manager
       int requiredTime = GetRequiredTime(villager, recyclable);
       VillagerSelector.Instance.SpendTime(requiredTime, skillRequirement);
 
-      PlantUtil.AddNextEntity(recyclable.GetEntityAfterRecycling(), recycledEntity, levelMap, 1.5f);
+      PlantUtil.AddNextEntity(recyclable.GetEntityAfterRecycling(), recycledEntity, levelMap, MapEntityRenderer.DEFAULT_FADE_DURATION);
 
       // Wear applies whenever the skill needs a tool, whatever tool is equipped.
       if (skillRequirement.skill != null && skillRequirement.skill.requireTool != null)
@@ -141,7 +141,7 @@ namespace Jalmeria.Village.Manager
         new FlyingItem(itemOnMap, Village.Instance.stockManager.GetStorageCell(itemOnMap, true).Position, Village.Instance.stockManager, index * 0.3f);
       }
       this.SetGraphicFeedback(recyclable, false, 0);
-      MapUtility.RemoveMapEntityWithFadeOut(recycledEntity, levelMap, true, 1.5f);
+      MapUtility.RemoveMapEntityWithFadeOut(recycledEntity, levelMap, true, MapEntityRenderer.DEFAULT_FADE_DURATION);
       this.recycleTabContent.SetSelectedRecyclable(null);
       if (Village.Instance.villageItemsChanged != null)
         Village.Instance.villageItemsChanged.Invoke();
